@@ -1,0 +1,87 @@
+using RateColorValues = Shared.Source.App.SavingsRate.SavingsRateUtil.RateColorValues;
+
+namespace AndroidApp.Source.App.SavingsRate
+{
+    public class SavingsRateUtil
+    {
+        public static int MapEnumValueToColorId(RateColorValues color)
+        {
+            switch (color)
+            {
+                case RateColorValues.Neutral:
+                    return Resource.Color.daybreak_mono_primary_text_color;
+
+                case RateColorValues.Invalid:
+                    return Resource.Color.daybreak_orange;
+
+                case RateColorValues.Positive:
+                    return Resource.Color.daybreak_production_green;
+
+                case RateColorValues.Negative:
+                    return Resource.Color.daybreak_mono_primary_inactive_color;
+            }
+
+            return Resource.Color.daybreak_mono_primary_text_color;
+        }
+
+        public static int MapEnumValueToOutlineDrawableId(RateColorValues color)
+        {
+            switch (color)
+            {
+                case RateColorValues.Neutral:
+                    return Resource.Drawable.navy_border;
+
+                case RateColorValues.Invalid:
+                    return Resource.Drawable.orange_border;
+
+                case RateColorValues.Positive:
+                    return Resource.Drawable.green_border;
+
+                case RateColorValues.Negative:
+                    return Resource.Drawable.grey_border;
+            }
+
+            return Resource.Drawable.navy_border;
+        }
+
+        public static int MapEnumValueToSliderBarDrawableId(RateColorValues color)
+        {
+            switch (color)
+            {
+                case RateColorValues.Neutral:
+                    return Resource.Drawable.neutral_seek_bar_progress_drawable;
+
+                case RateColorValues.Invalid:
+                    return Resource.Drawable.invalid_seek_bar_progress_drawable;
+
+                case RateColorValues.Positive:
+                    return Resource.Drawable.neutral_seek_bar_progress_drawable;
+
+                case RateColorValues.Negative:
+                    return Resource.Drawable.negative_seek_bar_progress_drawable;
+            }
+
+            return Resource.Drawable.neutral_seek_bar_progress_drawable;
+        }
+
+        public static int MapEnumValueToSliderThumbDrawableId(RateColorValues color)
+        {
+            switch (color)
+            {
+                case RateColorValues.Neutral:
+                    return Resource.Drawable.neutral_seek_bar_thumb_drawable;
+
+                case RateColorValues.Invalid:
+                    return Resource.Drawable.invalid_seek_bar_thumb_drawable;
+
+                case RateColorValues.Positive:
+                    return Resource.Drawable.neutral_seek_bar_thumb_drawable;
+
+                case RateColorValues.Negative:
+                    return Resource.Drawable.negative_seek_bar_thumb_drawable;
+            }
+
+            return Resource.Drawable.neutral_seek_bar_thumb_drawable;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace AndroidApp.Source.App.Dashboard.CardItems
+{
+    public abstract class BaseViewHolder
+    {
+        protected BaseViewHolder()
+        {
+        }
+    }
+}

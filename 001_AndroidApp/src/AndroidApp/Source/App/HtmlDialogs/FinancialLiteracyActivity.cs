@@ -1,0 +1,15 @@
+using Android.App;
+using Shared.Source.App.HtmlDialogs;
+
+namespace AndroidApp.Source.App.Dashboard
+{
+    [Activity(ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
+    public class FinancialLiteracyActivity : HtmlDialogActivity
+    {
+        protected override void OnCreate(Android.OS.Bundle savedInstanceState)
+        {
+            ResolveViewModel<FinancialLiteracyViewModel>();
+            base.OnCreate(savedInstanceState);
+        }
+    }
+}

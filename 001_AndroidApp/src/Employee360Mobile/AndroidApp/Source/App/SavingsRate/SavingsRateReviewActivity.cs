@@ -1,0 +1,237 @@
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using Autofac;
+using AndroidApp.Source.App.Shared;
+using AndroidApp.Source.Util;
+using AndroidApp.Source.Util.BrandingHelper;
+using AndroidApp.Source.Util.Listeners;
+using AndroidX.AppCompat.Widget;
+using Google.Android.Material.Button;
+using Shared.Source.App.Base;
+using Shared.Source.App.SavingsRate;
+using Shared.Source.App.Shared;
+using Shared.Source.Util;
+using Shared.Source.Util.Extensions;
+using System;
+using System.Reactive.Disposables;
+
+namespace AndroidApp.Source.App.SavingsRate
+{
+    [Activity(
+        Theme = "@style/SavingsRateTheme",
+        ScreenOrientation = ScreenOrientation.Portrait)]
+    public class SavingsRateReviewActivity : BaseSlideDownActivity
+    {
+        private readonly ILifetimeScope _scope;
+        private SavingsRateReviewViewModel _viewModel;
+        private CompositeDisposable _disposable = new CompositeDisposable();
+
+        private Toolbar _toolbar;
+        private AppCompatTextView _headerText;
+        private AppCompatTextView _footerText;
+        private ProgressBar _loadingSpinner;
+
+        private AppCompatTextView _moneyType1;
+        private AppCompatTextView _currentAmount1;
+        private AppCompatTextView _previousAmount1;
+        private View _divider1;
+
+        private AppCompatTextView _moneyType2;
+        private AppCompatTextView _currentAmount2;
+        private AppCompatTextView _previousAmount2;
+        private View _divider2;
+
+        private AppCompatTextView _moneyType3;
+        private AppCompatTextView _currentAmount3;
+        private AppCompatTextView _previousAmount3;
+
+        private MaterialButton _cancelButton;
+        private MaterialButton _confirmButton;
+
+        private readonly EventHandler _cancelButtonHandler;
+        private readonly EventHandler _confirmButtonHandler;
+
+        public SavingsRateReviewActivity()
+        {
+            _scope = EmployeeMobileApp.Container.BeginLifetimeScope();
+
+            _cancelButtonHandler = (obj, args) =>
+            {
+                _viewModel.HandleCancelButtonPressed();
+
+            };
+
+            _confirmButtonHandler = (obj, args) =>
+            {
+                _viewModel.HandleConfirmButtonPressed();
+            };
+        }
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            _viewModel = _scope.Resolve<SavingsRateReviewViewModel>();
+            SetContentView(Resource.Layout.activity_savingsrate_review);
+            _toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);
+            _toolbar.Title = SavingsRateReviewViewModel.Title;
+            SetSupportActionBar(_toolbar);
+
+            SetUpViews();
+
+            DismissAction = _viewModel.HandleCancelButtonPressed;
+
+            base.OnCreate(savedInstanceState);
+        }
+
+        protected override void OnResume()
+        {
+            _viewModel.ViewDidShow();
+            base.OnResume();
+        }
+
+        protected override void OnStart()
+        {
+            base.OnStart();
+            SubscribeToViewModel();
+            _cancelButton.Click += _cancelButtonHandler;
+            _confirmButton.Click += _confirmButtonHandler;
+        }
+
+        protected override void OnStop()
+        {
+            _cancelButton.Click -= _cancelButtonHandler;
+            _confirmButton.Click -= _confirmButtonHandler;
+            _disposable.Clear();
+            base.OnStop();
+        }
+
+        private void SetUpViews()
+        {
+            _loadingSpinner = FindViewById<ProgressBar>(Resource.Id.loading_spinner);
+
+            _headerText = FindViewById<AppCompatTextView>(Resource.Id.header_textview);
+            _footerText = FindViewById<AppCompatTextView>(Resource.Id.footer_textview);
+            _headerText.Text = SavingsRateReviewViewModel.HeaderText;
+            _footerText.Text = SavingsRateReviewViewModel.FooterText;
+
+            _moneyType1 = FindViewById<AppCompatTextView>(Resource.Id.moneytype_1);
+            _currentAmount1 = FindViewById<AppCompatTextView>(Resource.Id.amount_1);
+            _previousAmount1 = FindViewById<AppCompatTextView>(Resource.Id.previous_amount_1);
+            _divider1 = FindViewById<View>(Resource.Id.divider_1);
+
+            _moneyType2 = FindViewById<AppCompatTextView>(Resource.Id.moneytype_2);
+            _currentAmount2 = FindViewById<AppCompatTextView>(Resource.Id.amount_2);
+            _previousAmount2 = FindViewById<AppCompatTextView>(Resource.Id.previous_amount_2);
+            _divider2 = FindViewById<View>(Resource.Id.divider_2);
+
+            _moneyType3 = FindViewById<AppCompatTextView>(Resource.Id.moneytype_3);
+            _currentAmount3 = FindViewById<AppCompatTextView>(Resource.Id.amount_3);
+            _previousAmount3 = FindViewById<AppCompatTextView>(Resource.Id.previous_amount_3);
+
+            _cancelButton = FindViewById<MaterialButton>(Resource.Id.cancel_button);
+            _cancelButton.Text = SavingsRateReviewViewModel.CancelButtonText;
+
+            _confirmButton = FindViewById<MaterialButton>(Resource.Id.confirm_button);
+            _confirmButton.Text = SavingsRateReviewViewModel.ConfirmButtonText;
+        }
+
+        private void OnReceivedItemData(SavingsRateItemViewData[] itemData)
+        {
+            if (itemData.Length == 0)
+            {
+                return;
+            }
+
+            _moneyType1.Text = itemData[0].Title;
+            _currentAmount1.Text = itemData[0].NewSavingsRateText;
+            _previousAmount1.Text = itemData[0].PreviousSavingsRateText;
+
+            if (itemData.Length == 1)
+            {
+                return;
+            }
+
+            _moneyType2.Text = itemData[1].Title;
+            _currentAmount2.Text = itemData[1].NewSavingsRateText;
+            _previousAmount2.Text = itemData[1].PreviousSavingsRateText;
+
+            _moneyType2.Visibility = ViewStates.Visible;
+            _currentAmount2.Visibility = ViewStates.Visible;
+            _previousAmount2.Visibility = ViewStates.Visible;
+            _divider1.Visibility = ViewStates.Visible;
+
+            if (itemData.Length == 2)
+            {
+                return;
+            }
+
+            _moneyType3.Text = itemData[2].Title;
+            _currentAmount3.Text = itemData[2].NewSavingsRateText;
+            _previousAmount3.Text = itemData[2].PreviousSavingsRateText;
+
+            _divider2.Visibility = ViewStates.Visible;
+
+            _moneyType3.Visibility = ViewStates.Visible;
+            _currentAmount3.Visibility = ViewStates.Visible;
+            _previousAmount3.Visibility = ViewStates.Visible;
+            _divider2.Visibility = ViewStates.Visible;
+        }
+
+        private void OnLoadingChange(bool loading)
+        {
+            _loadingSpinner.Visibility = loading ? ViewStates.Visible : ViewStates.Gone;
+            _confirmButton.Enabled = !loading;
+            _cancelButton.Enabled = !loading;
+        }
+
+        private void OnSubmitSuccess(System.Reactive.Unit _)
+        {
+            var intent = new Intent(Application.Context, typeof(SuccessActivity));
+            intent.PutExtra(SuccessActivity.SourceKey, (int)SourceScreen.SavingsRate);
+            StartActivity(intent);
+            OverridePendingTransition(Resource.Animation.slide_up_in, Resource.Animation.slide_up_out);
+        }
+
+        private void SubscribeToViewModel()
+        {
+            _viewModel.ItemData
+                .ObserveOnCurrentThread()
+                .SafeSubscribe(OnReceivedItemData)
+                .AddToCompositeDisposable(_disposable);
+
+            _viewModel.Loading
+                .ObserveOnCurrentThread()
+                .SafeSubscribe(OnLoadingChange)
+                .AddToCompositeDisposable(_disposable);
+
+            _viewModel.SubmitSuccess
+                .ObserveOnCurrentThread()
+                .SafeSubscribe(OnSubmitSuccess)
+                .AddToCompositeDisposable(_disposable);
+
+            _viewModel.NavBackEvent
+                .ObserveOnCurrentThread()
+                .SafeSubscribe(_ =>
+                {
+                    NavigateBack();
+                })
+               .AddToCompositeDisposable(_disposable);
+
+            _viewModel.PartnerBrand
+               .ObserveOnCurrentThread()
+               .SafeSubscribe(branding =>
+               {
+                   if (!(branding is Brand brand))
+                   {
+                       return;
+                   }
+                   SetBranding(_toolbar, brand);
+               })
+               .AddToCompositeDisposable(_disposable);
+
+        }
+    }
+}

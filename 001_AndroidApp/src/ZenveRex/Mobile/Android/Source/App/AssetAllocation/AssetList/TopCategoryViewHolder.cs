@@ -1,0 +1,53 @@
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.Views;
+using AndroidApp.Source.App.Investments;
+using AndroidApp.Source.Util;
+using AndroidApp.Source.Util.Listeners;
+using AndroidX.AppCompat.Widget;
+using AndroidX.RecyclerView.Widget;
+using Shared.Source.App.AssetAllocation.List;
+using static Android.Views.View;
+
+namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
+{
+    public class TopCategoryViewHolder : RecyclerView.ViewHolder 
+    {
+        private readonly AppCompatTextView _name;
+        private readonly AppCompatTextView _percent;
+        private readonly View _container;
+        private readonly View _underline;
+
+        public static TopCategoryViewHolder Inflate(ViewGroup parent)
+        {
+            var itemView = LayoutInflater.From(parent.Context).Inflate(2131492961, parent, false);
+            return new TopCategoryViewHolder(itemView);
+        }
+
+        private TopCategoryViewHolder(View itemView) : base(itemView)
+        {
+            _container = itemView;
+            _name = itemView.FindViewById<AppCompatTextView>(2131296384);
+            _percent = itemView.FindViewById<AppCompatTextView>(2131296662);
+            _underline = itemView.FindViewById(2131296859);
+        }
+
+        public void BindToItemData(IAssetListItem data)
+        {
+            if (!(data is AssetTopCategory topCategory)) return;
+
+            _name.Text = topCategory.LongName;
+            _percent.Text = topCategory.PercentValue;
+
+            var color = RingChartAdapter.MapEnumToColorId(topCategory.CategoryColor);
+            var chartColor = RingChartAdapter.MapColorIdToColor(color, _container.Context);
+            var drawable = new ColorDrawable(chartColor);
+
+            _underline.Background = drawable;
+
+            _container.ContentDescription = topCategory.CategorySectionHeaderAssessiblityLabel;
+            _name.ContentDescription = topCategory.GetListAutomationIdentifier();
+            _container.SetOnClickListener(new ViewClickListener(topCategory.OnPressed));
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using System.Reactive.Disposables;
+using Android.Views;
+using Android.Widget;
+using AndroidApp.Source.CustomViews;
+using AndroidApp.Source.Util;
+using AndroidApp.Source.App.Investments;
+using AndroidApp.Source.Extensions;
+using AndroidX.AppCompat.Widget;
+using AndroidX.RecyclerView.Widget;
+using Shared.Source.App.AssetAllocation;
+using Shared.Source.App.AssetAllocation.List;
+using Shared.Source.Util;
+using Shared.Source.Util.Extensions;
+using static Android.Views.View;
+using AndroidApp.Source.Util.Listeners;
+using Android.Graphics.Drawables;
+
+namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
+{
+    public class RingChartViewHolder : RecyclerView.ViewHolder
+    {
+        private readonly AnimatedRingChart _ringChart;
+        private readonly RingChartAdapter _chartAdapter;
+        
+        private readonly CompositeDisposable _disposable;
+
+        public static RingChartViewHolder Inflate(ViewGroup parent, CurrentInvestmentsViewModel viewModel)
+        {
+            var itemView = LayoutInflater.From(parent.Context).Inflate(2131493051, parent, false);
+            return new RingChartViewHolder(itemView, viewModel);
+        }
+
+        private RingChartViewHolder(View itemView, CurrentInvestmentsViewModel viewModel) : base(itemView)
+        {
+            _disposable?.Dispose();
+            _disposable = new CompositeDisposable();
+            
+            var keyTitleText = itemView.FindViewById<AppCompatTextView>(2131296551);
+            keyTitleText.Let(it => { it.Text = CurrentInvestmentsViewModel.ChartKeyTitle; });
+            
+            _ringChart = itemView.FindViewById<AnimatedRingChart>(2131296389);
+        
+            var dividerRecyclerView = itemView.FindViewById<RecyclerView>(2131296550);
+            
+            var drawable = itemView.Context?.GetDrawable(2131230975);
+            var dividerItemDecorator = new DividerItemDecorator(drawable);
+            dividerRecyclerView?.AddItemDecoration(dividerItemDecorator);
+            
+            _chartAdapter = new RingChartAdapter();
+            _chartAdapter.SetData(viewModel.AssetTopCategories);
+            dividerRecyclerView?.SetAdapter(_chartAdapter);
+
+            viewModel.AssetDataUpdated
+                .ObserveOnCurrentThread()
+                .SafeSubscribe(_ => { UpdateData(viewModel.AssetTopCategories); })
+                .AddToCompositeDisposable(_disposable);
+        }
+
+        public void OnViewRecycled()
+        {
+            _disposable.Dispose();
+        }
+
+        private void UpdateData(IListDataSource<AssetTopCategory> dataSource)
+        {
+            _ringChart?.SetDataPointsAndAnimate(RingChartAdapter.BuildRingData(dataSource, _ringChart.Context));
+            _chartAdapter.NotifyDataSetChanged();
+        }       
+    }
+}

@@ -1,0 +1,56 @@
+using Shared.Source.Api.Support;
+using System.ComponentModel.DataAnnotations;
+using Newtonsoft.Json;
+
+namespace Shared.Source.GraphQL.ResponseModels.AssetAllocationsResponse
+{
+  [JsonConverter(typeof(EnumConverter), "Other")]
+  public enum AssetTopCategory
+  {
+    Balanced = 0,
+    Bond = 1,
+    Capitalpreservation = 2,
+    Other = 3,
+    Stock = 4
+  }
+
+  [JsonConverter(typeof(EnumConverter), "Unclassified")]
+  public enum SubAssetCategory
+  {
+    Annuity = 0,
+    Brokerageaccount = 1,
+    Companystock = 2,
+    Globalstock = 3,
+    Highyieldbond = 4,
+    Inflationprotectedbond = 5,
+    Insurance = 6,
+    Internationalbond = 7,
+    Internationalstock = 8,
+    Moneymarket = 9,
+    Nontraditionalequity = 10,
+    Other = 11,
+    Regionalstock = 12,
+    Sectorstock = 13,
+    Stablevalue = 14,
+    Targetdate = 15,
+    Targetrisk = 16,
+    Unclassified = 17,
+    Usbond = 18,
+    Usstock = 19
+  }
+
+  [JsonConverter(typeof(EnumConverter))]
+  public enum FundType
+  {
+    Companystock,
+    Core,
+    Default,
+    Model,
+    Pendingfund,
+    Selfdirectedbrokerage,
+    Selfdirectedbrokeragecash,
+    Selfdirectedbrokerageinvestment,
+    Selfdirectedbrokeragepending,
+    Subfund
+  }
+}

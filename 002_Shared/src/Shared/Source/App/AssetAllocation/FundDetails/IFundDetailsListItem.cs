@@ -1,0 +1,26 @@
+using Shared.Source.Util;
+
+namespace Shared.Source.App.AssetAllocation.FundDetails
+{
+  public enum ItemType
+  {
+    BenchmarkRow,
+    CompanyStockPriceRow,
+    DisclaimersRow,
+    ExpenseRatioRow,
+    FundDescription,
+    LinksRow,
+    ModelRebalanceRow,
+    ModelRingChart,
+    MorningStarRow,
+    PerformanceData,
+    PriceRow,
+    SharesRow,
+    ErrorRow
+  }
+
+  public interface IFundDetailsListItem : IListDataSourceItem
+  {
+      ItemType Type { get; }
+  }
+}

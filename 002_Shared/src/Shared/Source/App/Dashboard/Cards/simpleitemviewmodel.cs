@@ -1,0 +1,51 @@
+namespace Shared.Source.App.Dashboard.Cards
+{
+    using System;
+    using System.Reactive.Subjects;
+    using App.Base;
+    using Platform;
+
+    public class SimpleItemViewModel : IDashboardItemViewModel
+    {
+        private readonly string _tag = typeof(SimpleItemViewModel).FullName;
+        private readonly Subject<DashboardItemData> _dataUpdatedSubject = new Subject<DashboardItemData>();
+
+        public IObservable<IDashboardItemData> DataUpdated { get; }
+        public DashboardItemBackgroundStyle Style { get; private set; }
+
+        public class DashboardItemData : IDashboardItemData
+        {
+            public DashboardItemState State { get; internal set; }
+        }
+
+        private readonly ILogger _logger;
+
+        public SimpleItemViewModel(ILogger logger, bool isProminent)
+        {
+            _logger = logger;
+            Style = isProminent ? DashboardItemBackgroundStyle.Prominent : DashboardItemBackgroundStyle.Normal;
+            var d = new DashboardItemData {State = DashboardItemState.Loading};
+            _dataUpdatedSubject.OnNext(d);
+        }
+
+        public void SetUp(ISetupData setupData = null)
+        {
+            _logger.Debug(_tag, "did set up");
+        }
+
+        public void ViewDidShow()
+        {
+            _logger.Debug(_tag, "did show");
+        }
+
+        public void TearDown()
+        {
+            _logger.Debug(_tag, "did tear down");
+        }
+
+        public void HandlePressAction()
+        {
+            _logger.Debug(_tag, "press action");
+        }
+    }
+}

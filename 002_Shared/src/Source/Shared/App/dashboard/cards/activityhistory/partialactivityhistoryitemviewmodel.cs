@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using Shared.Source.Analytics;
+using Shared.Source.Api.Veldania;
+using Shared.Source.GraphQL.AppModels;
+using Shared.Source.Platform;
+using static Shared.Source.App.Dashboard.DashboardViewModel;
+using IActivityHistoryEntry = Shared.Source.GraphQL.AppModels.ActivityHistoryModel.IActivityHistoryEntry;
+
+namespace Shared.Source.App.Dashboard.Cards.ActivityHistory
+{
+    public class PartialActivityHistoryItemViewModel : ActivityHistoryItemBaseViewModel
+    {
+        public PartialActivityHistoryItemViewModel(IVeldaniaRepository veldaniaRepository, IAnalyticsController analyticsController, ILogger logger, Action didPressAction, bool isProminent, Action<CardLoadStatus> onLoadComplete) :
+            base(veldaniaRepository, analyticsController, logger, didPressAction, isProminent, onLoadComplete)
+        { }
+
+        protected override IObservable<List<IActivityHistoryEntry>> GetRepositoryData(IVeldaniaRepository repo)
+        {
+            return repo.GetPartialActivityHistoryObservable();
+        }
+
+        protected override ActivityHistoryItemData MapActivityHistoryEntryList(List<IActivityHistoryEntry> activityHistoryEntryList)
+        {
+            return MapActivityHistoryEntryList(activityHistoryEntryList, true);
+        }
+    }
+}

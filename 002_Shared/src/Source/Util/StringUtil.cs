@@ -1,0 +1,30 @@
+using Shared.Source.Util.Extensions;
+
+namespace Shared.Source.Util
+{
+    public static class StringUtil
+    {
+        public static bool IsDeletingNonDigit(string before, string after, out string newAfter)
+        {
+            newAfter = after;
+
+            // If there is no deletion, we're done
+            if (before.Length - after.Length <= 0)
+            {
+                return false;
+            }
+
+            var position = before.FindFirstDifferingChar(after);
+
+            var char1 = before.ToCharArray().ElementAtOrNull(position);
+
+            if (!char1.HasValue || char.IsDigit(char1.Value))
+            {
+                return false;
+            }
+
+            newAfter = after.Remove(position - 1, 1);
+            return true;
+        }
+    }
+}
