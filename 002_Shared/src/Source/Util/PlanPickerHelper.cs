@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Shared.Resources.Localization;
 using Shared.Source.App.PlanPicker;
-using Shared.Source.GraphQL.AppModels.DashboardModel;
+using static Shared.Source.GraphQL.AppModels.DashboardModel;
 using Shared.Source.Util.Extensions;
 
 namespace Shared.Source.Util

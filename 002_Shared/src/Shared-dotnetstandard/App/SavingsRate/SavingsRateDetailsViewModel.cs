@@ -10,7 +10,7 @@ using Shared.Source.Api.Veldania;
 using Shared.Source.App.Base;
 using Shared.Source.App.Shared;
 using Shared.Source.GraphQL.AppModels;
-using Shared.Source.GraphQL.AppModels.SavingsRateModel;
+using static Shared.Source.GraphQL.AppModels.SavingsRateModel;
 using Shared.Source.Platform;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
@@ -337,7 +337,7 @@ namespace Shared.Source.App.SavingsRate
 
         private static PageData MapPagesFromPlan(Plan plan, IAnalyticsController analytics)
         {
-            var valueType = SavingsRateUtil.SavingsRatesAreInDollars(plan) ? DeferralType.DOLLAR_VALUE : DeferralType.PERCENT_VALUE;
+            var valueType = SavingsRateUtil.SavingsRatesAreInDollars(plan) ? DeferralType.Dollar : DeferralType.Percent;
 
             var pages =
                 plan.Deferrals.Select(deferral => MapPageFromDeferral(deferral, valueType, analytics))
@@ -349,7 +349,7 @@ namespace Shared.Source.App.SavingsRate
         private static PageData.Page MapPageFromDeferral(Deferral deferral, DeferralType valueType, IAnalyticsController analytics)
         {
             var title = deferral.TaxType.ShortLocalizedName();
-            var viewModelValue = valueType == DeferralType.DOLLAR_VALUE ? deferral.DollarAmount : deferral.PercentageAmount;
+            var viewModelValue = valueType == DeferralType.Dollar ? deferral.DollarAmount : deferral.PercentageAmount;
             return new PageData.Page
             {
                 Title = title,

@@ -4,7 +4,7 @@ using System.Reactive.Subjects;
 using Shared.Resources.Localization;
 using Shared.Source.Analytics;
 using Shared.Source.App.Base;
-using Shared.Source.GraphQL.AppModels.SavingsRateModel;
+using static Shared.Source.GraphQL.AppModels.SavingsRateModel;
 using Shared.Source.GraphQL.AppModels;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;

@@ -4,12 +4,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
-using Shared.Source.Api.Savings;
 using Shared.Source.GraphQL.AppModels;
 using Shared.Source.Util;
 using static Shared.Source.GraphQL.AppModels.DashboardModel;
 using static Shared.Source.GraphQL.AppModels.FundDetailsModel;
 using static Shared.Source.GraphQL.AppModels.InvestmentsModel;
+using Plan = Shared.Source.GraphQL.AppModels.DashboardModel.Plan;
 
 namespace Shared.Source.Api.Veldania {
     public static class VeldaniaRepositoryExtensions {

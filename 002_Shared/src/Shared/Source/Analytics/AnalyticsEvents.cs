@@ -89,6 +89,7 @@ namespace Shared.Source.Analytics
     [Description("ret_outlook_cancel")] RetOutlookCancel,
     [Description("ret_outlook_close")] RetOutlookClose,
     [Description("screen_ret_outlook_review")] ScreenRetOutlookReview,
+    [Description("screen_ret_outlook_not_supported")] ScreenRetOutlookNotSupported,
     [Description("screen_ret_outlook_review_cancel")] ScreenRetOutlookReviewCancel,
     [Description("screen_ret_outlook_review_submit")] ScreenRetOutlookReviewSubmit,
     [Description("screen_ret_outlook_review_contact")] ScreenRetOutlookReviewContact,

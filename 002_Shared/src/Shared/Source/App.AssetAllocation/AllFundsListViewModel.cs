@@ -159,7 +159,7 @@ namespace Shared.Source.App.AssetAllocation
 	        
 	        _investmentsCount.OnNext("INVESTMENTS | 10");
 	        
-	        _listData.SetData(new IAllFundsListItem[]
+	        _listData.SetData(new System.Collections.Generic.List<IAllFundsListItem>
 	        {
 		        new TopCategory
 		        {

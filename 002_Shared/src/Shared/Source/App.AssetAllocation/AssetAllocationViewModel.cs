@@ -6,7 +6,6 @@ using Shared.Source.Api;
 using Shared.Source.Api.Veldania;
 using Shared.Source.App.Base;
 using Shared.Source.GraphQL.AppModels;
-using Shared.Source.Lib.Service;
 using Shared.Resources.Localization;
 using Shared.Source.Analytics;
 using Shared.Source.Util;

@@ -5,7 +5,8 @@ namespace Shared.Source.Config
     Dev,
     Qa,
     Staging,
-    Prod
+    Prod,
+    Debug
   }
 
   public interface IAppConfiguration

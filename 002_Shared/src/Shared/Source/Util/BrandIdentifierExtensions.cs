@@ -1,4 +1,4 @@
-using Shared.Source.GraphQL.AppModels.DashboardModel;
+using static Shared.Source.GraphQL.AppModels.DashboardModel;
 using BrandId = Shared.Source.GraphQL.AppModels.DashboardModel.BrandIdentifier;
 using Shared.Resources.Localization;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Shared.Source.App.AssetAllocation.List;
-using Shared.Source.GraphQL.AppModels.AssetAllocationsModel;
+using static Shared.Source.GraphQL.AppModels.AssetAllocationsModel;
 using FundDetailsModel = Shared.Source.GraphQL.AppModels.FundDetailsModel;
 using AssetTopCategory = Shared.Source.App.AssetAllocation.List.AssetTopCategory;
 
@@ -8,7 +8,7 @@ namespace Shared.Source.App.AssetAllocation
 {
     public static partial class MapMethods
     {
-        public static string MapApiDataToTopCategoryLongName(FundDetailsModel.AssetTopCategory category) =>
+        public static string MapApiDataToTopCategoryLongName(this FundDetailsModel.AssetTopCategory category) =>
             category switch
             {
                 FundDetailsModel.AssetTopCategory.Balanced => Resources.Localization.LocalizedStrings.AssetAllocation_TopCategory_Long_Balanced,
@@ -32,7 +32,7 @@ namespace Shared.Source.App.AssetAllocation
             };
 
 
-        public static string MapApiDataToSubCategoryName(FundDetailsModel.SubAssetCategory subFundSubAssetCategory)
+        public static string MapApiDataToSubCategoryName(this FundDetailsModel.SubAssetCategory subFundSubAssetCategory)
         {
             string localizedSubCategory;
             switch (subFundSubAssetCategory)
@@ -105,7 +105,7 @@ namespace Shared.Source.App.AssetAllocation
             return localizedSubCategory;
         }
 
-        public static AssetTopCategory.Color MapApiDataToTopCategoryColor(FundDetailsModel.AssetTopCategory category)
+        public static AssetTopCategory.Color MapApiDataToTopCategoryColor(this FundDetailsModel.AssetTopCategory category)
         {
             switch (category)
             {

@@ -6,7 +6,7 @@ using System.Reactive;
 using System.Reactive.Linq;
 using Shared.Source.App.AssetAllocation.List;
 using Shared.Source.App.Base;
-using Shared.Source.GraphQL.AppModels.AssetAllocationsModel;
+using static Shared.Source.GraphQL.AppModels.AssetAllocationsModel;
 using Shared.Source.Util.Extensions;
 using AssetTopCategory = Shared.Source.GraphQL.AppModels.AssetAllocationsModel.AssetTopCategory;
 
@@ -93,7 +93,7 @@ namespace Shared.Source.App.AssetAllocation
             };
         }
 
-        public static List.AssetTopCategory.Color MapApiDataToTopCategoryColor(AssetTopCategory category)
+        public static List.AssetTopCategory.Color MapApiDataToTopCategoryColor(this AssetTopCategory category)
         {
             switch (category)
             {
@@ -113,7 +113,7 @@ namespace Shared.Source.App.AssetAllocation
         }
 
 
-        public static string MapApiDataToTopCategoryLongName(AssetTopCategory category) => category switch
+        public static string MapApiDataToTopCategoryLongName(this AssetTopCategory category) => category switch
         {
             AssetTopCategory.Balanced => LocalizedStrings.AssetAllocation_TopCategory_Long_Balanced,
             AssetTopCategory.Bond => LocalizedStrings.AssetAllocation_TopCategory_Long_Bond,
@@ -124,7 +124,7 @@ namespace Shared.Source.App.AssetAllocation
         };
 
 
-        public static string MapApiDataToTopCategoryShortName(AssetTopCategory category) => category switch
+        public static string MapApiDataToTopCategoryShortName(this AssetTopCategory category) => category switch
         {
             AssetTopCategory.Balanced => LocalizedStrings.AssetAllocation_TopCategory_Short_Balanced,
             AssetTopCategory.Bond => LocalizedStrings.AssetAllocation_TopCategory_Short_Bond,
@@ -236,7 +236,7 @@ namespace Shared.Source.App.AssetAllocation
                         select fund)
             select fund;
         
-        public static string MapApiDataToTopCategorySectionHeaderAssessibilityLabel(AssetTopCategory category, decimal balance) =>
+        public static string MapApiDataToTopCategorySectionHeaderAssessibilityLabel(this AssetTopCategory category, decimal balance) =>
             string.Format(AccessibilityStrings.AssetAllocation_CategorySectionHeader, balance.ToPercentValueString(), MapApiDataToTopCategoryLongName(category));
 
         private static string MapApiDataToChartCategoryKeyAssessibilityLabel(AssetTopCategory category, decimal balance) =>

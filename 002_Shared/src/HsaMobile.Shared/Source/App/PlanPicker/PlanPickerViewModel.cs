@@ -9,7 +9,7 @@ using Shared.Source.Analytics;
 using Shared.Source.App.Base;
 using Shared.Source.Platform;
 using Shared.Source.Api.Veldania;
-using Shared.Source.GraphQL.AppModels.DashboardModel;
+using static Shared.Source.GraphQL.AppModels.DashboardModel;
 using Shared.Source.Session;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;

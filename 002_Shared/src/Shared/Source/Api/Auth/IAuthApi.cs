@@ -5,15 +5,6 @@ using System.Threading.Tasks;
 
 namespace Shared.Source.Api.Auth
 {
-  public enum ErrorTypes
-  {
-    [Description("invalid_token")]
-    InvalidToken,
-
-    [Description("locked_user")]
-    LockedUser
-  }
-
   public interface IAuthApi
   {
     Task<AuthResponse> Login(string username, string password);

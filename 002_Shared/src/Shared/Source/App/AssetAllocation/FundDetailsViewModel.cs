@@ -10,13 +10,15 @@ using Shared.Source.Api.Veldania;
 using Shared.Source.App.AssetAllocation.FundDetails;
 using Shared.Source.App.AssetAllocation.List;
 using Shared.Source.App.Base;
-using Shared.Source.GraphQL.AppModels.AssetAllocationsModel;
-using Shared.Source.GraphQL.AppModels.DashboardModel;
-using Shared.Source.GraphQL.AppModels.FundDetailsModel;
+using static Shared.Source.GraphQL.AppModels.AssetAllocationsModel;
+using static Shared.Source.GraphQL.AppModels.DashboardModel;
+using static Shared.Source.GraphQL.AppModels.FundDetailsModel;
 using Shared.Source.Util;
 using Shared.Source.Util.DevelopmentFeatureFlags;
 using Shared.Source.Util.Extensions;
 using AssetTopCategory = Shared.Source.App.AssetAllocation.List.AssetTopCategory;
+using FundType = Shared.Source.GraphQL.AppModels.FundDetailsModel.FundType;
+using Plan = Shared.Source.GraphQL.AppModels.DashboardModel.Plan;
 
 namespace Shared.Source.App.AssetAllocation
 {
@@ -154,7 +156,7 @@ namespace Shared.Source.App.AssetAllocation
             if (_factSheetOrFundInfoUri == null)
                 return;
 
-            AnalyticsEvent analyticsEvent = isDalviTec ? AnalyticsEvent.MutualFundFactsheet : AnalyticsEvent.FundFactsheet;
+            AnalyticsEvent analyticsEvent = isDalviTec ? AnalyticsEvent.FundMutualViewFundInfoLink : AnalyticsEvent.FundModelFactSheet;
             AnalyticsController.FireEvent(analyticsEvent);
 
             _navigateToUrl.OnNext(_factSheetOrFundInfoUri);
@@ -786,7 +788,7 @@ namespace Shared.Source.App.AssetAllocation
         {
             return ((fundOverview.Fund.Shares ?? default(decimal)) > default(decimal))
                 ? FundName.FundOwnershipType.Owned
-                : FundName.FundOwnershipType.NotOwned;
+                : FundName.FundOwnershipType.Available;
         }
 
         static string MapAccessibilityLabelForRow(string label, string value)

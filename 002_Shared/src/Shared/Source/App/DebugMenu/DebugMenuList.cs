@@ -1,7 +1,6 @@
 using Shared.Source.Api.Veldania;
 using Shared.Source.Api.Support;
 using Shared.Source.Config;
-using Shared.Source.UI;
 using Shared.Source.Util;
 
 namespace Shared.Source.App.DebugMenu

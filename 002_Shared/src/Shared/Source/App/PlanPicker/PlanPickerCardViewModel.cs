@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Shared.Source.GraphQL.AppModels.DashboardModel;
+using static Shared.Source.GraphQL.AppModels.DashboardModel;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
 

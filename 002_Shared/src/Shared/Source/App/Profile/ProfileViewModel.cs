@@ -13,7 +13,7 @@ using Shared.Source.App.Base;
 using Shared.Source.App.PlanPicker;
 using Shared.Source.Biometrics;
 using Shared.Source.Config;
-using Shared.Source.GraphQL.AppModels.DashboardModel;
+using static Shared.Source.GraphQL.AppModels.DashboardModel;
 using Shared.Source.Platform;
 using Shared.Source.Session;
 using Shared.Source.Util;
@@ -130,14 +130,14 @@ namespace Shared.Source.App.Profile
             _biometricsValue.OnNext(_biometricsController.BiometricsFlags.HasFlag(BiometricsFlags.UserEnabled));
             switch (configuration.CurrentConfiguration)
             {
-                case Configuration.Development:
+                case Configuration.Dev:
                 case Configuration.Debug:
                     BuildNumber = "Debug:" + BuildNumber;
                     break;
 
-                case Configuration.Adhoc:
-                case Configuration.Production:
-                case Configuration.Test:
+                case Configuration.Staging:
+                case Configuration.Prod:
+                case Configuration.Qa:
                 default:
                     break;
             }
@@ -248,7 +248,7 @@ namespace Shared.Source.App.Profile
         {
             _biometricsValue.OnNext(isEnabled);
 
-            var switchStatus = isEnabled ? EventParameter.Value.On : EventParameter.Value.Off;
+            var switchStatus = isEnabled ? EventParameter.Value.Enabled : EventParameter.Value.Disabled;
             _analyticsController.FireEvent(AnalyticsEvent.ProfileBiometricSwitch,
                 new EventParameter(EventParameter.Name.SwitchStatus, switchStatus));
 
@@ -341,7 +341,7 @@ namespace Shared.Source.App.Profile
             switch (AppConfiguration.CurrentConfiguration.Value)
             {
                 // Development/Debug can show the debug menu
-                case Configuration.Development:
+                case Configuration.Dev:
                     {
                         _navigateToDebugMenuEvent.OnNext();
                         break;
@@ -353,9 +353,9 @@ namespace Shared.Source.App.Profile
                     }
 
                 // Ad-Hoc/Production/Test should not be able to show Debug dialog
-                case Configuration.Adhoc:
-                case Configuration.Production:
-                case Configuration.Test:
+                case Configuration.Staging:
+                case Configuration.Prod:
+                case Configuration.Qa:
                 default:
                     break;
             }

@@ -8,7 +8,7 @@ using Shared.Source.Api.Support;
 using Shared.Source.App.Base;
 using Shared.Source.App.Shared;
 using Shared.Source.GraphQL.AppModels;
-using Shared.Source.GraphQL.AppModels.SavingsRateChange;
+using static Shared.Source.GraphQL.AppModels.SavingsRateChange;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
 
@@ -37,7 +37,7 @@ namespace Shared.Source.App.SavingsRate
                 GraphQL.AppModels.SavingsRateModel.DeferralTaxType type) =>
             list.Find(it => it.DeferralTaxType == type);
 
-        public static bool SavingsRatesAreInDollars(GraphQL.AppModels.SavingsRateModel.Plan apiData) =>
+        public static bool SavingsRatesAreInDollars(this GraphQL.AppModels.SavingsRateModel.Plan apiData) =>
             apiData.Deferrals.Exists(it => it.DollarAmount > 0) ||
             (!apiData.Deferrals.Exists(it => it.PercentageAmount > 0) &&
              !apiData.SupportedDeferralTypes.Contains(GraphQL.AppModels.SavingsRateModel.DeferralType.Percent));
@@ -69,7 +69,7 @@ namespace Shared.Source.App.SavingsRate
             return number.ToDollarValueString(0, includingSymbol ? "$" : "");
         }
 
-        public static int MapSavingsRateToInt(decimal savingsRate, GraphQL.AppModels.SavingsRateModel.DeferralType valueType) =>
+        public static int MapSavingsRateToInt(this decimal savingsRate, GraphQL.AppModels.SavingsRateModel.DeferralType valueType) =>
             valueType == GraphQL.AppModels.SavingsRateModel.DeferralType.Percent
                 ? (int) (savingsRate * MaxPercentage)
                 : (int) savingsRate;
@@ -113,7 +113,7 @@ namespace Shared.Source.App.SavingsRate
             return FormatValueTypeFromInt(savingsRateInt, deferralType, true);
         }
 
-        public static AlertViewData MapExceptionToErrorAlertViewData(Exception exception,
+        public static AlertViewData MapExceptionToErrorAlertViewData(this Exception exception,
             Action networkOkHandler = null, Action unexpectedOkHandler = null)
         {
             var errorType = (exception as BaseException)?.ErrorType;
@@ -123,7 +123,7 @@ namespace Shared.Source.App.SavingsRate
                 case VeldaniaApiException.ExceptionType type:
                     switch (type)
                     {
-                        case VeldaniaApiException.ExceptionType.Authentication:
+                        case VeldaniaApiException.ExceptionType.VerifySavingsRateNotAllowed:
                             return new AlertViewData
                             {
                                 Message = LocalizedStrings.Savings_Rate_Error_Not_Allowed,
@@ -141,9 +141,9 @@ namespace Shared.Source.App.SavingsRate
                 case NetworkException.ExceptionType type:
                     switch (type)
                     {
-                        case NetworkException.ExceptionType.Network:
-                        case NetworkException.ExceptionType.ServerErrorRetryable:
-                        case NetworkException.ExceptionType.ServerErrorNotRetryable:
+                        case NetworkException.ExceptionType.NoNetworkConnection:
+                        case NetworkException.ExceptionType.ServerTimeout:
+                        case NetworkException.ExceptionType.CertPinningFailure:
                             return new AlertViewData
                             {
                                 Message = LocalizedStrings.Error_Processing_Request_Message,

@@ -174,7 +174,7 @@ namespace Shared.Source.App.VestedBalance
                 {
                     _analytics.SetUserProperty(
                         UserProperty.Name.LoanHolder,
-                        data.TotalLoanBalance > 0 ? UserProperty.Value.Yes : UserProperty.Value.No);
+                        data.TotalLoanBalance > 0 ? UserProperty.Value.True : UserProperty.Value.False);
                 });
 
             GetDashboardData();

@@ -178,7 +178,7 @@ namespace Shared.Source.Util.Extensions
             });
         }
 
-        public static ReplaySubject<T> AsReplaySubject<T>(this IObservable<T> source, int count)
+        public static ReplaySubject<T> AsReplaySubject<T>(this IObservable<T> source, int count = 1)
         {
             var replaySubject = new ReplaySubject<T>(count);
 

@@ -19,7 +19,7 @@ namespace Shared.Source.App.Dashboard.Cards
         public DisclosuresItemViewModel(ILogger logger, Action didPressAction, bool isProminent)
         {
             _logger = logger;
-            Style = isProminent ? DashboardItemBackgroundStyle.secondaryColorBackgroundWithBorder : DashboardItemBackgroundStyle.whiteBackground;
+            Style = isProminent ? DashboardItemBackgroundStyle.ProminentCard : DashboardItemBackgroundStyle.RegularCard;
 
             _data = new DashboardItemData
             {

@@ -9,7 +9,7 @@ using Shared.Source.Api.Veldania;
 using Shared.Source.App.Base;
 using Shared.Source.App.SavingsRate;
 using Shared.Source.GraphQL.AppModels;
-using Shared.Source.GraphQL.AppModels.SavingsRateModel;
+using static Shared.Source.GraphQL.AppModels.SavingsRateModel;
 using Shared.Source.App.Shared;
 using Shared.Source.Platform;
 using Shared.Source.Util;
@@ -301,8 +301,8 @@ namespace Shared.Source.App.RetirementOutlook
 
         public void OnSalaryValueFocusChanged(bool hasFocus) =>
             _analyticsController.FireEvent(hasFocus
-                ? AnalyticsEvent.RetOutlookSalaryKeyboardOpen
-                : AnalyticsEvent.RetOutlookSalaryKeyboardClose);
+                ? AnalyticsEvent.RetOutlookSalaryEdit
+                : AnalyticsEvent.RetOutlookSalaryEditEnd);
 
         public void OnSalaryEntered(string newSalary)
         {
@@ -313,8 +313,8 @@ namespace Shared.Source.App.RetirementOutlook
 
         public void OnRetirementAgeValueFocusChanged(bool hasFocus) =>
             _analyticsController.FireEvent(hasFocus
-                ? AnalyticsEvent.RetOutlookAgeKeyboardOpen
-                : AnalyticsEvent.RetOutlookAgeKeyboardClose);
+                ? AnalyticsEvent.RetOutlookAgeEdit
+                : AnalyticsEvent.RetOutlookAgeEditEnd);
 
         public void OnRetirementAgeEntered(string newAge)
         {
@@ -332,8 +332,8 @@ namespace Shared.Source.App.RetirementOutlook
 
         public void OnOutsideAssetsValueFocusChanged(bool hasFocus) =>
             _analyticsController.FireEvent(hasFocus
-                ? AnalyticsEvent.RetOutlookAssetsKeyboardOpen
-                : AnalyticsEvent.RetOutlookAssetsKeyboardClose);
+                ? AnalyticsEvent.RetOutlookAssetsEdit
+                : AnalyticsEvent.RetOutlookAssetsEditEnd);
 
         public void OnOutsideAssetsEntered(string newAssets)
         {

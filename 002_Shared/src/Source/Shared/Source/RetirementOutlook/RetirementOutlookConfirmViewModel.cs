@@ -5,7 +5,6 @@ using Shared.Resources.Localization;
 using Shared.Source.Analytics;
 using Shared.Source.GraphQL;
 using Shared.Source.GraphQL.AppModels;
-using Shared.Source.IoC;
 using Shared.Source.Api.Veldania;
 using Shared.Source.App.Base;
 using Shared.Source.App.Dashboard;
@@ -112,7 +111,7 @@ namespace Shared.Source.App.RetirementOutlook
 
         public void ViewDidShow()
         {
-            var analyticsEvent = _overridesRepo.RateChangeIsAllowed ? AnalyticsEvent.ScreenRetOutlookUpdateReview : AnalyticsEvent.ScreenRetOutlookNotSupported;
+            var analyticsEvent = _overridesRepo.RateChangeIsAllowed ? AnalyticsEvent.ScreenRetOutlookReview : AnalyticsEvent.ScreenRetOutlookNotSupported;
             _analyticsController.FireEvent(analyticsEvent, RetirementOutlookUtil.GetChangesParam(_overridesRepo));
         }
 

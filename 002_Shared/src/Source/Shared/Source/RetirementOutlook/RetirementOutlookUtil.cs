@@ -8,15 +8,13 @@ using Shared.Source.Api.Support;
 using Shared.Source.App.Base;
 using Shared.Source.App.SavingsRate;
 using Shared.Source.GraphQL.AppModels;
-using Shared.Source.GraphQL.Serializers.Models;
-using Shared.Source.GraphQL.Types;
 using Shared.Source.Util.Extensions;
 
 namespace Shared.Source.App.RetirementOutlook
 {
     public static class RetirementOutlookUtil
     {
-        public static EventParameter GetChangesParam(IRetirementOutlookDataRepository repo)
+        public static EventParameter GetChangesParam(this IRetirementOutlookDataRepository repo)
         {
             var changesList = new List<string>();
 
@@ -71,7 +69,7 @@ namespace Shared.Source.App.RetirementOutlook
             {
                 if (ascenException.ErrorType is VeldaniaApiException.ExceptionType type)
                 {
-                    if (type == VeldaniaApiException.ExceptionType.Forbidden)
+                    if (type == VeldaniaApiException.ExceptionType.VerifySavingsRateNotAllowed)
                     {
                         return new AlertViewData()
                         {
@@ -94,7 +92,7 @@ namespace Shared.Source.App.RetirementOutlook
 
         public static SavingsRateChange MapSavingsRateChanges(int newPreTaxRate, SavingsRateModel.Plan data)
         {
-            var valueType = data.SavingsRatesAreInDollars() ? SavingsRateModel.DeferralType.Dollar : SavingsRateModel.DeferralType.Percentage;
+            var valueType = data.SavingsRatesAreInDollars() ? SavingsRateModel.DeferralType.Dollar : SavingsRateModel.DeferralType.Percent;
 
             var changeData = data.Deferrals.Select(it =>
             {

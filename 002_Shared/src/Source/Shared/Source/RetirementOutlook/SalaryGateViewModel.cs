@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using Shared.Source.Analytics;
 using Shared.Source.GraphQL;
 using Shared.Source.GraphQL.AppModels;
-using Shared.Configs.Dev;
 using Shared.Resources.Localization;
 using Shared.Source.Api;
 using Shared.Source.Api.Veldania;

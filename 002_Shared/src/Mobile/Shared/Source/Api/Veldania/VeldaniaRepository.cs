@@ -45,6 +45,9 @@ using SavingsRateData = Shared.Source.GraphQL.ResponseModels.SavingsRateResponse
 using SavingsRateSaveData = Shared.Source.GraphQL.ResponseModels.SavingsRateSaveDataResponse.Data;
 using SavingsRateValidateData = Shared.Source.GraphQL.ResponseModels.SavingsRateValidateDataResponse.Data;
 using VestedBalanceData = Shared.Source.GraphQL.ResponseModels.VestedBalanceResponse.Data;
+using IActivityHistoryEntry = Shared.Source.GraphQL.AppModels.ActivityHistoryModel.IActivityHistoryEntry;
+using IFund = Shared.Source.GraphQL.AppModels.InvestmentsModel.IFund;
+using IPlanFund = Shared.Source.GraphQL.AppModels.FundDetailsModel.IPlanFund;
 
 namespace Shared.Source.Api.Veldania
 {

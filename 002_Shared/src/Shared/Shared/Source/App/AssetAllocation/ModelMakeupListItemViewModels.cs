@@ -1,7 +1,7 @@
 using System;
 using Shared.Source.App.AssetAllocation.List;
 using Shared.Resources.Localization;
-using Shared.Source.GraphQL.AppModels.FundDetailsModel;
+using static Shared.Source.GraphQL.AppModels.FundDetailsModel;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
 using AssetTopCategory = Shared.Source.GraphQL.AppModels.FundDetailsModel.AssetTopCategory;

@@ -8,12 +8,14 @@ using Shared.Source.Analytics;
 using Shared.Source.Api.Veldania;
 using Shared.Source.App.AssetAllocation.ModelMakeup;
 using Shared.Source.App.Base;
-using Shared.Source.GraphQL.AppModels.AssetAllocationsModel;
-using Shared.Source.GraphQL.AppModels.FundDetailsModel;
+using static Shared.Source.GraphQL.AppModels.AssetAllocationsModel;
+using static Shared.Source.GraphQL.AppModels.FundDetailsModel;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
 using static Shared.Source.App.AssetAllocation.MapMethods;
 using AssetAllocationsTopCategory = Shared.Source.GraphQL.AppModels.AssetAllocationsModel.AssetTopCategory;
+using TopCategory = Shared.Source.App.AssetAllocation.ModelMakeup.TopCategory;
+using SubCategory = Shared.Source.App.AssetAllocation.ModelMakeup.SubCategory;
 
 namespace Shared.Source.App.AssetAllocation
 {
@@ -108,7 +110,7 @@ namespace Shared.Source.App.AssetAllocation
         public void OnFundPressed(Fund fund = null)
         {
             _modelFundTappedCount++;
-            FireEvent(AnalyticsEvent.FundModelFund, new EventParameter(EventParameter.Name.FundCount, _modelFundTappedCount));
+            AnalyticsController.FireEvent(AnalyticsEvent.FundModelFund, new EventParameter(EventParameter.Name.FundCount, _modelFundTappedCount));
             if (fund != null)
             {
                 FireNavEvent(NavigationDestinations.InvestmentsDetail, fund?.Id);
@@ -175,8 +177,8 @@ namespace Shared.Source.App.AssetAllocation
                             listViewData.Add(new TopCategory
                             {
                                 TopCategoryType = subFund.AssetTopCategory,
-                                Name = MapApiDataToTopCategoryLongName(subFund.AssetTopCategory),
-                                CategoryColor = MapApiDataToTopCategoryColor((AssetAllocationsTopCategory)subFund.AssetTopCategory),
+                                Name = MapMethods.MapApiDataToTopCategoryLongName(subFund.AssetTopCategory),
+                                CategoryColor = MapMethods.MapApiDataToTopCategoryColor((AssetAllocationsTopCategory)subFund.AssetTopCategory),
                                 Count = 1
                             });
                         }
@@ -196,8 +198,8 @@ namespace Shared.Source.App.AssetAllocation
                             {
                                 SubCategoryType = subFund.SubAssetCategory,
                                 ParentTopCategoryType = currentTopCategoryType,
-                                Name = MapApiDataToSubCategoryName(subFund.SubAssetCategory)?.ToUpper(),
-                                CategoryColor = MapApiDataToTopCategoryColor((AssetAllocationsTopCategory)subFund.AssetTopCategory)
+                                Name = MapMethods.MapApiDataToSubCategoryName(subFund.SubAssetCategory)?.ToUpper(),
+                                CategoryColor = MapMethods.MapApiDataToTopCategoryColor((AssetAllocationsTopCategory)subFund.AssetTopCategory)
                             });
                             investmentIndex = 0;
                         }
@@ -230,11 +232,11 @@ namespace Shared.Source.App.AssetAllocation
             {
                 TopCategoryType = x.TopCategory,
                 PercentValue = x.Percentage.ToPercentValueString(),
-                CategoryColor = MapApiDataToTopCategoryColor(x.TopCategory),
-                LongName = MapApiDataToTopCategoryLongName(x.TopCategory),
-                ShortName = MapApiDataToTopCategoryShortName(x.TopCategory),
+                CategoryColor = MapMethods.MapApiDataToTopCategoryColor(x.TopCategory),
+                LongName = MapMethods.MapApiDataToTopCategoryLongName(x.TopCategory),
+                ShortName = MapMethods.MapApiDataToTopCategoryShortName(x.TopCategory),
                 ChartData = x.Percentage * 100m,
-                CategorySectionHeaderAssessiblityLabel = MapApiDataToTopCategorySectionHeaderAssessibilityLabel(x.TopCategory, x.Percentage)
+                CategorySectionHeaderAssessiblityLabel = MapMethods.MapApiDataToTopCategorySectionHeaderAssessibilityLabel(x.TopCategory, x.Percentage)
             }).ToListOrEmpty();
 
             var modelChartListData = new ListDataSource<List.AssetTopCategory>();

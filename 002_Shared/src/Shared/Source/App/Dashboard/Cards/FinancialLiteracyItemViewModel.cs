@@ -31,7 +31,7 @@ namespace Shared.Source.App.Dashboard.Cards
                                               bool isProminent)
         {
             _logger = logger;
-            Style = isProminent ? DashboardItemBackgroundStyle.WHITE : DashboardItemBackgroundStyle.GRADIENT_PLUM;
+            Style = isProminent ? DashboardItemBackgroundStyle.ProminentCard : DashboardItemBackgroundStyle.RegularCard;
             _data = new DashboardItemData
                       {
                           State = DashboardItemState.Ready,

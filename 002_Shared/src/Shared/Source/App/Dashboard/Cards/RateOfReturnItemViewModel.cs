@@ -67,7 +67,7 @@ namespace Shared.Source.App.Dashboard.Cards
             _analyticsController = analyticsController;
             _logger = logger;
             _didPressAction = didPressAction;
-            Style = isProminent ? DashboardItemBackgroundStyle.WHITE : DashboardItemBackgroundStyle.TRANSPARENT;
+            Style = isProminent ? DashboardItemBackgroundStyle.ProminentCard : DashboardItemBackgroundStyle.ClearBackground;
             DataUpdated = _rateOfReturnData.Select(MapRateOfReturnData)
                                            .SetDefault(_defaultData)
                                            .OnErrorResumeNext(Observable.Return(_errorData))

@@ -62,7 +62,7 @@ namespace Shared.Source.App.Dashboard.Cards
             _analyticsController = analyticsController;
             _logger = logger;
             _didPressAction = didPressAction;
-            Style = isProminent ? DashboardItemBackgroundStyle.WHITE : DashboardItemBackgroundStyle.TRANSPARENT;
+            Style = isProminent ? DashboardItemBackgroundStyle.ProminentCard : DashboardItemBackgroundStyle.ClearBackground;
             _currentBalance = _veldaniaRepository.GetDashboardDataObservable()
                                                  .SelectPlan(_veldaniaRepository.GetSelectedPlanIid())
                                                  .SelectBalance()

@@ -13,7 +13,7 @@ namespace Shared.Source.App.Dashboard.Cards
     using Platform;
     using Resources.Localization;
     using Util.Extensions;
-    using static Shared.Source.App.Dashboard.DashboardViewModel;
+    using static global::Shared.Source.App.Dashboard.DashboardViewModel;
     using SavingsRatePlan = GraphQL.AppModels.SavingsRateModel.Plan;
     using DeferralType = GraphQL.AppModels.SavingsRateModel.DeferralTaxType;
     using SavingsRateEntry = App.SavingsRate.FormattedSavingsRateCardEntry;
@@ -81,7 +81,7 @@ namespace Shared.Source.App.Dashboard.Cards
                 .OnErrorResumeNext(Observable.Return(_errorData))
                 .Also(CheckIfCardIsReady);
 
-            Style = isProminent ? DashboardItemBackgroundStyle.Prominent : DashboardItemBackgroundStyle.Normal;
+            Style = isProminent ? DashboardItemBackgroundStyle.ProminentCard : DashboardItemBackgroundStyle.RegularCard;
 
             GetRepositoryData(onLoadComplete);
         }
@@ -150,7 +150,7 @@ namespace Shared.Source.App.Dashboard.Cards
         {
             return isDollars
                 ? new SavingsRateEntry(apiData.TaxType, dollarAmount: apiData.DollarAmount ?? 0)
-                : new SavingsRateEntry(apiData.TaxType, percentage: apiData.PercentageAmount ?? 0);
+                : new SavingsRateEntry(apiData.TaxType, percentAmount: apiData.PercentageAmount ?? 0);
         }
     }
 }

@@ -23,7 +23,7 @@ namespace Shared.Source.App.Dashboard.Cards
         public SimpleItemViewModel(ILogger logger, bool isProminent)
         {
             _logger = logger;
-            Style = isProminent ? DashboardItemBackgroundStyle.Prominent : DashboardItemBackgroundStyle.Normal;
+            Style = isProminent ? DashboardItemBackgroundStyle.ProminentCard : DashboardItemBackgroundStyle.RegularCard;
             var d = new DashboardItemData {State = DashboardItemState.Loading};
             _dataUpdatedSubject.OnNext(d);
         }

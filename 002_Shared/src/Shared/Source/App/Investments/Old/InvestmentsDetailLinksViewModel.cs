@@ -1,5 +1,5 @@
 using System;
-using Shared.Source.GraphQL.AppModels.InvestmentsModel;
+using static Shared.Source.GraphQL.AppModels.InvestmentsModel;
 using Shared.Source.Util.Extensions;
 using Shared.Resources.Localization;
 

@@ -1,4 +1,4 @@
-using Shared.Source.GraphQL.AppModels.InvestmentsModel;
+using static Shared.Source.GraphQL.AppModels.InvestmentsModel;
 using Shared.Source.Util.Extensions;
 
 namespace Shared.Source.App.Investments.Old

@@ -5,8 +5,9 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using Shared.Source.Api.Veldania;
 using Shared.Source.App.Base;
-using Shared.Source.GraphQL.AppModels.DashboardModel;
-using Shared.Source.GraphQL.AppModels.InvestmentsModel;
+using static Shared.Source.GraphQL.AppModels.DashboardModel;
+using static Shared.Source.GraphQL.AppModels.InvestmentsModel;
+using Plan = Shared.Source.GraphQL.AppModels.DashboardModel.Plan;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
 using Shared.Resources.Localization;
@@ -98,14 +99,14 @@ namespace Shared.Source.App.Investments.Old
 
 		private void HandleFactSheetOrFundInfoPressed(bool isDalviTec)
 		{
-			var analyticsEvent = isDalviTec ? AnalyticsEvent.YourInvestmentsPerfLinkFundInfo : AnalyticsEvent.YourInvestmentsPerfLinkFactSheet;
+			var analyticsEvent = isDalviTec ? AnalyticsEvent.InvestmentsFundInformation : AnalyticsEvent.InvestmentsFactSheetLink;
 			_analyticsController.FireEvent(analyticsEvent);
 			_navigateToUrlEvent.OnNext(_factSheetOrFundInfoUri);
 		}
 
 		private void HandleProspectusOrDisclaimerPressed(bool isDalviTec)
 		{
-			var analyticsEvent = isDalviTec ? AnalyticsEvent.YourInvestmentsPerfLinkFundDisclosures : AnalyticsEvent.YourInvestmentsPerfLinkProspectus;
+			var analyticsEvent = isDalviTec ? AnalyticsEvent.InvestmentsPerformanceDisclosure : AnalyticsEvent.InvestmentsProspectusLink;
 			_analyticsController.FireEvent(analyticsEvent);
 			if (!isDalviTec)
 			{

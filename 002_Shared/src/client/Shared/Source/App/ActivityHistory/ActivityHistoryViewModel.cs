@@ -7,7 +7,7 @@ using Shared.Resources.Localization;
 using Shared.Source.Analytics;
 using Shared.Source.Api.Veldania;
 using Shared.Source.App.Base;
-using Shared.Source.GraphQL.AppModels.ActivityHistoryModel;
+using static Shared.Source.GraphQL.AppModels.ActivityHistoryModel;
 using Shared.Source.Platform;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;

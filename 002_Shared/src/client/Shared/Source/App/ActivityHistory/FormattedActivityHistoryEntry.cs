@@ -1,6 +1,6 @@
 using System;
 using Shared.Resources.Localization;
-using Shared.Source.GraphQL.AppModels.ActivityHistoryModel;
+using static Shared.Source.GraphQL.AppModels.ActivityHistoryModel;
 using Shared.Source.Util.Extensions;
 
 namespace Shared.Source.App.ActivityHistory

@@ -8,7 +8,7 @@ using Shared.Source.Analytics;
 using Shared.Source.Api.Veldania;
 using Shared.Source.App.Base;
 using Shared.Source.GraphQL.AppModels;
-using Shared.Source.GraphQL.AppModels.InvestmentsModel;
+using static Shared.Source.GraphQL.AppModels.InvestmentsModel;
 using Shared.Source.Platform;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
@@ -202,7 +202,7 @@ namespace Shared.Source.App.VestedBalance
 
             var flagObservable = _featuresConfiguration
                 .VestedBalanceFlag()
-                .Select(it => it ? AnalyticsEvent.ScreenVestedBalanceList : AnalyticsEvent.ScreenYourInvestmentsList);
+                .Select(it => it ? AnalyticsEvent.ScreenBalanceBreakdown : AnalyticsEvent.ScreenYourInvestmentsList);
 
             GetCombinedErrorObservable().TakeLast(1)
                 .CombineLatest(flagObservable)
@@ -357,16 +357,16 @@ namespace Shared.Source.App.VestedBalance
                 BalanceListItemViewData.ItemStyle.Red,
                 leftText: null,
                 rightText: vestedBalanceModel.TotalLoanBalance.ToDollarValueString(2),
-                topText: null,
-                leftBottomText: LocalizedStrings.Outstanding_Loan_Balance
+                leftAltText: null,
+                rightAltText: LocalizedStrings.Outstanding_Loan_Balance
                 );
 
             var totalBalance = new BalanceListItemViewData(
                 BalanceListItemViewData.ItemStyle.Bold,
                 leftText: vestedBalanceModel.Balance.ToDollarValueString(2),
                 rightText: vestedBalanceModel.TotalVestedBalance.ToDollarValueString(2),
-                topText: LocalizedStrings.Total_Balance,
-                leftBottomText: LocalizedStrings.Total_Vested_Balance);
+                leftAltText: LocalizedStrings.Total_Balance,
+                rightAltText: LocalizedStrings.Total_Vested_Balance);
 
             var balanceList = new List<BalanceListItemViewData>();
             balanceList.AddRange(vestedBalanceItems);
@@ -378,7 +378,7 @@ namespace Shared.Source.App.VestedBalance
 
         void FireScreenViewAnalyticsEvent(ErrorState err, AnalyticsEvent analyticsEvent)
         {
-            EventParameter.Value balanceBreakdownStatus = err == ErrorState.NoError ? EventParameter.Value.Rendered : EventParameter.Value.NotRendered;
+            EventParameter.Value balanceBreakdownStatus = err == ErrorState.NoError ? EventParameter.Value.Success : EventParameter.Value.Failure;
             EventParameter.Value? errorValue = err switch
             {
                 ErrorState.InvestmentsError => EventParameter.Value.ErrorInvestmentList,

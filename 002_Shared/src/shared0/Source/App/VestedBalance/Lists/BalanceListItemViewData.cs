@@ -1,5 +1,4 @@
 using Shared.Source.Util;
-using Shared.Source.Util.Localization;
 using Shared.Source.Util.Extensions;
 using JetBrains.Annotations;
 
@@ -22,15 +21,15 @@ namespace Shared.Source.App.VestedBalance
         [CanBeNull] public string RightAccessibilityString { get; }
 		public ItemStyle Style { get; }
 
-		public BalanceListItemViewData(ItemStyle style, string leftAmount, string rightAmount, string leftAmountSubtitle,
-            string rightAmountSubtitle, string leftAccessibilityString, string rightAccessibilityString)
+		public BalanceListItemViewData(ItemStyle style, string leftText, string rightText, string leftAltText,
+            string rightAltText, string leftColumnA11y = null, string accessibility = null)
 		{
-			LeftAmount = leftAmount;
-			LeftAmountSubtitle = leftAmountSubtitle;
-		    LeftAccessibilityString = leftAccessibilityString;
-			RightAmount = rightAmount;
-			RightAmountSubtitle = rightAmountSubtitle;
-            RightAccessibilityString = rightAccessibilityString;
+			LeftAmount = leftText;
+			LeftAmountSubtitle = leftAltText;
+		    LeftAccessibilityString = leftColumnA11y;
+			RightAmount = rightText;
+			RightAmountSubtitle = rightAltText;
+            RightAccessibilityString = accessibility;
 			Style = style;
 		}
 	}

@@ -73,8 +73,8 @@ namespace Shared.Source.App.Dashboard.Cards.ActivityHistory
             _didPressAction = didPressAction;
 
             Style = isProminent
-                ? DashboardItemBackgroundStyle.Prominent
-                : DashboardItemBackgroundStyle.Normal;
+                ? DashboardItemBackgroundStyle.ProminentCard
+                : DashboardItemBackgroundStyle.RegularCard;
 
             DataUpdated = _activityHistoryEntryList
                 .Select(MapActivityHistoryEntryList)

@@ -1,0 +1,14 @@
+namespace Shared.Source.Util.DevelopmentFeatureFlags
+{
+    public enum FeatureFlag
+    {
+        PlanPicker,
+        ProfilePlanPickerRedesign,
+        VestedPercentageChanges,
+        AssetAllocationScreen,
+        AssetAllocationScreenTabs,
+        MyInvestmentsSeeAllFundsButton,
+        UseOriginalInvestmentsDetailScreen,
+        FundDetailsModelMakeupButton
+    }
+}

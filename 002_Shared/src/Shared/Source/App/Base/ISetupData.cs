@@ -1,0 +1,6 @@
+namespace Shared.Source.App.Base
+{
+    public interface ISetupData
+    {
+    }
+}

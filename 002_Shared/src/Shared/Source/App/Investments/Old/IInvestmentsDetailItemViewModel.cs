@@ -1,0 +1,6 @@
+namespace Shared.Source.App.Investments.Old
+{
+    public interface IInvestmentsDetailItemViewModel
+    {
+    }
+}

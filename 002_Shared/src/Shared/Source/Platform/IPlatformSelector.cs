@@ -1,0 +1,7 @@
+namespace Shared.Source.Platform
+{
+    public interface IPlatformSelector
+    {
+        T Select<T>(T android, T ios);
+    }
+}

@@ -1,0 +1,13 @@
+namespace Shared.Source.Platform
+{
+    public interface ISecureStore
+    {
+        void SetStringWithBiometricsLock(string key, string value);
+
+        void SetString(string key, string value);
+
+        string GetString(string key);
+
+        void RemoveString(string key);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Shared.Source.Platform
+{
+    public interface IVersionProvider
+    {
+        string GetAppVersion();
+
+        string GetBuildNumber();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Shared.Source.Platform
+{
+    public enum PlatformId
+    {
+        Unknown,
+        Android,
+        IOS
+    }
+}

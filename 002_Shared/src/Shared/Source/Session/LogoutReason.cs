@@ -1,0 +1,9 @@
+namespace Shared.Source.Session
+{
+    public enum LogoutReason
+    {
+        Default,
+        RefreshError,
+        BiometricsInvalidated
+    }
+}

@@ -1,0 +1,9 @@
+namespace Shared.Source.Util
+{
+    public enum DisplayLanguage
+    {
+        None,
+        English,
+        Spanish
+    }
+}

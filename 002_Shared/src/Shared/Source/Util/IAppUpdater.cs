@@ -1,0 +1,9 @@
+using System;
+
+namespace Shared.Source.Util
+{
+    public interface IAppUpdater
+    {
+        IObservable<bool> ShouldUpdate();
+    }
+}

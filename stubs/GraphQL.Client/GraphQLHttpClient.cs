@@ -1,0 +1,59 @@
+// Replacement for GraphQL.Client 1.x (not served here): POSTs {query, variables} as JSON and parses the reply.
+using System;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using GraphQL.Common.Request;
+using GraphQL.Common.Response;
+using Newtonsoft.Json;
+
+namespace GraphQL.Client.Http
+{
+    public class GraphQLHttpClient
+    {
+        private readonly HttpClient _httpClient = new HttpClient();
+        private readonly Uri _endPoint;
+
+        public GraphQLHttpClient(string endPoint)
+        {
+            _endPoint = new Uri(endPoint);
+        }
+
+        public HttpRequestHeaders DefaultRequestHeaders => _httpClient.DefaultRequestHeaders;
+
+        public Task<GraphQLResponse> SendQueryAsync(GraphQLRequest request, CancellationToken cancellationToken = default)
+        {
+            return SendAsync(request, cancellationToken);
+        }
+
+        public Task<GraphQLResponse> SendMutationAsync(GraphQLRequest request, CancellationToken cancellationToken = default)
+        {
+            return SendAsync(request, cancellationToken);
+        }
+
+        private async Task<GraphQLResponse> SendAsync(GraphQLRequest request, CancellationToken cancellationToken)
+        {
+            var body = JsonConvert.SerializeObject(new {query = request.Query, variables = request.Variables});
+            using (var content = new StringContent(body, Encoding.UTF8, "application/json"))
+            using (var response = await _httpClient.PostAsync(_endPoint, content, cancellationToken))
+            {
+                var text = await response.Content.ReadAsStringAsync();
+                if (!response.IsSuccessStatusCode && !text.TrimStart().StartsWith("{"))
+                {
+                    throw new GraphQLHttpException(response);
+                }
+                return JsonConvert.DeserializeObject<GraphQLResponse>(text);
+            }
+        }
+    }
+
+    public class GraphQLHttpException : Exception
+    {
+        public GraphQLHttpException(HttpResponseMessage httpResponseMessage)
+            : base($"Unexpected {nameof(HttpResponseMessage)} with code: {httpResponseMessage.StatusCode}")
+        {
+        }
+    }
+}
