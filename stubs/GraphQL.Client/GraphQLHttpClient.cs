@@ -8,11 +8,15 @@ using System.Threading.Tasks;
 using GraphQL.Common.Request;
 using GraphQL.Common.Response;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 
 namespace GraphQL.Client.Http
 {
     public class GraphQLHttpClient
     {
+        private static readonly JsonSerializerSettings SerializerSettings =
+            new JsonSerializerSettings {ContractResolver = new CamelCasePropertyNamesContractResolver()};
+
         private readonly HttpClient _httpClient = new HttpClient();
         private readonly Uri _endPoint;
 
@@ -35,7 +39,7 @@ namespace GraphQL.Client.Http
 
         private async Task<GraphQLResponse> SendAsync(GraphQLRequest request, CancellationToken cancellationToken)
         {
-            var body = JsonConvert.SerializeObject(new {query = request.Query, variables = request.Variables});
+            var body = JsonConvert.SerializeObject(new {query = request.Query, variables = request.Variables}, SerializerSettings);
             using (var content = new StringContent(body, Encoding.UTF8, "application/json"))
             using (var response = await _httpClient.PostAsync(_endPoint, content, cancellationToken))
             {

@@ -30,7 +30,7 @@ namespace Shared.Source.Api.Veldania
         public async Task<JObject> GetDashboardData(int buildNumber)
         {
             var query = new GraphQLRequest
-                {Query = RequestStrings.Dashboard, Variables = new {push_build = buildNumber}};
+                {Query = RequestStrings.Dashboard, Variables = new {buildNumberFilter = new {push_build = buildNumber}}};
 
             var graphQlResponse = await MakeRequestApiCall(query);
 
@@ -39,7 +39,7 @@ namespace Shared.Source.Api.Veldania
 
         public async Task<JObject> GetRateOfReturnData(long planIid)
         {
-            var query = new GraphQLRequest {Query = RequestStrings.RateOfReturn, Variables = new {planIids = new[] { planIid }}};
+            var query = new GraphQLRequest {Query = RequestStrings.RateOfReturn, Variables = new {planFilter = new {planIids = new[] { planIid }}}};
 
             var graphQlResponse = await MakeRequestApiCall(query);
 
@@ -50,7 +50,7 @@ namespace Shared.Source.Api.Veldania
         {
             var from = DateTime.Today.AddDays(-days);
             var query = new GraphQLRequest
-                {Query = RequestStrings.ActivityHistory, Variables = new {planIids = new[] {planIid}, from = from, to = DateTime.Today}};
+                {Query = RequestStrings.ActivityHistory, Variables = new {planFilter = new {planIids = new[] {planIid}}, activityFilter = new {from = from, to = DateTime.Today}}};
 
             var graphQlResponse = await MakeRequestApiCall(query);
 
@@ -60,7 +60,7 @@ namespace Shared.Source.Api.Veldania
         public async Task<JObject> GetInvestments(long planIid)
         {
             var query = new GraphQLRequest
-                {Query = RequestStrings.Investments, Variables = new {planIids = new[] {planIid}, forceRefresh = true}};
+                {Query = RequestStrings.Investments, Variables = new {planFilter = new {planIids = new[] {planIid}}, investmentsFilter = new {forceRefresh = true}}};
 
             var graphQlResponse = await MakeRequestApiCall(query);
 
@@ -70,7 +70,7 @@ namespace Shared.Source.Api.Veldania
         public async Task<JObject> GetFundDetails(long planIid, string fundId)
         {
             var query = new GraphQLRequest
-                {Query = RequestStrings.FundDetails, Variables = new {planIids = new[] {planIid}, fundId = fundId}};
+                {Query = RequestStrings.FundDetails, Variables = new {planFilter = new {planIids = new[] {planIid}}, investmentOptionsFilter = new {fundId = fundId}}};
 
 
             var graphQlResponse = await MakeRequestApiCall(query);
@@ -80,7 +80,7 @@ namespace Shared.Source.Api.Veldania
 
         public async Task<JObject> GetVestedBalance(long planIid)
         {
-            var query = new GraphQLRequest {Query = RequestStrings.VestedBalance, Variables = new {planIids = new[] {planIid}}};
+            var query = new GraphQLRequest {Query = RequestStrings.VestedBalance, Variables = new {planFilter = new {planIids = new[] {planIid}}}};
 
             var graphQlResponse = await MakeRequestApiCall(query);
 
@@ -89,7 +89,7 @@ namespace Shared.Source.Api.Veldania
         
         public async Task<JObject> GetSavingsRates(long planIid)
         {
-            var query = new GraphQLRequest {Query = RequestStrings.SavingsRate, Variables = new {planIids = new[] { planIid} }};
+            var query = new GraphQLRequest {Query = RequestStrings.SavingsRate, Variables = new {planFilter = new {planIids = new[] { planIid} }}};
 
             var graphQlResponse = await MakeRequestApiCall(query);
 
@@ -99,7 +99,7 @@ namespace Shared.Source.Api.Veldania
         public async Task<JObject> GetRetirementOutlookCardData(long planIid)
         {
             var query = new GraphQLRequest
-                {Query = RequestStrings.RetirementOutlookCardData, Variables = new {planIids = new[] {planIid}}};
+                {Query = RequestStrings.RetirementOutlookCardData, Variables = new {planFilter = new {planIids = new[] {planIid}}}};
 
             var graphQlResponse = await MakeRequestApiCall(query);
 
@@ -109,7 +109,7 @@ namespace Shared.Source.Api.Veldania
         public async Task<JObject> GetRetirementOutlookFullData(long planIid)
         {
             var query = new GraphQLRequest
-                {Query = RequestStrings.RetirementOutlookFullData, Variables = new {planIids = new[] {planIid}}};
+                {Query = RequestStrings.RetirementOutlookFullData, Variables = new {planFilter = new {planIids = new[] {planIid}}}};
 
             var graphQlResponse = await MakeRequestApiCall(query);
 
@@ -123,7 +123,7 @@ namespace Shared.Source.Api.Veldania
             {
                 Query = RequestStrings.RetirementOutlookCalculationData, Variables = new
                 {
-                    planIids = new[] {planIid}, data = overrideData?.ToApiData()
+                    planFilter = new {planIids = new[] {planIid}}, overrides = overrideData?.ToApiData()
                 }
             };
 
@@ -135,7 +135,7 @@ namespace Shared.Source.Api.Veldania
         public async Task<JObject> GetAssetAllocationData(long planIid)
         {
             var query = new GraphQLRequest
-                {Query = RequestStrings.AssetAllocations, Variables = new {planIids = new[] { planIid }}};
+                {Query = RequestStrings.AssetAllocations, Variables = new {planFilter = new {planIids = new[] { planIid }}}};
 
             var graphQlResponse = await MakeRequestApiCall(query);
 
@@ -149,7 +149,7 @@ namespace Shared.Source.Api.Veldania
                     Query = RequestStrings.SavingsRateValidateData,
                     Variables = new
                     {
-                        data = changes.ToApiData(changes.ToApiChangesData(),
+                        input = changes.ToApiData(changes.ToApiChangesData(),
                             changes.ToApiConsequenceRequestData(balance))
                     }
                 };
@@ -162,7 +162,7 @@ namespace Shared.Source.Api.Veldania
         public async Task<JObject> SaveSavingsRateChanges(GraphQL.AppModels.SavingsRateChange changes)
         {
             var query = new GraphQLRequest
-                {Query = RequestStrings.SavingsRateSaveData, Variables = new {data = changes.ToApiData(changes.ToApiChangesData(), null)}};
+                {Query = RequestStrings.SavingsRateSaveData, Variables = new {input = changes.ToApiData(changes.ToApiChangesData(), null)}};
 
             var graphQlResponse = await MakeMutationApiCall(query);
 
@@ -172,7 +172,7 @@ namespace Shared.Source.Api.Veldania
         public async Task<JObject> SaveRetirementOutlookData(long planIid, GraphQL.AppModels.RetirementOutlookOverrides overrideData)
         {
             var query = new GraphQLRequest
-                {Query = RequestStrings.RetirementOutlookSaveData, Variables = new {data = overrideData.ToApiData(planIid)}};
+                {Query = RequestStrings.RetirementOutlookSaveData, Variables = new {overrides = overrideData.ToApiData(planIid)}};
 
             var graphQlResponse = await MakeMutationApiCall(query);
 
