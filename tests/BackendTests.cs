@@ -31,7 +31,7 @@ namespace Tests
             _userAccess = new UserAccessController(new AuthApi(new HttpClient(), new JsonSerializer(), config), settings,
                 new RefreshTokenStore(), clientController, settings, new FakeBiometricsController());
             _api = new VeldaniaApi(clientController);
-            _repository = new VeldaniaRepository(_api, _userAccess, new FakeVersionProvider());
+            _repository = new VeldaniaRepository(_api, _userAccess, new FakePlatform());
         }
 
         [Fact]

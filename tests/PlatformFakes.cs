@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
+using Shared.Source.Analytics;
 using Shared.Source.Biometrics;
+using Shared.Source.GraphQL.AppModels;
 using Shared.Source.Platform;
+using Shared.Source.Util;
 
 namespace Tests
 {
@@ -33,9 +36,21 @@ namespace Tests
         public bool ValidateBiometricsState() => true;
     }
 
-    public class FakeVersionProvider : IVersionProvider
+    public class FakePlatform : IVersionProvider, ILogger, IPlatformSelector, IPlatformAnalytics, IBrandingHelper, IBrand
     {
         public string GetAppVersion() => "1.0";
         public string GetBuildNumber() => "1";
+        public void Error(string tag, string message) { }
+        public void Debug(string tag, string message) { }
+        public T Select<T>(T android, T ios) => android;
+        public void FireEvent(string eventName, Dictionary<string, object> eventParameters) { }
+        public void SetUserProperty(UserProperty.Name propertyName, string value) { }
+        public IBrand MapBrand(DashboardModel.BrandIdentifier brandIdentifier) => this;
+        public IBrand Default => this;
+        public int ColorResource => 0;
+        public int ColorResourceDark => 0;
+        public int ImageResource => 0;
+        public int TextColor { get; set; }
+        public string AccessibilityBrandName => "";
     }
 }

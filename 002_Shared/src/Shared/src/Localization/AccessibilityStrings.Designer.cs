@@ -49,6 +49,30 @@ namespace Shared.Resources.Localization {
             }
         }
         
+        public static string Show_Password {
+            get {
+                return ResourceManager.GetString("Show_Password", resourceCulture);
+            }
+        }
+        
+        public static string Biometrics_Button {
+            get {
+                return ResourceManager.GetString("Biometrics_Button", resourceCulture);
+            }
+        }
+        
+        public static string Remember_Me_Toggle {
+            get {
+                return ResourceManager.GetString("Remember_Me_Toggle", resourceCulture);
+            }
+        }
+        
+        public static string Submit_Button {
+            get {
+                return ResourceManager.GetString("Submit_Button", resourceCulture);
+            }
+        }
+        
         public static string Close_Button {
             get {
                 return ResourceManager.GetString("Close_Button", resourceCulture);

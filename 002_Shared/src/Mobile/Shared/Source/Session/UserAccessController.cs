@@ -34,7 +34,7 @@ namespace Shared.Source.Session
         public const string RefreshTokenSecureStoreKey = "RefreshTokenSecureStoreKey";
         private const int DefaultBackgroundTimeoutMinutes = 15;
         private const string RememberMeSettingsKey = "RememberMeSettingsKey";
-        private const string UsernameSecureStoreKey = "UsernameSecureStoreKey";
+        public const string UsernameSecureStoreKey = "UsernameSecureStoreKey";
 
         private readonly ISecureStore _secureStore;
         private readonly IRefreshTokenStore _refreshTokenStore;

@@ -7,7 +7,7 @@ using Shared.Source.Util;
 
 namespace Shared.Source.App.RateOfReturn
 {
-    public class RateOfReturnViewModel : BaseHtmlDialogViewModel
+    public class RateOfReturnViewModel : BaseHtmlDialogViewModel, IHtmlDialogViewModel
     {
         public string CloseButtonAccessibilityString => AccessibilityStrings.Close_Button;
         public string AutomationIdentifier => AutomationIdentifiers.RateOfReturn_Html_Screen;

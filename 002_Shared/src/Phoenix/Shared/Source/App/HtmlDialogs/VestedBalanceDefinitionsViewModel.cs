@@ -6,7 +6,7 @@ using Shared.Resources.Localization;
 
 namespace Shared.Source.App.HtmlDialogs
 {
-    public class VestedBalanceDefinitionsViewModel : BaseHtmlDialogViewModel
+    public class VestedBalanceDefinitionsViewModel : BaseHtmlDialogViewModel, IHtmlDialogViewModel
     {
         protected override string Tag { get; } = typeof(VestedBalanceDefinitionsViewModel).Name;
 

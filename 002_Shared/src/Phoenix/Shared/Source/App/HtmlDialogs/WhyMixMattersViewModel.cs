@@ -6,7 +6,7 @@ using Shared.Resources.Localization;
 
 namespace Shared.Source.App.HtmlDialogs
 {
-    public class WhyMixMattersViewModel : BaseHtmlDialogViewModel
+    public class WhyMixMattersViewModel : BaseHtmlDialogViewModel, IHtmlDialogViewModel
     {
         protected override string Tag { get; } = typeof(WhyMixMattersViewModel).Name;
 
