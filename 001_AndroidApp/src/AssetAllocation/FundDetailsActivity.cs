@@ -184,7 +184,7 @@ namespace AndroidApp.Source.App.AssetAllocation
 
         private void HandleNavEvent(NavigationViewModel.NavigationEventData navEvent)
         {
-            if (navEvent.Destination == NavigationDestinations.ModelMakeupListActivity)
+            if (navEvent.Destination == NavigationDestinations.ModelMakeupList)
             {
                 var modelID = navEvent.Extra as string;
                 if (modelID == null)
@@ -282,7 +282,7 @@ namespace AndroidApp.Source.App.AssetAllocation
 
         private void ShowError(FundDetailsViewModel.ErrorState error)
         {
-            _errorLayout.Visibility = error == FundDetailsViewModel.ErrorState.Connectivity ? ViewStates.Visible : ViewStates.Gone;
+            _errorLayout.Visibility = error == FundDetailsViewModel.ErrorState.NetworkError ? ViewStates.Visible : ViewStates.Gone;
         }
 
         private void OpenUrl(Uri url)

@@ -1,8 +1,6 @@
 using Android.Content;
-using AndroidApp.Source.Html;
 using AndroidX.Fragment.App;
 using Shared.Source.App.AssetAllocation;
-using Shared.Source.Services;
 using Shared.Source.Util.Extensions;
 using System;
 using System.Reactive.Disposables;

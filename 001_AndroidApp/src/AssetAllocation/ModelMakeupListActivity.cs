@@ -146,7 +146,7 @@ namespace AndroidApp.Source.App.AssetAllocation
                 .ObserveOnCurrentThread()
                 .SafeSubscribe(error =>
                 {
-                    _errorLayout.Visibility = error == FundDetailsViewModel.ErrorState.Connectivity ? ViewStates.Visible : ViewStates.Gone;
+                    _errorLayout.Visibility = error == FundDetailsViewModel.ErrorState.NetworkError ? ViewStates.Visible : ViewStates.Gone;
                 })
                 .AddToCompositeDisposable(_disposable);
             
@@ -171,7 +171,7 @@ namespace AndroidApp.Source.App.AssetAllocation
 
         private void HandleNavEvent(NavigationViewModel.NavigationEventData navEvent)
         {
-            if (navEvent.Destination == NavigationDestinations.FundDetailsActivity)
+            if (navEvent.Destination == NavigationDestinations.InvestmentsDetail)
             {
                 var extra = navEvent.Extra as string;
                 if (extra == null)

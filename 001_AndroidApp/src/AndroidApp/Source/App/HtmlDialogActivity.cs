@@ -9,7 +9,6 @@ using Shared.Source.Util.Extensions;
 using AndroidX.ConstraintLayout.Widget;
 using Android.Views.InputMethods;
 using AndroidApp.Source.Util;
-using Shared.Source.Service.Rollbar;
 using Shared.Source.App.Base;
 
 namespace AndroidApp.Source.App

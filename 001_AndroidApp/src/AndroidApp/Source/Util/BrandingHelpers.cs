@@ -1,4 +1,4 @@
-using Shared.Source.GraphQL.AppModels.DashboardModel;
+using static Shared.Source.GraphQL.AppModels.DashboardModel;
 using Shared.Source.Util;
 
 namespace AndroidApp.Source.Util

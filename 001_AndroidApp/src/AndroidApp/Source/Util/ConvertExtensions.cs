@@ -5,13 +5,13 @@ namespace AndroidApp.Source.Util
 {
     public static class ConvertExtensions
     {
-        public static InvestmentsListAdapter.ListState ConvertTo(CurrentInvestmentsViewModel.ErrorState state)
+        public static InvestmentsListAdapter.ListState ConvertTo(this CurrentInvestmentsViewModel.ErrorState state)
         {
             return state switch
             {
-                CurrentInvestmentsViewModel.ErrorState.Error => InvestmentsListAdapter.ListState.Error,
-                CurrentInvestmentsViewModel.ErrorState.None => InvestmentsListAdapter.ListState.Default,
-                CurrentInvestmentsViewModel.ErrorState.NoInvestments => InvestmentsListAdapter.ListState.Empty,
+                CurrentInvestmentsViewModel.ErrorState.NetworkError => InvestmentsListAdapter.ListState.Error,
+                CurrentInvestmentsViewModel.ErrorState.NoError => InvestmentsListAdapter.ListState.Default,
+                CurrentInvestmentsViewModel.ErrorState.ZeroState => InvestmentsListAdapter.ListState.Empty,
                 _ => InvestmentsListAdapter.ListState.Default,
             };
         }

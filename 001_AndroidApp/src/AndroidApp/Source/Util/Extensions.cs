@@ -12,7 +12,9 @@ using AndroidX.AppCompat.App;
 using AndroidX.Browser.CustomTabs;
 using AndroidX.Core.Text;
 using Shared.Source.App.Base;
-using Shared.Source.GraphQL.AppModels.DashboardModel;
+using static Shared.Source.GraphQL.AppModels.DashboardModel;
+using Shared.Source.Util.Extensions;
+using System.Reactive.Linq;
 
 namespace AndroidApp.Source.Util
 {
@@ -88,6 +90,11 @@ namespace AndroidApp.Source.Util
             dialog.Show();
         }
         
+        public static IDisposable SubscribeUntilNavigate<T>(this IObservable<T> source, Action<T> onNext, Android.App.Activity activity)
+        {
+            return source.TakeWhile(_ => !activity.IsFinishing).SafeSubscribe(onNext);
+        }
+
         public static void LaunchChromeCustomTab(this Context context, Uri uri, int brandColorId = 2131099882)
         {
             var packageName = CustomTabsHelper.GetPackageNameToUse(context);

@@ -29,9 +29,9 @@ namespace AndroidApp.Source.Util
         {
             return style switch
             {
-                StyleableString.Styles.Bold => new StyleSpan(TypefaceStyle.Bold),
-                StyleableString.Styles.Dollar => new RelativeSizeSpan(DollarSignRelativeSize),
-                StyleableString.Styles.Percent => new RelativeSizeSpan(PercentSignRelativeSize),
+                StyleableString.Styles.EmphasizedText => new StyleSpan(TypefaceStyle.Bold),
+                StyleableString.Styles.CurrencySymbol => new RelativeSizeSpan(DollarSignRelativeSize),
+                StyleableString.Styles.PercentSign => new RelativeSizeSpan(PercentSignRelativeSize),
                 _ => new StyleSpan(TypefaceStyle.Normal),
             };
         }

@@ -138,6 +138,8 @@ namespace Shared.Source.Analytics
       [Description("roth_savings_rate")] RothSavingsRate,
       [Description("savings_rate_type")] SavingsRateType,
       [Description("loan_holder")] LoanHolder,
+      [Description("department")] Department,
+      [Description("cost_center")] CostCenter,
     }
 
     public enum Value

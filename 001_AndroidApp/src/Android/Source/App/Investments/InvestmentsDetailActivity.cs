@@ -133,7 +133,7 @@ namespace AndroidApp.Source.App.Investments
                 {
                     BaseNavBarActivity.Navigate(
                         this,
-                        Shared.Source.App.Base.NavigationDestinations.Landing
+                        global::Shared.Source.App.Base.NavigationDestinations.Dashboard
                     );
                 })
             );

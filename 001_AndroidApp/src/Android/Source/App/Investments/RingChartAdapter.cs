@@ -2,10 +2,11 @@ using System.Collections.Generic;
 using Android.Content;
 using Android.Content.Res;
 using Android.Views;
-using AndroidApp.Source.CustomViews.RingChart;
+using static AndroidApp.Source.CustomViews.RingChart;
 using AndroidApp.Source.Util;
 using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Content;
+using AndroidX.Core.Content.Resources;
 using AndroidX.RecyclerView.Widget;
 using Shared.Source.App.AssetAllocation.List;
 using Shared.Source.Util;
@@ -40,11 +41,11 @@ namespace AndroidApp.Source.App.Investments
         {
             var id = color switch
             {
-                AssetTopCategory.Color.Blue  => Resource.Color.core_blue,
-                AssetTopCategory.Color.Green => Resource.Color.core_green,
-                AssetTopCategory.Color.Teal => Resource.Color.core_teal,
-                AssetTopCategory.Color.Gold => Resource.Color.core_gold,
-                AssetTopCategory.Color.Orange => Resource.Color.core_orange,
+                AssetTopCategory.Color.Sky => Resource.Color.core_blue,
+                AssetTopCategory.Color.Noble => Resource.Color.core_green,
+                AssetTopCategory.Color.Iris => Resource.Color.core_teal,
+                AssetTopCategory.Color.Berry => Resource.Color.core_gold,
+                AssetTopCategory.Color.Coral => Resource.Color.core_orange,
                 _ => 0
             };
 

@@ -54,11 +54,11 @@ public sealed class AndroidBiometricsController : BiometricsControllerBase
                 
             var exceptionType = errorCode switch
             {
-                BiometricPrompt.ErrorCanceled => BiometricsException.ExceptionType.Cancelled,
-                BiometricPrompt.ErrorUserCanceled => BiometricsException.ExceptionType.Cancelled,
-                BiometricPrompt.ErrorNegativeButton => BiometricsException.ExceptionType.Cancelled,
-                BiometricPrompt.ErrorLockout => BiometricsException.ExceptionType.HardwareLockedOut,
-                BiometricPrompt.ErrorLockoutPermanent => BiometricsException.ExceptionType.HardwarePermanentlyLockedOut,
+                BiometricPrompt.ErrorCanceled => BiometricsException.ExceptionType.AuthenticationCancel,
+                BiometricPrompt.ErrorUserCanceled => BiometricsException.ExceptionType.AuthenticationCancel,
+                BiometricPrompt.ErrorNegativeButton => BiometricsException.ExceptionType.AuthenticationCancel,
+                BiometricPrompt.ErrorLockout => BiometricsException.ExceptionType.TooManyAttemptsTemporary,
+                BiometricPrompt.ErrorLockoutPermanent => BiometricsException.ExceptionType.TooManyAttemptsPermanent,
                 _ => BiometricsException.ExceptionType.AuthenticationError
             };
                 
@@ -88,7 +88,7 @@ public sealed class AndroidBiometricsController : BiometricsControllerBase
         switch (result)
         {
             case null:
-                throw new BiometricsException(BiometricsException.ExceptionType.NoCipher);
+                throw new BiometricsException(BiometricsException.ExceptionType.AuthenticationFailure);
         }
 
         try
@@ -97,7 +97,7 @@ public sealed class AndroidBiometricsController : BiometricsControllerBase
 
             if (token is null)
             {
-                throw new BiometricsException(BiometricsException.ExceptionType.BadSecureStore);
+                throw new BiometricsException(BiometricsException.ExceptionType.BiometricsInvalidated);
             }
             
             return token;
@@ -107,9 +107,9 @@ public sealed class AndroidBiometricsController : BiometricsControllerBase
             var exceptionType = e switch
             {
                 Android.Security.Keystore.KeyPermanentlyInvalidatedException =>
-                    BiometricsException.ExceptionType.BadSecureStore,
-                InvalidKeyException => BiometricsException.ExceptionType.BadSecureStore,
-                _ => BiometricsException.ExceptionType.Generic
+                    BiometricsException.ExceptionType.BiometricsInvalidated,
+                InvalidKeyException => BiometricsException.ExceptionType.BiometricsInvalidated,
+                _ => BiometricsException.ExceptionType.Other
             };
             throw new BiometricsException(exceptionType);
         }
@@ -157,10 +157,10 @@ public sealed class AndroidBiometricsController : BiometricsControllerBase
             var exceptionType = e switch
             {
                 Android.Security.Keystore.KeyPermanentlyInvalidatedException =>
-                    BiometricsException.ExceptionType.BadSecureStore,
+                    BiometricsException.ExceptionType.BiometricsInvalidated,
                 Java.Security.UnrecoverableKeyException =>
-                    BiometricsException.ExceptionType.BadSecureStore,
-                _ => BiometricsException.ExceptionType.Generic
+                    BiometricsException.ExceptionType.BiometricsInvalidated,
+                _ => BiometricsException.ExceptionType.Other
             };
                 
             throw new BiometricsException(exceptionType);

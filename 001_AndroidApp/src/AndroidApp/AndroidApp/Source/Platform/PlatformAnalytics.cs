@@ -18,7 +18,7 @@ public class PlatformAnalytics : IPlatformAnalytics
         _analytics = FirebaseAnalytics.GetInstance(context);
         FirebaseCrashlytics.Instance.SetCrashlyticsCollectionEnabled(true);
 
-        ObservableExtensions.OnSafeSubscribeError = TrackException;
+        Shared.Source.Util.Extensions.ObservableExtensions.OnSafeSubscribeError = TrackException;
     }
 
     public void FireEvent(string eventName, Dictionary<string, object> eventParameters)

@@ -118,7 +118,7 @@ namespace AndroidApp.Source.App.AssetAllocation
 
         private void HandleNavEvent(NavigationViewModel.NavigationEventData navEvent)
         {
-            BaseNavBarActivity.Navigate(this, NavigationDestinations.Investments, null, null);
+            BaseNavBarActivity.Navigate(this, NavigationDestinations.AssetAllocation, null, null);
         }
     }
 }

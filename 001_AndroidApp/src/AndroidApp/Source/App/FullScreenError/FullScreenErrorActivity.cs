@@ -4,15 +4,12 @@ using Android.Content;
 using Android.Content.PM;
 using Android.OS;
 using Android.Widget;
-using AndroidApp.Source.App.Body;
 using AndroidApp.Source.App.Login;
 using AndroidApp.Source.App.PlanPicker;
 using AndroidX.AppCompat.App;
 using Autofac;
 using Shared.Source.App.Base;
 using Shared.Source.App.FullScreenError;
-using Shared.Source.App.LogIn;
-using Shared.Source.App.LogOut;
 using Shared.Source.App.Login;
 using Shared.Source.App.PlanPicker;
 using Shared.Source.Util.Extensions;
@@ -105,11 +102,11 @@ namespace AndroidApp.Source.App.FullScreenError
         {
             switch (navEvent)
             {
-                case FullScreenErrorViewModel.NavigationEvents.ReturnToLogin:
+                case FullScreenErrorViewModel.NavigationEvents.ToPlanPicker:
                     var intent = new Intent(Application.Context, typeof(PlanPickerActivity));
                     StartActivity(intent);
                     break;
-                case FullScreenErrorViewModel.NavigationEvents.RetryButtonClicked:
+                case FullScreenErrorViewModel.NavigationEvents.ToDashboard:
                    ReturnToDashboard();
                     break;
                 default:
@@ -120,7 +117,7 @@ namespace AndroidApp.Source.App.FullScreenError
 
         private void ReturnToDashboard()
         {
-            BaseNavBarActivity.Navigate(this, NavigationDestinations.NavToDashboard);
+            BaseNavBarActivity.Navigate(this, NavigationDestinations.Dashboard);
         }
     }
 }

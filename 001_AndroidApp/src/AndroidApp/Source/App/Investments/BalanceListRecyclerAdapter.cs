@@ -13,11 +13,11 @@ namespace AndroidApp.Source.App.Investments
 {
     public class BalanceListRecyclerAdapter : RecyclerView.Adapter
     {
-        private readonly Shared.Source.Util.IListDataSource<BalanceListItemViewData> _listDataSource;
+        private readonly global::Shared.Source.Util.IListDataSource<BalanceListItemViewData> _listDataSource;
 
         public override int ItemCount => _listDataSource.ItemCount();
 
-        public BalanceListRecyclerAdapter(Shared.Source.Util.IListDataSource<BalanceListItemViewData> listDataSource)
+        public BalanceListRecyclerAdapter(global::Shared.Source.Util.IListDataSource<BalanceListItemViewData> listDataSource)
         {
             _listDataSource = listDataSource;
         }
@@ -68,7 +68,7 @@ namespace AndroidApp.Source.App.Investments
                 _transactionType.ContentDescription = balanceItem.LeftAccessibilityString;
                 _vestedPercentage.ContentDescription = balanceItem.RightAccessibilityString;
 
-                if (balanceItem.Style == Shared.Source.App.VestedBalance.BalanceListItemViewData.ItemStyle.Total)
+                if (balanceItem.Style == global::Shared.Source.App.VestedBalance.BalanceListItemViewData.ItemStyle.Bold)
                 {
                     Extensions.SetTextColor(_vestedBalance, Resource.Color.green);
                 }
@@ -77,7 +77,7 @@ namespace AndroidApp.Source.App.Investments
                     Extensions.SetTextColor(_vestedBalance, Resource.Color.gray_500);
                 }
 
-                if (balanceItem.Style == Shared.Source.App.VestedBalance.BalanceListItemViewData.ItemStyle.Forfeiture)
+                if (balanceItem.Style == global::Shared.Source.App.VestedBalance.BalanceListItemViewData.ItemStyle.Red)
                 {
                     TextViewCompat.SetTextAppearance(_vestedBalance,
                         Resource.Style.TextAppearance_AppCompat_Caption);

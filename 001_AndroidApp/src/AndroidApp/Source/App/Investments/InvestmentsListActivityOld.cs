@@ -205,18 +205,18 @@ namespace AndroidApp.Source.App.Investments
         {
             switch (state)
             {
-                case PreviousVestedBalanceViewModel.ErrorState.Error:
+                case PreviousVestedBalanceViewModel.ErrorState.InvestmentsError:
                     _yourInvestmentsTitle.Visibility = ViewStates.Gone;
                     _investmentsError.Visibility = ViewStates.Visible;
 
                     break;
-                case PreviousVestedBalanceViewModel.ErrorState.BalanceBySource:
+                case PreviousVestedBalanceViewModel.ErrorState.VestedBalanceError:
 
                     _errorBalance.Visibility = ViewStates.Visible;
                     _errorBalanceDate.Visibility = ViewStates.Visible;
 
                     break;
-                case PreviousVestedBalanceViewModel.ErrorState.BalanceBySourceAndInvestment:
+                case PreviousVestedBalanceViewModel.ErrorState.FullScreenError:
                     _investmentsContainer.Visibility = ViewStates.Gone;
                     _errorBalance.Visibility = ViewStates.Visible;
                     _errorBalanceDate.Visibility = ViewStates.Visible;

@@ -1,6 +1,4 @@
 using Android.App;
-using AndroidApp.Source.App.Body;
-using Shared.Source.App.Body;
 using Shared.Source.App.HtmlDialogs;
 using Shared.Source.App.VestedBalance;
 

@@ -126,12 +126,12 @@ namespace AndroidApp.Source.App.PlanPicker
         {
             switch (destination)
             {
-                case NavigationEvents.PROFILE:
+                case NavigationEvents.ToProfile:
                     var intent = new Android.Content.Intent(BaseContext, typeof(ProfileActivity));
                     intent.PutExtra("FROM_PLAN_PICKER", true);
                     this.NavToSlideUpActivity(intent);
                     break;
-                case NavigationEvents.DASHBOARD:
+                case NavigationEvents.ToDashboard:
                     this.NavToSlideUpActivity<BaseNavBarActivity>();
                     Finish();
                     break;

@@ -1,7 +1,7 @@
 using Android.Graphics;
 using Android.Views;
 using Android.Widget;
-using AndroidApp.Source.Util.BrandingHelper;
+using static AndroidApp.Source.Util.BrandingHelper;
 using AndroidApp.Source.Util.Listeners;
 using AndroidX.AppCompat.Widget;
 using AndroidX.CardView.Widget;

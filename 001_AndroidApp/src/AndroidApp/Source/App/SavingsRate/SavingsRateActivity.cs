@@ -15,7 +15,6 @@ using Shared.Source.Util.Extensions;
 using Android.OS;
 using Shared.Source.App.Base;
 using Shared.Source.Util;
-using AndroidApp.Source.App.Base;
 using Google.Android.Material.BottomSheet;
 using static Shared.Source.GraphQL.AppModels.SavingsRateModel;
 
@@ -210,10 +209,10 @@ namespace AndroidApp.Source.App.SavingsRate
             var pageDataDisp = _viewModel.PageData.ObserveOnCurrentThread().SafeSubscribe(SetUpTabLayout);
             _disposable.Add(pageDataDisp);
 
-            var showSheetDisp = _viewModel.ShowBottomSheet.ObserveOnCurrentThread().SafeSubscribe(_bottomSheet.Show);
+            var showSheetDisp = _viewModel.SavingsRatesChanged.ObserveOnCurrentThread().SafeSubscribe(_bottomSheet.ShowBottomBar);
             _disposable.Add(showSheetDisp);
 
-            var loadingDisp = _viewModel.ShowLoadingState.ObserveOnCurrentThread().SafeSubscribe(OnLoadingChange);
+            var loadingDisp = _viewModel.Loading.ObserveOnCurrentThread().SafeSubscribe(OnLoadingChange);
             _disposable.Add(loadingDisp);
 
             var navDisp = _viewModel.NavEvent.ObserveOnCurrentThread().SubscribeUntilNavigate(HandleNavEvent, this);
@@ -222,7 +221,7 @@ namespace AndroidApp.Source.App.SavingsRate
             var brandDispose = _viewModel.PartnerBrand.ObserveOnCurrentThread().SafeSubscribe((IBrand branding) => SetBranding(_toolbar, branding));
             _disposable.Add(brandDispose);
 
-            var errorDispose = _viewModel.ErrorMessageData.ObserveOnCurrentThread().SubscribeUntilNavigate(OnValidationError, this);
+            var errorDispose = _viewModel.ValidationError.ObserveOnCurrentThread().SubscribeUntilNavigate(OnValidationError, this);
             _disposable.Add(errorDispose);
         }
     }

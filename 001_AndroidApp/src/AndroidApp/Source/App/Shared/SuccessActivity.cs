@@ -7,12 +7,10 @@ using Autofac;
 using Google.Android.Material.Button;
 using Shared.Source.App.Base;
 using Shared.Source.App.Shared;
-using Shared.Source.GraphQL.Core;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
 using System;
 using System.Reactive.Disposables;
-using static Shared.Source.Util.IConstants;
 
 namespace AndroidApp.Source.App.Shared
 {

@@ -16,7 +16,6 @@ using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
 using AndroidApp.Source.App.Investments;
 using System.Linq;
-using AndroidApp.Source.App.Base;
 using Shared.Source.App.Base;
 using AndroidApp.Source.Util;
 
@@ -100,8 +99,8 @@ namespace AndroidApp.Source.App.VestedBalance
             _balanceList.SetAdapter(_balanceListRecyclerAdapter);
 
             _infoLink = view.FindViewById<AppCompatTextView>(Resource.Id.infoLink);
-            _infoLink.Text = VestedBalanceViewModel.InformationLinkText;
-            _infoLink.ContentDescription = VestedBalanceViewModel.InformationLinkAccessibilityString;
+            _infoLink.Text = VestedBalanceViewModel.VestingHeadingText;
+            _infoLink.ContentDescription = VestedBalanceViewModel.VestingHeadingAccessibilityText;
 
             _errorBalance = Activity.FindViewById<AppCompatTextView>(Resource.Id.balance);
             _errorBalanceDate = view.FindViewById<AppCompatTextView>(Resource.Id.balanceDate);
@@ -158,7 +157,7 @@ namespace AndroidApp.Source.App.VestedBalance
 
         private void SetUserActionHandlers()
         {
-            _infoLink.SetOnClickListener(new ViewClickListener(_viewModel.HandleInformationLinkPressed));
+            _infoLink.SetOnClickListener(new ViewClickListener(_viewModel.HandleVestingHeadingPressed));
         }
 
         public override void OnInvestmentsNavButtonPressed()
@@ -314,14 +313,14 @@ namespace AndroidApp.Source.App.VestedBalance
         {
             switch (state)
             {
-                case VestedBalanceViewModel.ErrorState.UnsupportedDate:
+                case VestedBalanceViewModel.ErrorState.FullScreenError:
                     {
                         _errorBalance.Visibility = ViewStates.Visible;
                         _errorBalanceDate.Visibility = ViewStates.Visible;
                         _scrollView.SetBackgroundColor(Android.Graphics.Color.White);
                         break;
                     }
-                case VestedBalanceViewModel.ErrorState.MissingData:
+                case VestedBalanceViewModel.ErrorState.FullScreenZeroStateError:
                     {
                         _errorBalance.Visibility = ViewStates.Visible;
                         _errorBalanceDate.Visibility = ViewStates.Visible;

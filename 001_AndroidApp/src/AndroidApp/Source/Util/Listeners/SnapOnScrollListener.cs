@@ -5,6 +5,12 @@ namespace AndroidApp.Source.Util.Listeners
 {
     public class SnapOnScrollListener : RecyclerView.OnScrollListener
     {
+        public enum Behavior
+        {
+            NotifyOnScroll,
+            NotifyOnScrollStateIdle
+        }
+
         private readonly Action<int> _onEnd;
         private SnapHelper _snapHelper;
         private Behavior _behavior;

@@ -17,9 +17,8 @@ using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using Autofac;
 using Shared.Source.App.Base;
-using Shared.Source.App.LiveAssistantLauncher;
 using Shared.Source.App.Profile;
-using Shared.Source.GraphQL.AppModels.ProfileModel;
+using static Shared.Source.GraphQL.AppModels.ProfileModel;
 using Shared.Source.Util;
 using Shared.Source.Util.DevelopmentFeatureFlags;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
@@ -73,7 +72,7 @@ namespace AndroidApp.Source.App.Profile
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
-            if (DevelopmentFeatureFlags.IsEnabled(FeatureFlag.EnablePlanPicker))
+            if (DevelopmentFeatureFlags.IsEnabled(FeatureFlag.PlanPicker))
             {
                 SetContentView(Resource.Layout.activity_profile_with_plan_picker);
             }
@@ -115,7 +114,7 @@ namespace AndroidApp.Source.App.Profile
 
             DismissAction = _viewModel.HandleDismissAction;
 
-            if (DevelopmentFeatureFlags.IsEnabled(FeatureFlag.EnablePlanPicker))
+            if (DevelopmentFeatureFlags.IsEnabled(FeatureFlag.PlanPicker))
             {
                 _planPickerList = FindViewById<RecyclerView>(Resource.Id.plan_cards_holder);
 
@@ -201,7 +200,7 @@ namespace AndroidApp.Source.App.Profile
             _fromPlanPicker = this.Intent?.Extras?.GetBoolean("FROM_PLAN_PICKER") ?? false;
             var navigationSource = _fromPlanPicker
                                        ? ProfileViewModel.NavigationSource.PlanPicker
-                                       : ProfileViewModel.NavigationSource.MainApp;
+                                       : ProfileViewModel.NavigationSource.Dashboard;
 
             _viewModel.SetUp(new ProfileViewModel.SetupData
             {
@@ -242,7 +241,7 @@ namespace AndroidApp.Source.App.Profile
 
         private void OnDataUpdated(Unit _)
         {
-            if (!DevelopmentFeatureFlags.IsEnabled(FeatureFlag.EnablePlanPicker)) return;
+            if (!DevelopmentFeatureFlags.IsEnabled(FeatureFlag.PlanPicker)) return;
             _planPickerRecyclerAdapter?.NotifyDataSetChanged();
         }
 

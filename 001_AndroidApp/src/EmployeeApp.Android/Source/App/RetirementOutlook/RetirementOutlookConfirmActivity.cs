@@ -7,6 +7,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AndroidApp.Source.App.Shared;
+using Shared.Source.App.Shared;
 using AndroidApp.Source.Util;
 using AndroidApp.Source.Util.Listeners;
 using AndroidX.AppCompat.Widget;
@@ -192,15 +193,15 @@ namespace AndroidApp.Source.App.RetirementOutlook
         {
             switch (navEvent)
             {
-                case RetirementOutlookConfirmViewModel.NavigationEvents.GoToCalculator:
+                case RetirementOutlookConfirmViewModel.NavigationEvents.Back:
                     NavToCalculator();
                     break;
 
-                case RetirementOutlookConfirmViewModel.NavigationEvents.GoToSuccessScreen:
+                case RetirementOutlookConfirmViewModel.NavigationEvents.ToSuccess:
                     NavToSuccessScreen();
                     break;
 
-                case RetirementOutlookConfirmViewModel.NavigationEvents.GoToDashboard:
+                case RetirementOutlookConfirmViewModel.NavigationEvents.ToDashboard:
                     NavToDashboard();
                     break;
 
@@ -224,7 +225,7 @@ namespace AndroidApp.Source.App.RetirementOutlook
         private void NavToSuccessScreen()
         {
             Intent intent = new Intent(Application.Context, typeof(SuccessActivity));
-            intent.PutExtra(SuccessActivity.SourceKey, (int)(SuccessActivity.SourceFrom.RetirementOutlookConfirm));
+            intent.PutExtra(SuccessActivity.SourceKey, (int)(SuccessViewModel.NavigationSource.RetirementOutlookConfirm));
             StartActivity(intent);
             OverridePendingTransition(Resource.Animation.fade_in, Resource.Animation.fade_out);
         }

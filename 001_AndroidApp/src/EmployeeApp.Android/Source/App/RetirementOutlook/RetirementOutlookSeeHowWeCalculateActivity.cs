@@ -1,6 +1,5 @@
 using Android.App;
 using Android.OS;
-using AndroidApp.Source.App.HtmlDialog;
 using Shared.Source.App.HtmlDialogs;
 
 namespace AndroidApp.Source.App.RetirementOutlook

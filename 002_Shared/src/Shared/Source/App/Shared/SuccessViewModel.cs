@@ -18,7 +18,8 @@ namespace Shared.Source.App.Shared
         public enum NavigationSource
         {
             SavingsRateReview,
-            RetirementOutlookConfirm
+            RetirementOutlookConfirm,
+            Unknown
         }
 
         public static string Title => LocalizedStrings.Savings_Rate_Success_Title;

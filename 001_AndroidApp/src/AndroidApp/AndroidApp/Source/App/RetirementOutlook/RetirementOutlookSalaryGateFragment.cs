@@ -6,16 +6,13 @@ using Android.Widget;
 using AndroidApp.Source.CustomViews;
 using AndroidApp.Source.Util;
 using AndroidApp.Source.Util.Listeners;
-using AndroidApp.Source.Util.UiThreadPoster;
 using AndroidX.AppCompat.App;
 using AndroidX.AppCompat.Widget;
 using Autofac;
 using Shared.Source.App.Base;
 using Shared.Source.App.RetirementOutlook;
-using Shared.Source.Module.Base;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
-using Shared.Source.Widgets.CurrencyInput;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 namespace AndroidApp.Source.App.RetirementOutlook

@@ -7,6 +7,7 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Content;
 using AndroidX.Fragment.App;
 using Shared.Source.App.SavingsRate;
+using Shared.Source.Util.Extensions;
 using RateColorValues = Shared.Source.App.SavingsRate.SavingsRateUtil.RateColorValues;
 
 namespace AndroidApp.Source.App.SavingsRate

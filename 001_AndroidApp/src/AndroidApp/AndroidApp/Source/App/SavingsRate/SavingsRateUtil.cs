@@ -8,16 +8,16 @@ namespace AndroidApp.Source.App.SavingsRate
         {
             switch (color)
             {
-                case RateColorValues.Neutral:
+                case RateColorValues.Blue:
                     return Resource.Color.daybreak_mono_primary_text_color;
 
-                case RateColorValues.Invalid:
+                case RateColorValues.Red:
                     return Resource.Color.daybreak_orange;
 
-                case RateColorValues.Positive:
+                case RateColorValues.Green:
                     return Resource.Color.daybreak_production_green;
 
-                case RateColorValues.Negative:
+                case RateColorValues.Grey:
                     return Resource.Color.daybreak_mono_primary_inactive_color;
             }
 
@@ -28,16 +28,16 @@ namespace AndroidApp.Source.App.SavingsRate
         {
             switch (color)
             {
-                case RateColorValues.Neutral:
+                case RateColorValues.Blue:
                     return Resource.Drawable.navy_border;
 
-                case RateColorValues.Invalid:
+                case RateColorValues.Red:
                     return Resource.Drawable.orange_border;
 
-                case RateColorValues.Positive:
+                case RateColorValues.Green:
                     return Resource.Drawable.green_border;
 
-                case RateColorValues.Negative:
+                case RateColorValues.Grey:
                     return Resource.Drawable.grey_border;
             }
 
@@ -48,16 +48,16 @@ namespace AndroidApp.Source.App.SavingsRate
         {
             switch (color)
             {
-                case RateColorValues.Neutral:
+                case RateColorValues.Blue:
                     return Resource.Drawable.neutral_seek_bar_progress_drawable;
 
-                case RateColorValues.Invalid:
+                case RateColorValues.Red:
                     return Resource.Drawable.invalid_seek_bar_progress_drawable;
 
-                case RateColorValues.Positive:
+                case RateColorValues.Green:
                     return Resource.Drawable.neutral_seek_bar_progress_drawable;
 
-                case RateColorValues.Negative:
+                case RateColorValues.Grey:
                     return Resource.Drawable.negative_seek_bar_progress_drawable;
             }
 
@@ -68,16 +68,16 @@ namespace AndroidApp.Source.App.SavingsRate
         {
             switch (color)
             {
-                case RateColorValues.Neutral:
+                case RateColorValues.Blue:
                     return Resource.Drawable.neutral_seek_bar_thumb_drawable;
 
-                case RateColorValues.Invalid:
+                case RateColorValues.Red:
                     return Resource.Drawable.invalid_seek_bar_thumb_drawable;
 
-                case RateColorValues.Positive:
+                case RateColorValues.Green:
                     return Resource.Drawable.neutral_seek_bar_thumb_drawable;
 
-                case RateColorValues.Negative:
+                case RateColorValues.Grey:
                     return Resource.Drawable.negative_seek_bar_thumb_drawable;
             }
 

@@ -108,7 +108,7 @@ namespace AndroidApp.Source.App.AssetAllocation.FundDetails
                 case ItemType.ModelRebalanceRow:
                     itemViewType = ItemViewType.ModelRebalanceRow;
                     break;
-                case ItemType.ModelRingChartRow:
+                case ItemType.ModelRingChart:
                     itemViewType = ItemViewType.ModelRingChartRow;
                     break;
                 case ItemType.MorningStarRow:

@@ -10,7 +10,6 @@ using Shared.Source.App.AssetAllocation.FundDetails;
 using Shared.Source.App.AssetAllocation.List;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
-using RingDataPoint = AndroidApp.Source.Util.RingDataPoint;
 
 namespace AndroidApp.Source.App.AssetAllocation.FundDetails
 {

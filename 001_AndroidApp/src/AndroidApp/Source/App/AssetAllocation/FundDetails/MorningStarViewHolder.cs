@@ -1,6 +1,6 @@
 using Android.Runtime;
 using Android.Views;
-using AndroidApp.Source.Util.Extensions;
+using static AndroidApp.Source.Util.Extensions;
 using AndroidApp.Source.Util.Listeners;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;

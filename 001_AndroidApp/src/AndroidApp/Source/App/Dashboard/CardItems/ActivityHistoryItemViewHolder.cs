@@ -65,19 +65,19 @@ namespace AndroidApp.Source.App.Dashboard.CardItems
                     
             switch (dashboardItemData.State)
             {
-                case DashboardItemState.NoData:
+                case DashboardItemState.Loading:
                     _loadingGradient.Visibility = Android.Views.ViewStates.Visible;
                     _recyclerView.Visibility = Android.Views.ViewStates.Invisible;
                     _title.Visibility = Android.Views.ViewStates.Invisible;
                     break;
-                case DashboardItemState.Unavailable:
+                case DashboardItemState.Error:
                     _loadingGradient.FadeViewOut(200);
                     _loadingGradient.Visibility = Android.Views.ViewStates.Gone;
                     _errorText.Text = data.Copy;
                     _errorText.Visibility = Android.Views.ViewStates.Visible;
                     _title.Visibility = Android.Views.ViewStates.Visible;
                     break;
-                case DashboardItemState.Data:
+                case DashboardItemState.Ready:
                     if (data.FormattedActivityEntries != null)
                     {
                         _recyclerAdapter.SetItems(data.FormattedActivityEntries);
@@ -90,7 +90,7 @@ namespace AndroidApp.Source.App.Dashboard.CardItems
                     _title.Visibility = Android.Views.ViewStates.Visible;
                     _recyclerView.Visibility = Android.Views.ViewStates.Visible;
                     break;
-                case DashboardItemState.NoActivity:
+                case DashboardItemState.Empty:
                     _chevron.Visibility = data.ShouldIndicateInteractivity ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Gone;
                     _seeActivityLink.Visibility = data.ShouldIndicateInteractivity ? Android.Views.ViewStates.Visible : Android.Views.ViewStates.Gone;
                     _loadingGradient.Visibility = Android.Views.ViewStates.Gone;
@@ -99,7 +99,7 @@ namespace AndroidApp.Source.App.Dashboard.CardItems
                     _noActivityText.Visibility = Android.Views.ViewStates.Visible;
                     _title.Visibility = Android.Views.ViewStates.Visible;
                     break;
-                case DashboardItemState.Displayed:
+                case DashboardItemState.Hidden:
                     break;
                 default:
                     throw new System.ArgumentOutOfRangeException();

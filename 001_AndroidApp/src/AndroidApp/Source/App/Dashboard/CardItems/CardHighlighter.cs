@@ -8,9 +8,7 @@ using Android.Views.InputMethods;
 using Google.Android.Material.Card;
 using Google.Android.Material.AppBar;
 using ICardHighlighter = AndroidApp.Source.App.Dashboard.Cards.ICardHighlighter;
-using AndroidApp.Source.App.Cards;
 using Android.OS;
-using AndroidApp.Resources;
 using AndroidX.Core.View;
 
 namespace AndroidApp.Source.App.Dashboard.CardItems

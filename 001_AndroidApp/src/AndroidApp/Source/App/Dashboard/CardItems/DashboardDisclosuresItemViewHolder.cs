@@ -1,8 +1,5 @@
-using AndroidApp.Resources;
 using AndroidApp.Source.Util.Listeners;
 using Shared.Source.App.Dashboard.Cards;
-using Shared.Source.AppModels;
-using Shared.Source.GraphQL.AppModels.SpendingMetricsModel;
 using Shared.Source.Util.Extensions;
 using static Shared.Source.Util.Extensions.ObservableExtensions;
 

@@ -1,8 +1,6 @@
-using AndroidApp.Resources;
 using AndroidApp.Source.Util.Listeners;
 using AndroidX.AppCompat.Widget;
 using Shared.Source.App.Dashboard.Cards;
-using Shared.Source.AppModels;
 using Shared.Source.Util.Extensions;
 using static Shared.Source.Util.Extensions.ObservableExtensions;
 

@@ -54,23 +54,23 @@ namespace AndroidApp.Source.App.Dashboard.CardItems
 
             switch (dashboardItemData.State)
             {
-                case DashboardItemState.NoData:
+                case DashboardItemState.Loading:
                     _loadingIndicator.Visibility = Android.Views.ViewStates.Visible;
                     _contentGroup.Visibility = Android.Views.ViewStates.Invisible;
                     _rateOfReturnInfoTextView.Visibility = Android.Views.ViewStates.Invisible;
                     break;
-                case DashboardItemState.Unavailable:
+                case DashboardItemState.Error:
                     _rateOfReturnInfoTextView.Visibility = Android.Views.ViewStates.Gone;
                     _loadingIndicator.FadeViewOut(200);
                     _contentGroup.Visibility = Android.Views.ViewStates.Visible;
                     break;
-                case DashboardItemState.Data:
+                case DashboardItemState.Ready:
                     _loadingIndicator.FadeViewOut(200);
                     _contentGroup.Visibility = Android.Views.ViewStates.Visible;
                     _rateOfReturnInfoTextView.Visibility = Android.Views.ViewStates.Visible;
                     break;
-                case DashboardItemState.NoActivity:
-                case DashboardItemState.Displayed:
+                case DashboardItemState.Empty:
+                case DashboardItemState.Hidden:
                     break;
                 default:
                     throw new System.ArgumentOutOfRangeException();

@@ -3,18 +3,16 @@ using Android.Content;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using AndroidApp.Resources;
+using AndroidApp.Source.App.Dashboard.Cards;
 using AndroidApp.Source.CustomViews;
 using AndroidApp.Source.Util;
 using AndroidX.AppCompat.Widget;
 using Shared.Source.Analytics;
 using Shared.Source.App.Dashboard.Cards;
-using Shared.Source.AppModels;
 using Shared.Source.Util.Extensions;
 using DashboardItemState = Shared.Source.App.Dashboard.Cards.DashboardItemState;
 using RetirementOutlookItemViewModel = Shared.Source.App.Dashboard.Cards.RetirementOutlookItemViewModel;
 using static AndroidApp.Source.Util.Extensions;
-using Shared.Source.Util.Math;
 using Shared.Resources.Localization;
 
 namespace AndroidApp.Source.App.Dashboard.CardItems

@@ -1,11 +1,10 @@
 using System;
-using AndroidApp.Resources;
+using Shared.Resources.Localization;
 using AndroidApp.Source.Util;
 using AndroidApp.Source.Util.Listeners;
 using AndroidX.AppCompat.Widget;
 using Shared.Source.Analytics;
 using Shared.Source.App.Dashboard.Cards;
-using Shared.Source.AppModels;
 using Shared.Source.GraphQL.AppModels;
 using Shared.Source.Util.Extensions;
 

@@ -196,8 +196,8 @@ namespace AndroidApp.Source.App
 
             var colorResource = color switch
             {
-                NavigationViewModel.ButtonColors.Active => Resource.Color.tapestry_red_80,
-                NavigationViewModel.ButtonColors.Inactive => Resource.Color.navy_01,
+                NavigationViewModel.ButtonColors.Blue => Resource.Color.tapestry_red_80,
+                NavigationViewModel.ButtonColors.Grey => Resource.Color.navy_01,
                 _ => (int?)null
             };
 
@@ -251,12 +251,12 @@ namespace AndroidApp.Source.App
                     SetTabButtonColors(dashboardColor: NavigationViewModel.ActiveTabButtonColor);
                     NavToFragment(navEvent);
                     break;
-                case NavigationDestinations.Investments:
+                case NavigationDestinations.AssetAllocation:
                     SetTabButtonColors(investmentsColor: NavigationViewModel.ActiveTabButtonColor);
                     NavToFragment(navEvent);
                     break;
-                case NavigationDestinations.Planning:
-                case NavigationDestinations.OutlookGate:
+                case NavigationDestinations.RetirementOutlookCalculator:
+                case NavigationDestinations.OutlookSalaryGate:
                     SetTabButtonColors(planningColor: NavigationViewModel.ActiveTabButtonColor);
                     NavToFragment(navEvent);
                     break;
@@ -266,7 +266,7 @@ namespace AndroidApp.Source.App
             }
         }
 
-        void SetTabButtonColors(NavigationViewModel.ButtonColors dashboardColor = NavigationViewModel.ButtonColors.Inactive, NavigationViewModel.ButtonColors investmentsColor = NavigationViewModel.ButtonColors.Inactive, NavigationViewModel.ButtonColors planningColor = NavigationViewModel.ButtonColors.Inactive)
+        void SetTabButtonColors(NavigationViewModel.ButtonColors dashboardColor = NavigationViewModel.ButtonColors.Grey, NavigationViewModel.ButtonColors investmentsColor = NavigationViewModel.ButtonColors.Grey, NavigationViewModel.ButtonColors planningColor = NavigationViewModel.ButtonColors.Grey)
         {
             SetButtonColor(Buttons.Dashboard, dashboardColor);
             SetButtonColor(Buttons.Investments, investmentsColor);
@@ -283,22 +283,22 @@ namespace AndroidApp.Source.App
                 case NavigationDestinations.ModelMakeupList:
                     NavToModelMakeupList(navEvent);
                     break;
-                case NavigationDestinations.OriginalInvestmentDetail:
+                case NavigationDestinations.OriginalInvestmentsDetail:
                     NavToOriginalInvestmentDetail(navEvent);
                     break;
-                case NavigationDestinations.InvestmentDetail:
+                case NavigationDestinations.InvestmentsDetail:
                     NavToInvestmentDetail(navEvent);
                     break;
-                case NavigationDestinations.InvestmentList:
+                case NavigationDestinations.VestedBalanceOld:
                     this.NavToSlideUpActivity<InvestmentsListActivityOld>();
                     break;
-                case NavigationDestinations.LearnMoreVestedBalance:
+                case NavigationDestinations.VestedBalanceInfo:
                     this.NavToSlideUpActivity<VestedBalanceInfoActivity>();
                     break;
-                case NavigationDestinations.OutlookConfirm:
+                case NavigationDestinations.RetirementOutlookConfirm:
                     this.NavToSlideUpActivity<RetirementOutlookConfirmActivity>();
                     break;
-                case NavigationDestinations.OutlookSeeHowWeCalculate:
+                case NavigationDestinations.RetirementOutlookSeeHow:
                     this.NavToSlideUpActivity<RetirementOutlookSeeHowWeCalculateActivity>();
                     break;
                 case NavigationDestinations.Profile:
@@ -327,7 +327,7 @@ namespace AndroidApp.Source.App
                     if (navEvent.Extra is not string phoneNumber) return;
                     LaunchPhoneDialer(phoneNumber);
                     break;
-                case NavigationDestinations.MixMatters:
+                case NavigationDestinations.WhyMixMatters:
                     this.NavToSlideUpActivity<WhyMixMattersActivity>();
                     break;
                 case NavigationDestinations.AllFundsList:
@@ -396,11 +396,11 @@ namespace AndroidApp.Source.App
             return navEvent.Destination switch
             {
                 NavigationDestinations.ActivityHistory => new ActivityHistoryFragment(),
-                NavigationDestinations.Investments => new AssetAllocationFragment(),
+                NavigationDestinations.AssetAllocation => new AssetAllocationFragment(),
                 NavigationDestinations.Dashboard => new DashboardFragment(),
                 NavigationDestinations.VestedBalance => new VestedBalanceFragment(),
-                NavigationDestinations.Planning => GetOutlookCalculatorFragment(navEvent),
-                NavigationDestinations.OutlookGate => new RetirementOutlookSalaryGateFragment(),
+                NavigationDestinations.RetirementOutlookCalculator => GetOutlookCalculatorFragment(navEvent),
+                NavigationDestinations.OutlookSalaryGate => new RetirementOutlookSalaryGateFragment(),
                 _ => null,
             };
         }
@@ -443,11 +443,11 @@ namespace AndroidApp.Source.App
 
         static RetirementOutlookCalculatorFragment GetOutlookCalculatorFragment(NavigationViewModel.NavigationEventData navEvent)
         {
-            var navFrom = RetirementOutlookCalculatorViewModel.NavigationSource.FromCalculator;
+            var navFrom = RetirementOutlookCalculatorViewModel.NavigationSource.Dashboard;
 
             if (navEvent.Extra is NavigationDestinations nonNullSource && nonNullSource == NavigationDestinations.SavingsRateConsequences)
             {
-                navFrom = RetirementOutlookCalculatorViewModel.NavigationSource.FromView;
+                navFrom = RetirementOutlookCalculatorViewModel.NavigationSource.Consequences;
             }
 
             return new RetirementOutlookCalculatorFragment(navFrom);

@@ -4,7 +4,7 @@ using Android.OS;
 using Autofac;
 using AndroidApp.Source.App.RetirementOutlook;
 using AndroidApp.Source.Util;
-using AndroidApp.Source.Util.BrandingHelper;
+using static AndroidApp.Source.Util.BrandingHelper;
 using AndroidApp.Source.Util.Listeners;
 using AndroidX.AppCompat.Widget;
 using Shared.Source.App.Base;
@@ -129,11 +129,11 @@ namespace AndroidApp.Source.App.SavingsRate
                     NavToReviewScreen();
                     break;
 
-                case NavigationDestinations.SeeHowWeCalculateAsSlideUp:
+                case NavigationDestinations.RetirementOutlookSeeHow:
                     NavToSeeHowScreen();
                     break;
 
-                case NavigationDestinations.Calculator:
+                case NavigationDestinations.RetirementOutlookCalculator:
                     NavToCalculatorScreen();
                     break;
 
@@ -177,7 +177,7 @@ namespace AndroidApp.Source.App.SavingsRate
 
         private void NavToCalculatorScreen()
         {
-            BaseNavBarActivity.Navigate(this, NavigationDestinations.Calculator, sender: NavigationDestinations.SavingsRateConsequences);
+            BaseNavBarActivity.Navigate(this, NavigationDestinations.RetirementOutlookCalculator, navSource: NavigationDestinations.SavingsRateConsequences);
         }
     }
 }

@@ -4,7 +4,7 @@ using Android.OS;
 using Android.Views;
 using Autofac;
 using AndroidApp.Source.Util;
-using AndroidApp.Source.Util.BrandingHelper;
+using static AndroidApp.Source.Util.BrandingHelper;
 using AndroidX.AppCompat.Widget;
 using Google.Android.Material.Button;
 using Shared.Source.App.Base;

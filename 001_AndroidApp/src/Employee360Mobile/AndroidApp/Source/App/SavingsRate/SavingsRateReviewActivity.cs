@@ -7,7 +7,7 @@ using Android.Widget;
 using Autofac;
 using AndroidApp.Source.App.Shared;
 using AndroidApp.Source.Util;
-using AndroidApp.Source.Util.BrandingHelper;
+using static AndroidApp.Source.Util.BrandingHelper;
 using AndroidApp.Source.Util.Listeners;
 using AndroidX.AppCompat.Widget;
 using Google.Android.Material.Button;
@@ -190,7 +190,7 @@ namespace AndroidApp.Source.App.SavingsRate
         private void OnSubmitSuccess(System.Reactive.Unit _)
         {
             var intent = new Intent(Application.Context, typeof(SuccessActivity));
-            intent.PutExtra(SuccessActivity.SourceKey, (int)SourceScreen.SavingsRate);
+            intent.PutExtra(SuccessActivity.SourceKey, (int)SuccessViewModel.NavigationSource.SavingsRateReview);
             StartActivity(intent);
             OverridePendingTransition(Resource.Animation.slide_up_in, Resource.Animation.slide_up_out);
         }
@@ -212,7 +212,7 @@ namespace AndroidApp.Source.App.SavingsRate
                 .SafeSubscribe(OnSubmitSuccess)
                 .AddToCompositeDisposable(_disposable);
 
-            _viewModel.NavBackEvent
+            _viewModel.Canceled
                 .ObserveOnCurrentThread()
                 .SafeSubscribe(_ =>
                 {

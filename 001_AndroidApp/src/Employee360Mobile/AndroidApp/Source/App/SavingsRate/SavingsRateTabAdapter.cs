@@ -1,5 +1,5 @@
 using AndroidX.Fragment.App;
-using Shared.Source.App.SavingsRate.PageData;
+using static Shared.Source.App.SavingsRate.PageData;
 using Shared.Source.Util.Extensions;
 using System.Collections.Generic;
 

@@ -9,7 +9,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidApp.Source.App.SavingsRate;
 using AndroidApp.Source.CustomViews;
-using AndroidApp.Source.Widgets;
 using AndroidX.AppCompat.App;
 using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Content;
@@ -295,7 +294,7 @@ namespace AndroidApp.Source.App.RetirementOutlook
             _balanceValue.ScaleY = balanceScale;
         }
 
-        private void SetRateTextColor(Shared.Source.App.SavingsRate.SavingsRateUtil.RateColorValues color)
+        private void SetRateTextColor(global::Shared.Source.App.SavingsRate.SavingsRateUtil.RateColorValues color)
         {
             var textColorId = SavingsRateUtil.MapEnumValueToColorId(color);
             var forceProofColor =
@@ -321,7 +320,7 @@ namespace AndroidApp.Source.App.RetirementOutlook
             Android.Util.Log.Debug(Tag, $"SetRateSliderPosition: {pos}");
         }
         
-        private void SetSliderColor(Shared.Source.App.SavingsRate.SavingsRateUtil.RateColorValues color)
+        private void SetSliderColor(global::Shared.Source.App.SavingsRate.SavingsRateUtil.RateColorValues color)
         {
             _rateSlider.ProgressDrawable = 
                 ContextCompat.GetDrawable(
@@ -336,7 +335,7 @@ namespace AndroidApp.Source.App.RetirementOutlook
             );
         }
 
-        private void SetRateOutlineColor(Shared.Source.App.SavingsRate.SavingsRateUtil.RateColorValues color)
+        private void SetRateOutlineColor(global::Shared.Source.App.SavingsRate.SavingsRateUtil.RateColorValues color)
         { 
             var drawableId = SavingsRateUtil.MapEnumValueToOutlineDrawableId(color);
             var drawable = Activity.GetDrawable(drawableId);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using AndroidApp.Source.App.Dashboard.CardItems;
+using AndroidApp.Source.App.Dashboard.Cards;
 using AndroidX.RecyclerView.Widget;
 using Android.Graphics.Drawables;
 using Android.Views;
@@ -47,7 +48,7 @@ namespace AndroidApp.Source.App.Dashboard
         {
             switch ((DashboardItemBackgroundStyle) viewType)
             {
-                case DashboardItemBackgroundStyle.Payouts:
+                case DashboardItemBackgroundStyle.ProminentCard:
                 {
                     View view = LayoutInflater.From(parent.Context)
                         .Inflate(Resource.Layout.cell_dashboard_payout_background, parent, false);
@@ -59,14 +60,14 @@ namespace AndroidApp.Source.App.Dashboard
 
                     return new ItemContainerViewHolder(view);
                 }
-                case DashboardItemBackgroundStyle.ActivityHistory:
+                case DashboardItemBackgroundStyle.ClearBackground:
                 {
                     View view = LayoutInflater.From(parent.Context)
                         .Inflate(Resource.Layout.cell_dashboard_activity_history_background, parent, false);
 
                     return new ItemContainerViewHolder(view);
                 }
-                case DashboardItemBackgroundStyle.Default:
+                case DashboardItemBackgroundStyle.RegularCard:
                 {
                     View view = LayoutInflater.From(parent.Context)
                         .Inflate(Resource.Layout.cell_dashboard_background, parent, false);

@@ -42,7 +42,7 @@ namespace AndroidApp.Source.App.AssetAllocation.ModelMakeup {
             UpdateData(ringData.AssetTopCategories, dontAnimate);
         }
 
-        private void UpdateData(Shared.Source.Util.IListDataSource<Shared.Source.App.AssetAllocation.List.AssetTopCategory> dataSource, bool dontAnimate) {
+        private void UpdateData(global::Shared.Source.Util.IListDataSource<global::Shared.Source.App.AssetAllocation.List.AssetTopCategory> dataSource, bool dontAnimate) {
             var ringData = RingChartAdapter.BuildRingData(dataSource, _ringChart.Context);
             if (dontAnimate)
             {

@@ -25,7 +25,7 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
         private readonly CurrentInvestmentsViewModel _viewModel;
         private ListState _state = ListState.Loading;
         private readonly bool _showAllFundsButton = CurrentInvestmentsViewModel.ShouldDisplaySeeAllFundsButton;
-        private IListDataSource<Shared.Source.App.AssetAllocation.List.IAssetListItem> _items;
+        private IListDataSource<global::Shared.Source.App.AssetAllocation.List.IAssetListItem> _items;
         private CompositeDisposable _disposable = new();
 
         public InvestmentsListAdapter(CurrentInvestmentsViewModel viewModel,
@@ -51,7 +51,7 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
             _disposable.Clear();
         }
 
-        public void SetItems(IListDataSource<Shared.Source.App.AssetAllocation.List.IAssetListItem> items)
+        public void SetItems(IListDataSource<global::Shared.Source.App.AssetAllocation.List.IAssetListItem> items)
         {
             _items = items;
             NotifyDataSetChanged();
@@ -94,10 +94,10 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
             var item = _items.ItemAtIndex(position - 2);
             var itemType = item.Type switch
             {
-                Shared.Source.App.AssetAllocation.List.ItemType.TopCategory => ItemViewType.TopCategory,
-                Shared.Source.App.AssetAllocation.List.ItemType.SubCategory => ItemViewType.SubCategory,
-                Shared.Source.App.AssetAllocation.List.ItemType.Asset => ItemViewType.Asset,
-                Shared.Source.App.AssetAllocation.List.ItemType.Disclaimer => ItemViewType.Disclaimer,
+                global::Shared.Source.App.AssetAllocation.List.ItemType.TopCategory => ItemViewType.TopCategory,
+                global::Shared.Source.App.AssetAllocation.List.ItemType.SubCategory => ItemViewType.SubCategory,
+                global::Shared.Source.App.AssetAllocation.List.ItemType.Asset => ItemViewType.Asset,
+                global::Shared.Source.App.AssetAllocation.List.ItemType.AssetDisclaimer => ItemViewType.Disclaimer,
                 _ => ItemViewType.Default
             };
             return (int) itemType;
@@ -139,9 +139,9 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
             var next = _items.ItemAtIndex(position - 2);
             var previous = _items.ItemAtIndex(position - 1);
             var shouldShowShadow =
-                (next is Shared.Source.App.AssetAllocation.List.AssetDisclaimer ||
-                 next is Shared.Source.App.AssetAllocation.List.Asset) &&
-                previous is Shared.Source.App.AssetAllocation.List.AssetTopCategory;
+                (next is global::Shared.Source.App.AssetAllocation.List.AssetDisclaimer ||
+                 next is global::Shared.Source.App.AssetAllocation.List.Asset) &&
+                previous is global::Shared.Source.App.AssetAllocation.List.AssetTopCategory;
                 
             switch (holder)
             {
@@ -182,7 +182,7 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
             };
         }
 
-        private Shared.Source.App.AssetAllocation.List.IAssetListItem GetItem(int position)
+        private global::Shared.Source.App.AssetAllocation.List.IAssetListItem GetItem(int position)
         {
             return _items?.ItemAtIndex(position - 2);
         }

@@ -10,7 +10,7 @@ using static Android.Views.View;
 
 namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
 {
-    public class TopCategoryStickyHeader: Object, StickyHeaderItemDecoration.IStickyHeader
+    public class TopCategoryStickyHeader: Java.Lang.Object, StickyHeaderItemDecoration.IStickyHeader
     {
         private readonly System.Action<TopCategoryViewHolder, int> _bindHeaderItem;
         private readonly System.Func<int, IAssetListItem> _getItem;

@@ -4,7 +4,6 @@ using Android.Widget;
 using AndroidApp.Source.CustomViews;
 using AndroidApp.Source.Util;
 using AndroidApp.Source.App.Investments;
-using AndroidApp.Source.Extensions;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using Shared.Source.App.AssetAllocation;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
-using Shared.Source.App.AssetAllocation.FundDetails.PerformanceData;
+using static Shared.Source.App.AssetAllocation.FundDetails.PerformanceData;
 
 namespace AndroidApp.Source.App.AssetAllocation.FundDetails.Performance
 {

@@ -1,6 +1,6 @@
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
-using Shared.Source.App.AssetAllocation.FundDetails.PerformanceData;
+using static Shared.Source.App.AssetAllocation.FundDetails.PerformanceData;
 
 namespace AndroidApp.Source.App.AssetAllocation.FundDetails.Performance
 {

@@ -3,7 +3,7 @@ using Android.OS;
 using Android.Views;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
-using Shared.Source.App.AssetAllocation.FundDetails.PerformanceData;
+using static Shared.Source.App.AssetAllocation.FundDetails.PerformanceData;
 
 namespace AndroidApp.Source.App.AssetAllocation.FundDetails.Performance
 {

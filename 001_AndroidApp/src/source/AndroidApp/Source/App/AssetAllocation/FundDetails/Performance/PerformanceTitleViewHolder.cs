@@ -1,7 +1,7 @@
 using Android.Views;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
-using Shared.Source.App.AssetAllocation.FundDetails.PerformanceData;
+using static Shared.Source.App.AssetAllocation.FundDetails.PerformanceData;
 
 namespace AndroidApp.Source.App.AssetAllocation.FundDetails.Performance
 {

@@ -1,0 +1,9 @@
+using AndroidX.Fragment.App;
+
+namespace AndroidApp.Source.Platform
+{
+    public interface IFragmentActivityProvider
+    {
+        FragmentActivity GetFragmentActivity();
+    }
+}

@@ -1,0 +1,34 @@
+// Stand-in for Android.Net.Uri: a parsed URI (scheme, host, path, query parameters) that prints as the text it came from.
+using System;
+using System.Linq;
+
+namespace Android.Net
+{
+    public class Uri : Java.Lang.Object
+    {
+        private readonly string _text;
+        private readonly System.Uri _uri;
+
+        private Uri(string text)
+        {
+            _text = text;
+            System.Uri.TryCreate(text, UriKind.Absolute, out _uri);
+        }
+
+        public static Uri Parse(string uriString) => new Uri(uriString);
+
+        public string Scheme => _uri?.Scheme ?? (_text.Contains(':') ? _text.Substring(0, _text.IndexOf(':')) : null);
+
+        public string Host => string.IsNullOrEmpty(_uri?.Host) ? null : _uri.Host;
+
+        public string Query => _uri?.Query.TrimStart('?');
+
+        public string GetQueryParameter(string key)
+        {
+            var pair = (Query ?? "").Split('&').Select(p => p.Split('=', 2)).FirstOrDefault(p => System.Uri.UnescapeDataString(p[0]) == key);
+            return pair == null ? null : System.Uri.UnescapeDataString(pair.Length > 1 ? pair[1].Replace('+', ' ') : "");
+        }
+
+        public override string ToString() => _text;
+    }
+}
