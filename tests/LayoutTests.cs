@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Android.Views;
-using AndroidStandIn;
 using Xunit;
 
 namespace Tests
@@ -18,7 +17,7 @@ namespace Tests
             var context = new Android.App.Activity();
             foreach (var layout in typeof(AndroidApp.Resource.Layout).GetFields())
             {
-                var root = Device.RunOnUiThread(() => LayoutInflater.From(context).Inflate((int) layout.GetValue(null), null));
+                var root = AndroidStandIn.Device.RunOnUiThread(() => LayoutInflater.From(context).Inflate((int) layout.GetValue(null), null));
                 var file = Path.Combine(AppContext.BaseDirectory, "Resources", "layout", layout.Name + ".xml");
                 var ids = XDocument.Load(file).Descendants()
                     .Select(element => (string) element.Attribute(AndroidNs + "id"))

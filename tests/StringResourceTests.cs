@@ -12,7 +12,7 @@ namespace Tests
             var entry = new FormattedSavingsRateCardEntry(SavingsRateModel.DeferralTaxType.PreTax, percentAmount: 0.06m);
 
             Assert.Equal("6<small>%</small>", entry.AmountHtml);
-            Assert.Equal("You are saving 6 of your pay as <b>pre-tax</b>.", entry.CopyHtml);
+            Assert.Equal("You are saving 6% of your pay as <b>pre-tax</b>.", entry.CopyHtml);
         }
     }
 }

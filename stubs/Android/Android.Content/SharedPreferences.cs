@@ -46,6 +46,14 @@ namespace Android.Content
             _values = Storage.Load(_file);
         }
 
+        internal static void Forget()
+        {
+            lock (Opened)
+            {
+                Opened.Clear();
+            }
+        }
+
         internal static SharedPreferences Get(string name)
         {
             lock (Opened)

@@ -26,6 +26,8 @@ namespace AndroidX.Lifecycle
 
         public void AddObserver(ILifecycleObserver observer) => _observers.Add(observer);
 
+        internal void RemoveObservers() => _observers.Clear();
+
         // Calls each observer's methods marked with the event's attribute.
         internal void Dispatch(Type eventAttribute)
         {

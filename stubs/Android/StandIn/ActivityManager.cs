@@ -51,6 +51,18 @@ namespace AndroidStandIn
             Resume(top);
         }
 
+        // The process ends: every activity is destroyed, top first.
+        internal static void KillProcess()
+        {
+            while (Top != null)
+            {
+                var activity = Top;
+                Stack.Remove(activity);
+                Destroy(activity);
+            }
+            _startedCount = 0;
+        }
+
         private static void Launch(Intent intent)
         {
             var type = intent.ComponentType ?? Resolve(intent);

@@ -120,6 +120,22 @@ namespace AndroidStandIn
             });
         }
 
+        // The app's process ends, as when the phone kills it: its activities are destroyed and what it held in memory is dropped;
+        // its files (preferences, keys) stay for the next Start.
+        public static void Stop()
+        {
+            RunOnUiThread(() =>
+            {
+                ActivityManager.KillProcess();
+                Dialog.Showing.Clear();
+                AndroidX.Lifecycle.ProcessLifecycleOwner.Get().Lifecycle.RemoveObservers();
+                Android.Content.SharedPreferences.Forget();
+                PendingBiometricPrompt = null;
+                KeyboardShownFor = null;
+                Application = null;
+            });
+        }
+
         // Runs an action on the UI thread and waits for it; what it throws is thrown here.
         public static void RunOnUiThread(Action action)
         {

@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using Device;
+
+namespace Tests
+{
+    // A fresh backend stand-in and a phone (the device stand-in) running the app against it, with its own storage.
+    public abstract class DeviceFixture : IDisposable
+    {
+        protected readonly string DataDirectory = Path.Combine(Path.GetTempPath(), "device-test-" + Guid.NewGuid());
+        protected DeviceSession Phone;
+        protected string Screen;
+
+        protected DeviceFixture()
+        {
+            Phone = new DeviceSession(VeldaniaServerHost.Start(), DataDirectory);
+            Screen = Phone.Start();
+        }
+
+        protected string Do(params string[] commands)
+        {
+            foreach (var command in commands)
+            {
+                Screen = Phone.Execute(command);
+            }
+            return Screen;
+        }
+
+        protected void LogIn(string user = "jane", string password = "retire123") =>
+            Do($"type username {user}", $"type password {password}", "tap loginButton");
+
+        public void Dispose() => Phone.Stop();
+    }
+}
