@@ -21,7 +21,12 @@ namespace Tests
         {
             foreach (var command in commands)
             {
+                var before = Screen;
                 Screen = Phone.Execute(command);
+                if (Screen.StartsWith("cannot do"))
+                {
+                    throw new InvalidOperationException(Screen + " on this screen:\n" + before);
+                }
             }
             return Screen;
         }

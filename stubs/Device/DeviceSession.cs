@@ -14,7 +14,7 @@ namespace Device
     public class DeviceSession
     {
         public const string Commands =
-            "tap ID | type ID TEXT | item LISTID POS [ID] | back | screen | open URL | background | foreground | biometric ok|fail|enroll | quit";
+            "tap ID | type ID TEXT | done ID | item LISTID POS [ID] | back | screen | open URL | background | foreground | biometric ok|fail|enroll | quit";
 
         private int _outsideIntentsShown;
         private int _crashesShown;
@@ -55,6 +55,9 @@ namespace Device
                         break;
                     case "type":
                         AndroidStandIn.Device.Type((TextView) Find(words[1]), words.Length > 2 ? words[2] : "");
+                        break;
+                    case "done":
+                        AndroidStandIn.Device.PressKeyboardAction((TextView) Find(words[1]));
                         break;
                     case "item":
                         var item = ((ViewGroup) Find(words[1])).GetChildAt(int.Parse(words[2].Split(' ')[0]));

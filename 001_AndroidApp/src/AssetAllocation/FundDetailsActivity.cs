@@ -94,7 +94,6 @@ namespace AndroidApp.Source.App.AssetAllocation
             SetUpToolbar();
             DismissAction = NavigateBack;
             GetDynamicViews();
-            SubscribeToViewModel();
             
             base.OnCreate(savedInstanceState);
         }

@@ -117,6 +117,9 @@ namespace Android.Views
 
         public IViewParent Parent { get; internal set; }
 
+        // A fragment's view: a later fragment view in the same container covers it.
+        internal bool IsFragmentView { get; set; }
+
         public View RootView => Parent is View parent ? parent.RootView : this;
 
         public int Width => Right - Left;

@@ -109,11 +109,12 @@ namespace Android.Views
 
         public MotionEventActions Action { get; }
 
-        public float RawX => 0;
+        // Views have no size on the stand-in: the finger lands just inside the tapped view's top left corner.
+        public float RawX => 1;
 
-        public float RawY => 0;
+        public float RawY => 1;
 
-        public float GetY() => 0;
+        public float GetY() => 1;
 
         internal View ChildOnPath(ViewGroup parent)
         {

@@ -111,6 +111,8 @@ namespace AndroidX.AppCompat.Widget
 
         public Drawable NavigationIcon => _navButton?.Drawable;
 
+        internal View NavigationButton => _navButton;
+
         public string NavigationContentDescription
         {
             get => _navButton?.ContentDescription;

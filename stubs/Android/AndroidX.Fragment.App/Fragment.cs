@@ -119,6 +119,7 @@ namespace AndroidX.Fragment.App
                         View = OnCreateView(LayoutInflater, Container, null);
                         if (View != null)
                         {
+                            View.IsFragmentView = true;
                             Container?.AddView(View);
                             OnViewCreated(View, null);
                         }

@@ -178,17 +178,30 @@ namespace AndroidStandIn
             return result;
         }
 
-        // Waits until no HTTP request is in flight and, for quietMs since the last one ended, the UI thread has had nothing to do; false on timeout.
+        // Waits until no HTTP request is in flight and, for quietMs since the last one ended, the UI thread has had nothing to do
+        // and the app has not been busy on other threads (a reply's handling runs off the UI thread: nearly a whole core in use counts as busy); false on timeout.
         public static bool WaitForIdle(int quietMs = 150, int timeoutMs = 10000)
         {
             var deadline = Environment.TickCount64 + timeoutMs;
-            while (Volatile.Read(ref _httpRequestsInFlight) > 0 || Environment.TickCount64 - Interlocked.Read(ref _lastHttpStopTicks) < quietMs || !Looper.MainLooper.IsIdle(quietMs))
+            var process = System.Diagnostics.Process.GetCurrentProcess();
+            var lastCpu = process.TotalProcessorTime;
+            var lastBusy = Environment.TickCount64;
+            while (Volatile.Read(ref _httpRequestsInFlight) > 0 || Environment.TickCount64 - Interlocked.Read(ref _lastHttpStopTicks) < quietMs
+                   || Environment.TickCount64 - lastBusy < quietMs || !Looper.MainLooper.IsIdle(quietMs))
             {
                 if (Environment.TickCount64 > deadline)
                 {
                     return false;
                 }
+                var sliceStart = Environment.TickCount64;
                 Thread.Sleep(10);
+                process.Refresh();
+                var cpu = process.TotalProcessorTime;
+                if ((cpu - lastCpu).TotalMilliseconds > (Environment.TickCount64 - sliceStart) * 0.9)
+                {
+                    lastBusy = Environment.TickCount64;
+                }
+                lastCpu = cpu;
             }
             return true;
         }
@@ -237,6 +250,8 @@ namespace AndroidStandIn
         {
             RunOnUiThread(() =>
             {
+                // A tap on a toolbar lands on its navigation (close or back) button.
+                view = (view as AndroidX.AppCompat.Widget.Toolbar)?.NavigationButton ?? view;
                 var path = new List<View>();
                 for (var v = view; v != null; v = v.Parent as View)
                 {
@@ -260,6 +275,9 @@ namespace AndroidStandIn
                 (view as EditText)?.SetSelection(view.Length());
             });
         }
+
+        // The keyboard's action key (done) pressed while typing in a text field.
+        public static void PressKeyboardAction(TextView view) => RunOnUiThread(() => view.OnEditorAction(Android.Views.InputMethods.ImeAction.Done));
 
         // A user dragging a seek bar to a value.
         public static void Slide(SeekBar seekBar, int progress) => RunOnUiThread(() => seekBar.SlideTo(progress));
@@ -408,9 +426,18 @@ namespace AndroidStandIn
                 CollectVisible(pager.CurrentPageView, result);
                 return;
             }
+            var topFragmentView = -1;
             for (var i = 0; i < group.ChildCount; i++)
             {
-                CollectVisible(group.GetChildAt(i), result);
+                topFragmentView = group.GetChildAt(i).IsFragmentView ? i : topFragmentView;
+            }
+            for (var i = 0; i < group.ChildCount; i++)
+            {
+                var child = group.GetChildAt(i);
+                if (!child.IsFragmentView || i == topFragmentView)
+                {
+                    CollectVisible(child, result);
+                }
             }
         }
     }

@@ -31,6 +31,23 @@ namespace AndroidApp.Source.App
             ViewModel = _scope.Resolve<T>();
         }
 
+        protected override void OnCreate(Android.OS.Bundle savedInstanceState)
+        {
+            SetContentView(Resource.Layout.html_dialog_activity);
+            _toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);
+            _toolbar.Title = ViewModel.Title;
+            _toolbar.SetNavigationIcon(Resource.Drawable.close_x_icon);
+            _toolbar.NavigationContentDescription = ViewModel.CloseButtonAccessibilityString;
+            SetSupportActionBar(_toolbar);
+
+            _webView = FindViewById<WebView>(Resource.Id.html_dialog_webview);
+            _webView.LoadDataWithBaseURL(null, ViewModel.HtmlData, "text/html; charset=utf-8", "utf-8", null);
+
+            ViewModel.SetUp();
+            DismissAction = ViewModel.HandleDismissAction;
+            base.OnCreate(savedInstanceState);
+        }
+
         protected override void OnStart()
         {
             base.OnStart();
@@ -55,6 +72,12 @@ namespace AndroidApp.Source.App
                 .ObserveOnCurrentThread()
                 .SafeSubscribe(_ => NavigateBack())
             );
+        }
+
+        protected override void OnStop()
+        {
+            _disposable.Clear();
+            base.OnStop();
         }
     }
 }

@@ -124,7 +124,7 @@ namespace AndroidApp.Source.App.Dashboard.CardItems
 
             private int GetToolbarBottomY(View root)
             {
-                var toolbar = root.FindViewById(Resource.Id.toolbar);
+                var toolbar = root.FindViewById(Resource.Id.dashboard_toolbar);
                 if (toolbar == null)
                 {
                     return 0;
@@ -171,7 +171,7 @@ namespace AndroidApp.Source.App.Dashboard.CardItems
         public CardHighlighter(View rootView)
         {
             _rootView = rootView;
-            _appBarLayout = _rootView.FindViewById<AppBarLayout>(Resource.Id.appbar);
+            _appBarLayout = _rootView.FindViewById<AppBarLayout>(Resource.Id.dashboard_appbar_layout);
         }
 
         public void SetDismissAction(Action onDismiss)

@@ -287,6 +287,7 @@ namespace AndroidApp.Source.App
                     NavToOriginalInvestmentDetail(navEvent);
                     break;
                 case NavigationDestinations.InvestmentsDetail:
+                case NavigationDestinations.FundDetails:
                     NavToInvestmentDetail(navEvent);
                     break;
                 case NavigationDestinations.VestedBalanceOld:

@@ -78,6 +78,7 @@ namespace AndroidApp.Source.App.Dashboard
 
             SetUserActionHandlers();
             SubscribeToViewModel();
+            DismissAction = () => Activity?.Finish();
 
             BaseNavBarActivity.SetButtonLabels(Activity);
 
