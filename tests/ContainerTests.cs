@@ -32,7 +32,7 @@ namespace Tests
     public class ContainerTests
     {
         // The registrations EmployeeMobileApp.OnCreate makes, with test doubles for the platform classes.
-        public static IContainer BuildContainer()
+        public static IContainer BuildContainer(Action<ContainerBuilder> overrides = null)
         {
             var builder = new ContainerBuilder();
             var platform = new FakePlatform();
@@ -44,6 +44,7 @@ namespace Tests
             builder.RegisterModule(new LoginModule());
             builder.RegisterModule(new DashboardModule());
             builder.RegisterModule(new OutlookModule());
+            overrides?.Invoke(builder);
             return builder.Build();
         }
 
@@ -85,6 +86,22 @@ namespace Tests
             {
                 Assert.NotNull(container.Resolve(viewModel));
             }
+        }
+
+        [Fact]
+        public async Task ComingBackAfterTheBackgroundTimeoutLogsTheUserOut()
+        {
+            VeldaniaServerHost.Start();
+            var container = BuildContainer(builder => builder.RegisterType<UserAccessController>().As<IUserAccessController>().SingleInstance()
+                .WithParameter("backgroundTimeout", (TimeSpan?) TimeSpan.FromMilliseconds(50)));
+            var session = container.Resolve<IUserAccessController>();
+            await session.Login("jane", "retire123").ToTask();
+
+            session.AppDidBackground();
+            Thread.Sleep(100);
+            session.AppDidForeground();
+
+            Assert.Equal(LogoutReason.Default, await session.UserHasBeenLoggedOutEvent.FirstAsync().Timeout(TimeSpan.FromSeconds(5)));
         }
     }
 }

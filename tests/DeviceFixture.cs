@@ -17,6 +17,14 @@ namespace Tests
             Screen = Phone.Start();
         }
 
+        // The phone switched off and on again, keeping its storage; server: another backend to point the app at.
+        protected void Restart(string server = null)
+        {
+            Phone.Stop();
+            Phone = new DeviceSession(server, DataDirectory);
+            Screen = Phone.Start();
+        }
+
         protected string Do(params string[] commands)
         {
             foreach (var command in commands)

@@ -8,10 +8,10 @@ using Xunit;
 
 namespace Tests
 {
-    // Starts a fresh backend stand-in (its own copy of data.json) on a free loopback port and points the app's settings at it.
+    // Starts a fresh backend stand-in (its own copy of data.json, or dataFile) on a free loopback port and points the app's settings at it.
     public static class VeldaniaServerHost
     {
-        public static string Start()
+        public static string Start(string dataFile = null)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -19,7 +19,8 @@ namespace Tests
             listener.Stop();
 
             var url = $"http://127.0.0.1:{port}";
-            new Thread(() => VeldaniaServer.Program.Main(new[] {"--urls", url})) {IsBackground = true}.Start();
+            var args = dataFile == null ? new[] {"--urls", url} : new[] {"--urls", url, "--data", dataFile};
+            new Thread(() => VeldaniaServer.Program.Main(args)) {IsBackground = true}.Start();
             for (var attempt = 0; ; attempt++)
             {
                 try

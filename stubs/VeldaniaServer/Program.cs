@@ -1,4 +1,5 @@
-// Replacement backend for the app: its sign-in token endpoint and its GraphQL API over data.json, bound to 127.0.0.1 (--urls, default http://127.0.0.1:5080).
+// Replacement backend for the app: its sign-in token endpoint and its GraphQL API over data.json, bound to 127.0.0.1 (--urls, default http://127.0.0.1:5080;
+// --data FILE serves another data file).
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using GraphQL;
@@ -22,7 +23,7 @@ namespace VeldaniaServer
             }
             builder.WebHost.UseUrls(urls);
 
-            var data = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data.json"))).AsObject();
+            var data = JsonNode.Parse(File.ReadAllText(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "data.json"))).AsObject();
             var veldania = new Veldania(data);
             var tokens = new Tokens(veldania.Auth);
             var schema = Schema.Create(veldania);

@@ -48,6 +48,16 @@ namespace AndroidApp.Source.App.FullScreenError
 
             SetupViews();
 
+            base.OnCreate(savedInstanceState);
+        }
+
+        protected override void OnStart()
+        {
+            base.OnStart();
+
+            _retryButton.Click += _retryButtonHandler;
+            _logoutButton.Click += _logoutButtonHandler;
+
             _viewModel.NavEvent.ObserveOnCurrentThread()
                 .SafeSubscribe(HandleNaveEvent)
                 .AddToCompositeDisposable(_disposable);
@@ -59,8 +69,6 @@ namespace AndroidApp.Source.App.FullScreenError
                     _retryButton.Enabled = !inProgress;
                 })
                 .AddToCompositeDisposable(_disposable);
-
-            base.OnCreate(savedInstanceState);
         }
 
         protected override void OnDestroy()
@@ -87,9 +95,6 @@ namespace AndroidApp.Source.App.FullScreenError
             subtitleView.Text = FullScreenErrorViewModel.Subtitle;
             _retryButton.Text = FullScreenErrorViewModel.RetryButtonTitle;
             _logoutButton.Text = FullScreenErrorViewModel.LogoutButtonTitle;
-
-            _retryButton.Click += _retryButtonHandler;
-            _logoutButton.Click += _logoutButtonHandler;
         }
 
         private void ClearUserActionHandlers()

@@ -278,7 +278,9 @@ namespace AndroidApp.Source.App.Profile
 
         private void SetBiometricsEnabled(bool isEnabled)
         {
+            _biometricsToggle.CheckedChange -= _biometricsSwitchHandler;
             _biometricsToggle.Checked = isEnabled;
+            _biometricsToggle.CheckedChange += _biometricsSwitchHandler;
         }
 
         private void UpdateLogoForLanguage(DisplayLanguage language)

@@ -1,0 +1,104 @@
+using System.IO;
+using System.Text.Json.Nodes;
+using Xunit;
+
+namespace Tests
+{
+    public class LoginTests : DeviceFixture
+    {
+        [Fact]
+        public void AWrongPasswordShowsTheAppsAlertAndStaysOnLogin()
+        {
+            LogIn(password: "wrong");
+
+            Assert.Contains("== LoginActivity ==", Screen);
+            Assert.Contains("message (TextView): Your username or password is incorrect.", Screen);
+        }
+
+        [Fact]
+        public void TheLockedUserReachesTheFullScreenErrorWhoseLogOutStillWorksAfterARestartOfTheScreen()
+        {
+            LogIn("larry");
+            Assert.Contains("== FullScreenErrorActivity ==", Screen);
+
+            Do("background", "foreground", "tap fullscreen_error_logout_button");
+            Assert.Contains("== LoginActivity ==", Screen);
+        }
+
+        [Fact]
+        public void RememberMeKeepsTheUserNameForTheNextStartAndClearingItForgetsIt()
+        {
+            Do("tap rememberMe");
+            LogIn();
+            Restart();
+            Assert.Contains("username (TextInputEditText): jane", Screen);
+            Assert.Contains("rememberMe (SwitchCompat): [on]", Screen);
+
+            Do("tap rememberMe", "type password retire123", "tap loginButton");
+            Restart();
+            Assert.Contains("username (TextInputEditText)\n", Screen);
+        }
+
+        [Fact]
+        public void TheSignUpAndHelpLinksOpenTheBrowser()
+        {
+            Do("tap signUp");
+            Assert.Contains("sent outside the app: android.intent.action.VIEW https://www.veldania.example/sign-up", Screen);
+
+            Do("tap loginHelp", "tap button2");
+            Assert.Contains("sent outside the app: android.intent.action.VIEW https://www.veldania.example/forgot-password", Screen);
+        }
+
+        [Fact]
+        public void BiometricsSwitchedOnInProfileLogTheUserInWithoutAPassword()
+        {
+            Do("biometric enroll", "background", "foreground");
+            LogIn();
+            Do("tap button2", "tap profileButtonContainer", "tap enable_biometrics", "biometric ok");
+            Assert.Contains("enable_biometrics (Switch): [on]", Screen);
+
+            Do("tap log_out_button", "tap button1", "tap biometricsLoginButton", "biometric ok");
+            Assert.Contains("== PlanPickerActivity ==", Screen);
+
+            Do("tap profileButtonContainer", "tap log_out_button", "tap button1", "tap biometricsLoginButton", "biometric fail");
+            Assert.Contains("== LoginActivity ==", Screen);
+            Assert.Contains("Too many attempts", Screen);
+        }
+
+        [Fact]
+        public void ALoginDeepLinkFillsInTheUserNameAndAnotherHostDoesNothing()
+        {
+            LogIn();
+            Do("open employeemobileapp://login?username=sam");
+            Assert.Contains("== LoginActivity ==", Screen);
+            Assert.Contains("username (TextInputEditText): sam", Screen);
+
+            Do("open employeemobileapp://profile?username=max");
+            Assert.Contains("username (TextInputEditText): sam", Screen);
+        }
+
+        [Fact]
+        public void AServerMinimumBuildAboveTheAppsShowsTheForcedUpdateAlertWhichOpensTheStore()
+        {
+            Assert.DoesNotContain("-- dialog --", Screen);
+
+            var data = JsonNode.Parse(File.ReadAllText("data.json"));
+            data["minimumSupportedBuildNumber"]["android"] = 2;
+            var dataFile = Path.Combine(Path.GetTempPath(), "server-data-" + System.Guid.NewGuid() + ".json");
+            File.WriteAllText(dataFile, data.ToJsonString());
+            Restart(VeldaniaServerHost.Start(dataFile));
+            Assert.Contains("A new version of the app is available.", Screen);
+
+            Do("tap button1");
+            Assert.Contains("sent outside the app: android.intent.action.VIEW market://details?id=com.veldania.employeemobileapp", Screen);
+        }
+
+        [Fact]
+        public void ComingBackWithinTheTimeoutKeepsTheUserLoggedIn()
+        {
+            LogIn();
+            Do("item planPickerRecyclerView 0", "background", "foreground");
+            Assert.Contains("== BaseNavBarActivity ==", Screen);
+        }
+    }
+}
