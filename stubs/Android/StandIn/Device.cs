@@ -179,7 +179,8 @@ namespace AndroidStandIn
         }
 
         // Waits until no HTTP request is in flight and, for quietMs since the last one ended, the UI thread has had nothing to do
-        // and the app has not been busy on other threads (a reply's handling runs off the UI thread: nearly a whole core in use counts as busy); false on timeout.
+        // and the app has not been busy on other threads (a reply's handling runs off the UI thread: nearly a whole core in use, or work
+        // queued for the thread pool, counts as busy); false on timeout.
         public static bool WaitForIdle(int quietMs = 150, int timeoutMs = 10000)
         {
             var deadline = Environment.TickCount64 + timeoutMs;
@@ -197,7 +198,7 @@ namespace AndroidStandIn
                 Thread.Sleep(10);
                 process.Refresh();
                 var cpu = process.TotalProcessorTime;
-                if ((cpu - lastCpu).TotalMilliseconds > (Environment.TickCount64 - sliceStart) * 0.9)
+                if ((cpu - lastCpu).TotalMilliseconds > (Environment.TickCount64 - sliceStart) * 0.9 || ThreadPool.PendingWorkItemCount > 0)
                 {
                     lastBusy = Environment.TickCount64;
                 }
