@@ -14,7 +14,7 @@ namespace Device
     public class DeviceSession
     {
         public const string Commands =
-            "tap ID | type ID TEXT | done ID | item LISTID POS [ID] | back | screen | open URL | background | foreground | biometric ok|fail|enroll | quit";
+            "tap ID|TEXT | type ID TEXT | done ID | item LISTID POS [ID] | back | screen | open URL | background | foreground | biometric ok|fail|enroll | quit";
 
         private int _outsideIntentsShown;
         private int _crashesShown;
@@ -132,15 +132,17 @@ namespace Device
             });
         }
 
-        // A visible view by its id name, in the top dialog first, else in the current activity (or within a list item).
+        // A visible view by its id name (or, for a view without an id such as a tab, its text), in the top dialog first,
+        // else in the current activity (or within a list item).
         public View Find(string idName, View root = null)
         {
             var roots = root != null
                 ? new[] {root}
                 : AndroidStandIn.Device.Dialogs.Reverse().Select(d => d.Window.DecorView)
                     .Append(AndroidStandIn.Device.CurrentActivity?.Window.DecorView);
-            return roots.Where(r => r != null).SelectMany(AndroidStandIn.Device.VisibleViews)
-                       .FirstOrDefault(v => v.Id != -1 && AndroidStandIn.Device.IdName(v.Id) == idName)
+            var visible = roots.Where(r => r != null).SelectMany(AndroidStandIn.Device.VisibleViews).ToList();
+            return visible.FirstOrDefault(v => v.Id != -1 && AndroidStandIn.Device.IdName(v.Id) == idName)
+                   ?? visible.FirstOrDefault(v => v.Id == -1 && AndroidStandIn.Device.TextOf(v) == idName)
                    ?? throw new ArgumentException($"no visible view '{idName}'");
         }
 

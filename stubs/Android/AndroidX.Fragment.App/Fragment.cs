@@ -193,6 +193,13 @@ namespace AndroidX.Fragment.App
             base.OnBackPressed();
         }
 
+        // As on Android, resuming runs the fragment transactions still pending.
+        protected override void OnResume()
+        {
+            base.OnResume();
+            SupportFragmentManager.ExecutePendingTransactions();
+        }
+
         internal override void DispatchFragmentState(int state) => SupportFragmentManager.DispatchState(Math.Max(state, Fragment.Initialized));
     }
 

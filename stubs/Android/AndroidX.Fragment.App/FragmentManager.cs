@@ -13,6 +13,7 @@ namespace AndroidX.Fragment.App
         private readonly Fragment _parent;
         private readonly List<Fragment> _added = new List<Fragment>();
         private readonly List<FragmentTransaction> _backStack = new List<FragmentTransaction>();
+        private readonly List<FragmentTransaction> _pending = new List<FragmentTransaction>();
 
         internal FragmentManager(FragmentActivity activity, Fragment parent)
         {
@@ -57,6 +58,23 @@ namespace AndroidX.Fragment.App
             }
             Pop(keep);
             return true;
+        }
+
+        // Committed transactions run on the next loop, or earlier when the activity resumes.
+        internal void Enqueue(FragmentTransaction transaction)
+        {
+            _pending.Add(transaction);
+            Looper.MainLooper.Post(ExecutePendingTransactions);
+        }
+
+        internal void ExecutePendingTransactions()
+        {
+            while (_pending.Count > 0)
+            {
+                var transaction = _pending[0];
+                _pending.RemoveAt(0);
+                Execute(transaction);
+            }
         }
 
         internal void Execute(FragmentTransaction transaction)
@@ -190,7 +208,7 @@ namespace AndroidX.Fragment.App
                 throw new Java.Lang.IllegalStateException("commit already called");
             }
             _committed = true;
-            Looper.MainLooper.Post(() => _manager.Execute(this));
+            _manager.Enqueue(this);
             return 0;
         }
 

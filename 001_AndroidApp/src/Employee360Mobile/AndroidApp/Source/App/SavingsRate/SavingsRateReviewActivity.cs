@@ -212,6 +212,11 @@ namespace AndroidApp.Source.App.SavingsRate
                 .SafeSubscribe(OnSubmitSuccess)
                 .AddToCompositeDisposable(_disposable);
 
+            _viewModel.SubmitError
+                .ObserveOnCurrentThread()
+                .SafeSubscribe(this.PresentAlertDialog)
+                .AddToCompositeDisposable(_disposable);
+
             _viewModel.Canceled
                 .ObserveOnCurrentThread()
                 .SafeSubscribe(_ =>
