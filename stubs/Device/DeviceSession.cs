@@ -51,7 +51,7 @@ namespace Device
                 switch (words[0])
                 {
                     case "tap":
-                        AndroidStandIn.Device.Tap(Find(words[1]));
+                        AndroidStandIn.Device.Tap(Find(string.Join(' ', words.Skip(1))));
                         break;
                     case "type":
                         AndroidStandIn.Device.Type((TextView) Find(words[1]), words.Length > 2 ? words[2] : "");

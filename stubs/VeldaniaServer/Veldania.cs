@@ -91,13 +91,16 @@ namespace VeldaniaServer
             return new Dictionary<string, object> { ["nodes"] = entries.ToList() };
         }
 
+        //  The plan's funds, or the one asked for by id (an error when the plan has no such fund).
         private static object InvestmentOptions(IResolveFieldContext context)
         {
             var fundId = Argument(context, "filter")?.GetValueOrDefault("fundId") as string;
-            return new Dictionary<string, object>
+            var funds = Array(Source(context), "investmentOptions").Where(fund => fundId == null || Text(fund, "id") == fundId).ToList();
+            if (fundId != null && funds.Count == 0)
             {
-                ["funds"] = Array(Source(context), "investmentOptions").Where(fund => fundId == null || Text(fund, "id") == fundId).ToList()
-            };
+                throw new ExecutionError("The plan has no fund " + fundId + ".");
+            }
+            return new Dictionary<string, object> { ["funds"] = funds };
         }
 
         //  Projects the balance at retirement and the monthly income from the stored calculator inputs, the given deferrals and the overrides
