@@ -1,7 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
-using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Tests
@@ -70,11 +68,7 @@ namespace Tests
         [Fact]
         public void ACardWhoseRequestFailsShowsItsErrorState()
         {
-            var data = JsonNode.Parse(File.ReadAllText("data.json"));
-            data["users"][0]["plans"][0]["financialSummary"].AsObject().Remove("rateOfReturn");
-            var dataFile = Path.Combine(Path.GetTempPath(), "server-data-" + Guid.NewGuid() + ".json");
-            File.WriteAllText(dataFile, data.ToJsonString());
-            Restart(VeldaniaServerHost.Start(dataFile));
+            RestartWithServerData(data => data["users"][0]["plans"][0]["financialSummary"].AsObject().Remove("rateOfReturn"));
 
             LogIn();
             Do("item planPickerRecyclerView 0");
@@ -114,7 +108,6 @@ namespace Tests
             LogIn();
             Do("item planPickerRecyclerView 0", "tap dash_profile_button_container", "tap build_number");
             Assert.Contains("list[3] text1 (TextView): Asset Allocation Screen: On", Screen);
-            Do("item list 3");
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Text.Json.Nodes;
 using Device;
+using Shared.Source.Util.DevelopmentFeatureFlags;
 
 namespace Tests
 {
@@ -13,6 +15,7 @@ namespace Tests
 
         protected DeviceFixture()
         {
+            DevelopmentFeatureFlags.Reset(); // the debug menu's flags live in memory, as in the app's process
             Phone = new DeviceSession(VeldaniaServerHost.Start(), DataDirectory);
             Screen = Phone.Start();
         }
@@ -23,6 +26,16 @@ namespace Tests
             Phone.Stop();
             Phone = new DeviceSession(server, DataDirectory);
             Screen = Phone.Start();
+        }
+
+        // The phone restarted against a fresh backend serving data.json with change made to it.
+        protected void RestartWithServerData(Action<JsonNode> change)
+        {
+            var data = JsonNode.Parse(File.ReadAllText("data.json"));
+            change(data);
+            var dataFile = Path.Combine(Path.GetTempPath(), "server-data-" + Guid.NewGuid() + ".json");
+            File.WriteAllText(dataFile, data.ToJsonString());
+            Restart(VeldaniaServerHost.Start(dataFile));
         }
 
         protected string Do(params string[] commands)

@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Tests
@@ -66,11 +63,7 @@ namespace Tests
         [Fact]
         public void AFundTheServerDoesNotKnowShowsTheDetailsError()
         {
-            var data = JsonNode.Parse(File.ReadAllText("data.json"));
-            data["users"][0]["plans"][0]["currentInvestments"]["investmentsByTopCategory"][0]["investmentsBySubCategory"][0]["fundBalances"][0]["id"] = "NWT-XX99";
-            var dataFile = Path.Combine(Path.GetTempPath(), "server-data-" + Guid.NewGuid() + ".json");
-            File.WriteAllText(dataFile, data.ToJsonString());
-            Restart(VeldaniaServerHost.Start(dataFile));
+            RestartWithServerData(data => data["users"][0]["plans"][0]["currentInvestments"]["investmentsByTopCategory"][0]["investmentsBySubCategory"][0]["fundBalances"][0]["id"] = "NWT-XX99");
 
             OpenInvestments();
             Do("item Fragment_CurrentInvestments_InvestmentsList 4");

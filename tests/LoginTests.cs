@@ -1,5 +1,3 @@
-using System.IO;
-using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Tests
@@ -82,11 +80,7 @@ namespace Tests
         {
             Assert.DoesNotContain("-- dialog --", Screen);
 
-            var data = JsonNode.Parse(File.ReadAllText("data.json"));
-            data["minimumSupportedBuildNumber"]["android"] = 2;
-            var dataFile = Path.Combine(Path.GetTempPath(), "server-data-" + System.Guid.NewGuid() + ".json");
-            File.WriteAllText(dataFile, data.ToJsonString());
-            Restart(VeldaniaServerHost.Start(dataFile));
+            RestartWithServerData(data => data["minimumSupportedBuildNumber"]["android"] = 2);
             Assert.Contains("A new version of the app is available.", Screen);
 
             Do("tap button1");
