@@ -179,13 +179,10 @@ namespace AndroidStandIn
         }
 
         // Waits until no HTTP request is in flight and, for quietMs since the last one ended, the UI thread has had nothing to do
-        // and the app has not been busy on other threads (a reply's handling runs off the UI thread: nearly a whole core in use, or work
-        // queued for the thread pool, counts as busy); false on timeout.
+        // and no work has been queued for the thread pool (where a reply's handling runs); false on timeout.
         public static bool WaitForIdle(int quietMs = 150, int timeoutMs = 10000)
         {
             var deadline = Environment.TickCount64 + timeoutMs;
-            var process = System.Diagnostics.Process.GetCurrentProcess();
-            var lastCpu = process.TotalProcessorTime;
             var lastBusy = Environment.TickCount64;
             while (Volatile.Read(ref _httpRequestsInFlight) > 0 || Environment.TickCount64 - Interlocked.Read(ref _lastHttpStopTicks) < quietMs
                    || Environment.TickCount64 - lastBusy < quietMs || !Looper.MainLooper.IsIdle(quietMs))
@@ -194,15 +191,11 @@ namespace AndroidStandIn
                 {
                     return false;
                 }
-                var sliceStart = Environment.TickCount64;
                 Thread.Sleep(10);
-                process.Refresh();
-                var cpu = process.TotalProcessorTime;
-                if ((cpu - lastCpu).TotalMilliseconds > (Environment.TickCount64 - sliceStart) * 0.9 || ThreadPool.PendingWorkItemCount > 0)
+                if (ThreadPool.PendingWorkItemCount > 0)
                 {
                     lastBusy = Environment.TickCount64;
                 }
-                lastCpu = cpu;
             }
             return true;
         }
