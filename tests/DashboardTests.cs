@@ -38,6 +38,7 @@ namespace Tests
             Do("item dashboard_card_list 3 see_activity_link");
             Assert.Contains("toolbar (Toolbar): Activity history", Screen);
             Assert.Contains("entry_date (AppCompatTextView): " + DaysAgo(87), Screen);
+            Assert.Contains("entry_subtitle_amount (AppCompatTextView): Previously $50.00", Screen);
         }
 
         [Fact]
@@ -99,15 +100,16 @@ namespace Tests
         {
             Do("tap logo");
             Assert.Contains("Deployment Environment: DEV", Screen);
-            Do("item list 3", "tap closeButton");
+            Do("item list 0", "tap closeButton");
             LogIn();
-            Do("item planPickerRecyclerView 0", "tap dash_collapsing_toolbar");
-            Assert.Contains("Fragment_AssetAllocation_Toolbar (Toolbar): ASSET ALLOCATION", Screen);
+            Do("item planPickerRecyclerView 0", "tap dash_profile_button_container");
+            Assert.Contains("first_name (TextView): Jane", Screen);
+            Assert.DoesNotContain("plan_cards_holder", Screen);
 
             Restart();
             LogIn();
             Do("item planPickerRecyclerView 0", "tap dash_profile_button_container", "tap build_number");
-            Assert.Contains("list[3] text1 (TextView): Asset Allocation Screen: On", Screen);
+            Assert.Contains("list[0] text1 (TextView): PlanPicker: Off", Screen);
         }
     }
 }

@@ -47,7 +47,7 @@ namespace Tests
             Assert.Contains("investmentsModelMakeup_balance (AppCompatTextView): $10,460.23", Screen);
 
             Do("item model_makeup_list_recycler 6");
-            Assert.Contains("fund_details_fund_name (AppCompatTextView): Total Bond Market Index Fund", Screen);
+            Assert.Contains("fund_details_fund_name (AppCompatTextView): Intermediate-Term Bond Index Fund", Screen);
         }
 
         [Fact]

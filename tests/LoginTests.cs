@@ -64,15 +64,19 @@ namespace Tests
         }
 
         [Fact]
-        public void ALoginDeepLinkFillsInTheUserNameAndAnotherHostDoesNothing()
+        public void ALoginDeepLinkFillsInTheUserNameOnceAndAnotherHostDoesNothing()
         {
-            LogIn();
             Do("open employeemobileapp://login?username=sam");
             Assert.Contains("== LoginActivity ==", Screen);
             Assert.Contains("username (TextInputEditText): sam", Screen);
 
             Do("open employeemobileapp://profile?username=max");
             Assert.Contains("username (TextInputEditText): sam", Screen);
+
+            Do("tap rememberMe");
+            LogIn();
+            Do("tap profileButtonContainer", "tap log_out_button", "tap button1");
+            Assert.Contains("username (TextInputEditText): jane", Screen);
         }
 
         [Fact]

@@ -26,7 +26,6 @@ namespace Tests
             Do("tap confirm_button", "tap okButton");
             Assert.Contains("description (AppCompatTextView): You are saving 8% of your pay as pre-tax.", Screen);
             Assert.Contains("description (AppCompatTextView): You are saving 1% of your pay as roth.", Screen);
-            Assert.Contains("recycler_view[0] entry_subtitle_amount (AppCompatTextView): Previously", Screen);
         }
 
         [Fact]

@@ -28,6 +28,7 @@ namespace Tests
             LogIn();
             Do("item planPickerRecyclerView 1", "tap dash_collapsing_toolbar");
             Assert.Contains("== InvestmentsListActivityOld ==", Screen);
+            Assert.Contains("investment_title (AppCompatTextView): Your investments", Screen);
             Assert.Contains("investments_list[0] investments_fund_list_name (TextView): Target Retirement 2045 Fund", Screen);
 
             Do("item investments_list 0");

@@ -66,6 +66,7 @@ namespace AndroidApp.Source.App.Investments
 
             _balanceBySourceTitle.Text = VestedBalanceViewModel.BalanceBySourceText;
             _footnote.Text = VestedBalanceViewModel.FootnoteText;
+            _yourInvestmentsTitle.Text = PreviousVestedBalanceViewModel.YourInvestmentsText;
 
             var divider = GetDrawable(Resource.Drawable.investment_item_divider);
             var itemDecoration = new DividerItemDecorator(divider);
@@ -83,6 +84,7 @@ namespace AndroidApp.Source.App.Investments
 
             //Error stuff
             _investmentsError = FindViewById<AppCompatTextView>(Resource.Id.vested_balance_investments_error);
+            _investmentsError.Text = PreviousVestedBalanceViewModel.InvestmentsErrorMessage;
             _errorBalance = FindViewById<AppCompatTextView>(Resource.Id.vested_balance_error_balance);
             _errorBalanceDate = FindViewById<AppCompatTextView>(Resource.Id.vested_balance_balance_date);
             _errorMessage = FindViewById<AppCompatTextView>(Resource.Id.vested_balance_error_message);

@@ -58,7 +58,6 @@ namespace AndroidApp.Source.App.PlanPicker
             _profileButtonContainer = FindViewById<View>(Resource.Id.profileButtonContainer);
 
             _profileName.Text = _viewModel.UserName;
-            DismissAction = NavigateBack;
 
             base.OnCreate(savedInstanceState);
         }

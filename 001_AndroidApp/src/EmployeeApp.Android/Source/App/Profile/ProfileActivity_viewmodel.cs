@@ -1,4 +1,5 @@
 using AndroidApp.Source.Util;
+using Shared.Source.Util.DevelopmentFeatureFlags;
 using Shared.Source.Util.Extensions;
 
 namespace AndroidApp.Source.App.Profile
@@ -13,7 +14,10 @@ namespace AndroidApp.Source.App.Profile
             _viewModel.BiometricsValue.ObserveOnCurrentThread().SafeSubscribe(SetBiometricsEnabled).AddToCompositeDisposable(_disposable);
             _viewModel.PoweredByReadySaveLogoVisible.ObserveOnCurrentThread().SafeSubscribe(UpdateLogoForLanguage).AddToCompositeDisposable(_disposable);
             _viewModel.CardDataUpdated.ObserveOnCurrentThread().SafeSubscribe(OnDataUpdated).AddToCompositeDisposable(_disposable);
-            _viewModel.CurrentSelectedPlanIndex.ObserveOnCurrentThread().SafeSubscribe(ScrollToPlan).AddToCompositeDisposable(_disposable);
+            if (DevelopmentFeatureFlags.IsEnabled(FeatureFlag.PlanPicker))
+            {
+                _viewModel.CurrentSelectedPlanIndex.ObserveOnCurrentThread().SafeSubscribe(ScrollToPlan).AddToCompositeDisposable(_disposable);
+            }
             _viewModel.NavToDashboard.ObserveOnCurrentThread().SafeSubscribe(OnLoggedOut).AddToCompositeDisposable(_disposable);
             _viewModel.NavBack.ObserveOnCurrentThread().SafeSubscribe(OnDismissRequested).AddToCompositeDisposable(_disposable);
             _viewModel.NavigateToDebugMenuEvent.ObserveOnCurrentThread().SafeSubscribe(NavigateToDebugMenu).AddToCompositeDisposable(_disposable);

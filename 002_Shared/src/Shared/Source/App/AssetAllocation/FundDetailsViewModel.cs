@@ -233,7 +233,7 @@ namespace Shared.Source.App.AssetAllocation
 
         private IObservable<FundOverview> GetAssetAllocationObservable()
         {
-            return _veldaniaRepository.GetAssetAllocations().SelectFund(_fundId).Take(1);
+            return _veldaniaRepository.GetAssetAllocations().SelectFund(_fundId);
         }
 
         private void GetDashboardData()

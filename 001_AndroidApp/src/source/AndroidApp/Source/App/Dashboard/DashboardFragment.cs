@@ -78,7 +78,6 @@ namespace AndroidApp.Source.App.Dashboard
 
             SetUserActionHandlers();
             SubscribeToViewModel();
-            DismissAction = () => Activity?.Finish();
 
             BaseNavBarActivity.SetButtonLabels(Activity);
 

@@ -145,8 +145,6 @@ namespace Shared.Source.Api.Veldania
         public void InvalidateSavingsRates()
         {
             _cache.savingsRates = default;
-            _cache.partialActivityHistory = default;
-            _cache.fullActivityHistory = default;
 
             _cache.retirementOutlookCardData = default;
             InvalidateRetirementOutlookFullData();

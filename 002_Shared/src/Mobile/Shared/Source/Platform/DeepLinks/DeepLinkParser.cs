@@ -13,7 +13,7 @@ namespace Shared.Source.Platform.DeepLinks
     {
         private const string AppScheme = "employeemobileapp";
         private const string UsernameParameter = "username";
-        private readonly ReplaySubject<IDeepLinkData> _deepLinkDataReceived = new ReplaySubject<IDeepLinkData>(1);
+        private readonly Subject<IDeepLinkData> _deepLinkDataReceived = new Subject<IDeepLinkData>();
 
         public IObservable<IDeepLinkData> DeepLinkDataReceived => _deepLinkDataReceived;
 

@@ -102,13 +102,13 @@ namespace Shared.Source.App.ActivityHistory
 
                     switch (e.UseDollarOrPercent)
                     {
-                        case SavingsRateActivityType.DollarToPercent:
+                        case SavingsRateActivityType.PercentToDollar:
                         case SavingsRateActivityType.PercentToPercent:
                             previousAmountString = e.PreviousPercent?.ToPercentValueString() ?? 0M.ToPercentValueString();
                             break;
 
                         case SavingsRateActivityType.DollarToDollar:
-                        case SavingsRateActivityType.PercentToDollar:
+                        case SavingsRateActivityType.DollarToPercent:
                             previousAmountString = e.PreviousDollarAmount?.ToDollarValueString() ?? 0M.ToDollarValueString();
                             break;
                     }
