@@ -43,7 +43,7 @@ namespace Tests
             Do("tap signUp");
             Assert.Contains("sent outside the app: android.intent.action.VIEW https://www.veldania.example/sign-up", Screen);
 
-            Do("tap loginHelp", "tap button2");
+            Do("back", "tap loginHelp", "tap button2");
             Assert.Contains("sent outside the app: android.intent.action.VIEW https://www.veldania.example/forgot-password", Screen);
         }
 
@@ -70,12 +70,12 @@ namespace Tests
             Assert.Contains("== LoginActivity ==", Screen);
             Assert.Contains("username (TextInputEditText): sam", Screen);
 
-            Do("open employeemobileapp://profile?username=max");
-            Assert.Contains("username (TextInputEditText): sam", Screen);
-
             Do("tap rememberMe");
             LogIn();
             Do("tap profileButtonContainer", "tap log_out_button", "tap button1");
+            Assert.Contains("username (TextInputEditText): jane", Screen);
+
+            Do("open employeemobileapp://profile?username=max", "back");
             Assert.Contains("username (TextInputEditText): jane", Screen);
         }
 

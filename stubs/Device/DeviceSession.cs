@@ -14,7 +14,7 @@ namespace Device
     public class DeviceSession
     {
         public const string Commands =
-            "tap ID|TEXT | type ID TEXT | done ID | item LISTID POS [ID] | back | screen | open URL | background | foreground | biometric ok|fail|enroll | quit";
+            "tap ID|TEXT | type ID TEXT | done ID | item LISTID POS [ID] | slide ID VALUE | back | screen | open URL | background | foreground | biometric ok|fail|enroll | quit";
 
         private int _outsideIntentsShown;
         private int _crashesShown;
@@ -31,7 +31,6 @@ namespace Device
             {
                 AndroidStandIn.Device.DataDirectory = dataDirectory;
             }
-            AndroidStandIn.Device.BiometricStatus = BiometricManager.BiometricErrorNoneEnrolled;
         }
 
         public string Start()
@@ -60,9 +59,12 @@ namespace Device
                         AndroidStandIn.Device.PressKeyboardAction((TextView) Find(words[1]));
                         break;
                     case "item":
-                        var item = ((ViewGroup) Find(words[1])).GetChildAt(int.Parse(words[2].Split(' ')[0]));
                         var inner = words[2].Split(' ');
+                        var item = ((ViewGroup) Find(words[1])).GetChildAt(int.Parse(inner[0])) ?? throw new ArgumentException($"no item {inner[0]} in '{words[1]}'");
                         AndroidStandIn.Device.Tap(inner.Length > 1 ? Find(inner[1], item) : item);
+                        break;
+                    case "slide":
+                        AndroidStandIn.Device.Slide((SeekBar) Find(words[1]), int.Parse(words[2]));
                         break;
                     case "back":
                         AndroidStandIn.Device.PressBack();
@@ -77,7 +79,7 @@ namespace Device
                         AndroidStandIn.Device.Foreground();
                         break;
                     case "biometric" when words[1] == "enroll":
-                        AndroidStandIn.Device.BiometricStatus = BiometricManager.BiometricSuccess;
+                        AndroidStandIn.Device.FingerprintEnrolled = true;
                         break;
                     case "biometric":
                         AndroidStandIn.Device.AnswerBiometricPrompt(words[1] == "ok", BiometricPrompt.ErrorLockout);

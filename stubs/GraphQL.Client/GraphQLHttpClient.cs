@@ -3,7 +3,6 @@ using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 using GraphQL.Common.Request;
 using GraphQL.Common.Response;
@@ -27,21 +26,21 @@ namespace GraphQL.Client.Http
 
         public HttpRequestHeaders DefaultRequestHeaders => _httpClient.DefaultRequestHeaders;
 
-        public Task<GraphQLResponse> SendQueryAsync(GraphQLRequest request, CancellationToken cancellationToken = default)
+        public Task<GraphQLResponse> SendQueryAsync(GraphQLRequest request)
         {
-            return SendAsync(request, cancellationToken);
+            return SendAsync(request);
         }
 
-        public Task<GraphQLResponse> SendMutationAsync(GraphQLRequest request, CancellationToken cancellationToken = default)
+        public Task<GraphQLResponse> SendMutationAsync(GraphQLRequest request)
         {
-            return SendAsync(request, cancellationToken);
+            return SendAsync(request);
         }
 
-        private async Task<GraphQLResponse> SendAsync(GraphQLRequest request, CancellationToken cancellationToken)
+        private async Task<GraphQLResponse> SendAsync(GraphQLRequest request)
         {
             var body = JsonConvert.SerializeObject(new {query = request.Query, variables = request.Variables}, SerializerSettings);
             using (var content = new StringContent(body, Encoding.UTF8, "application/json"))
-            using (var response = await _httpClient.PostAsync(_endPoint, content, cancellationToken))
+            using (var response = await _httpClient.PostAsync(_endPoint, content))
             {
                 var text = await response.Content.ReadAsStringAsync();
                 if (!response.IsSuccessStatusCode && !text.TrimStart().StartsWith("{"))

@@ -23,12 +23,6 @@ namespace Android.Net
 
         public string Query => _uri?.Query.TrimStart('?');
 
-        public string GetQueryParameter(string key)
-        {
-            var pair = (Query ?? "").Split('&').Select(p => p.Split('=', 2)).FirstOrDefault(p => System.Uri.UnescapeDataString(p[0]) == key);
-            return pair == null ? null : System.Uri.UnescapeDataString(pair.Length > 1 ? pair[1].Replace('+', ' ') : "");
-        }
-
         public override string ToString() => _text;
     }
 }

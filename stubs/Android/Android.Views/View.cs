@@ -159,8 +159,6 @@ namespace Android.Views
 
         public ViewOverlay Overlay => _overlay ??= new ViewOverlay();
 
-        public bool IsFocused => _focused;
-
         public static View Inflate(Context context, int resource, ViewGroup root) => LayoutInflater.From(context).Inflate(resource, root);
 
         public View FindViewById(int id) => FindViewTraversal(id);

@@ -21,7 +21,7 @@ namespace AndroidX.Biometric
 
         public static BiometricManager From(Context context) => new BiometricManager();
 
-        public int CanAuthenticate() => Device.BiometricStatus;
+        public int CanAuthenticate() => Device.FingerprintEnrolled ? BiometricSuccess : BiometricErrorNoneEnrolled;
     }
 
     public class BiometricPrompt : Java.Lang.Object

@@ -190,8 +190,6 @@ namespace Google.Android.Material.Tabs
             AddView(_strip);
         }
 
-        public int TabCount => _tabs.Count;
-
         public int SelectedTabPosition { get; private set; } = -1;
 
         public Tab GetTabAt(int index) => index >= 0 && index < _tabs.Count ? _tabs[index] : null;

@@ -18,6 +18,9 @@ namespace AndroidStandIn
 
         internal static Activity Top => Stack.LastOrDefault();
 
+        // Another app (browser, dialer, store) is in front of the app's task until the user's back.
+        internal static bool OutsideAppShowing { get; private set; }
+
         // Activities start asynchronously, as on Android: after the current UI callback returns.
         internal static void StartActivity(Intent intent)
         {
@@ -42,6 +45,7 @@ namespace AndroidStandIn
 
         internal static void Foreground()
         {
+            OutsideAppShowing = false;
             var top = Top;
             if (top == null)
             {
@@ -61,6 +65,7 @@ namespace AndroidStandIn
                 Destroy(activity);
             }
             _startedCount = 0;
+            OutsideAppShowing = false;
         }
 
         private static void Launch(Intent intent)
@@ -69,6 +74,8 @@ namespace AndroidStandIn
             if (type == null)
             {
                 Device.RecordOutside(intent);
+                OutsideAppShowing = Top != null;
+                Background();
                 return;
             }
             var launchMode = type.GetCustomAttribute<ActivityAttribute>()?.LaunchMode ?? LaunchMode.Multiple;

@@ -19,9 +19,9 @@ namespace AndroidStandIn
     public static class Device
     {
         private static readonly object Lock = new object();
-        private static readonly List<string> LogLines = new List<string>();
         private static readonly List<Exception> Uncaught = new List<Exception>();
         private static readonly List<Intent> Outside = new List<Intent>();
+        private const string BiometricsFile = "biometrics.json";
         private static string _packageName;
         private static int _httpRequestsInFlight;
         private static long _lastHttpStopTicks;
@@ -35,25 +35,22 @@ namespace AndroidStandIn
         public static string DataDirectory { get; set; } = Path.Combine(Path.GetTempPath(), "android-standin-device");
 
         // The app's Resources folder (layout/, values/); by default Resources/ next to the running program.
-        public static string ResourceDirectory { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        public static string ResourceDirectory { get; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        // What BiometricManager.CanAuthenticate answers (BiometricManager.BiometricSuccess or one of its errors).
-        public static int BiometricStatus { get; set; } = BiometricManager.BiometricSuccess;
+        // Whether a fingerprint is enrolled on the phone, kept in its storage (BiometricManager.CanAuthenticate answers from it).
+        public static bool FingerprintEnrolled
+        {
+            get => (bool?)Storage.Load(BiometricsFile)["enrolled"] ?? false;
+            set => Storage.Save(BiometricsFile, new System.Text.Json.Nodes.JsonObject { ["enrolled"] = value });
+        }
 
         public static Assembly AppAssembly { get; private set; }
 
         public static Application Application { get; internal set; }
 
-        public static string PackageName
-        {
-            get => _packageName ??= ResourceTable.ManifestAttribute("package") ?? AppAssembly?.GetName().Name?.ToLowerInvariant() ?? "app";
-            set => _packageName = value;
-        }
+        public static string PackageName => _packageName ??= ResourceTable.ManifestAttribute("package") ?? AppAssembly?.GetName().Name?.ToLowerInvariant() ?? "app";
 
         public static Activity CurrentActivity => RunOnUiThread(() => ActivityManager.Top);
-
-        // The task's activities, bottom first.
-        public static IReadOnlyList<Activity> BackStack => RunOnUiThread(() => ActivityManager.Stack.ToList());
 
         // The dialogs and sheets shown over the current activity, oldest first.
         public static IReadOnlyList<Dialog> Dialogs => RunOnUiThread(() => Dialog.Showing.Where(d => d.OwnerActivity == null || d.OwnerActivity == ActivityManager.Top).ToList());
@@ -75,17 +72,6 @@ namespace AndroidStandIn
             }
         }
 
-        public static IReadOnlyList<string> Log
-        {
-            get
-            {
-                lock (Lock)
-                {
-                    return LogLines.ToList();
-                }
-            }
-        }
-
         // Exceptions that escaped a UI-thread callback (on a phone, the app would crash).
         public static IReadOnlyList<Exception> UncaughtExceptions
         {
@@ -97,8 +83,6 @@ namespace AndroidStandIn
                 }
             }
         }
-
-        public static event Action<string> LogWritten;
 
         // Constructs the app's [Application], calls OnCreate and starts its MainLauncher activity.
         public static void Start(Assembly app)
@@ -216,11 +200,16 @@ namespace AndroidStandIn
         public static void Foreground() => RunOnUiThread(ActivityManager.Foreground);
 
         // The back key: with the keyboard up in the front window, the field's OnKeyPreIme sees it and the keyboard closes;
-        // else it cancels the top dialog, else it goes to the current activity.
+        // else it cancels the top dialog, else it goes to the current activity; over another app, it returns to the app.
         public static void PressBack()
         {
             RunOnUiThread(() =>
             {
+                if (ActivityManager.OutsideAppShowing)
+                {
+                    ActivityManager.Foreground();
+                    return;
+                }
                 var window = Dialogs.LastOrDefault()?.Window ?? ActivityManager.Top?.Window;
                 if (KeyboardShownFor is TextView field && field.RootView == window?.DecorView)
                 {
@@ -339,15 +328,8 @@ namespace AndroidStandIn
             WriteLog("I", "ActivityManager", what + ": " + intent.Data);
         }
 
-        internal static void WriteLog(string level, string tag, string message)
-        {
-            var line = level + "/" + tag + ": " + message;
-            lock (Lock)
-            {
-                LogLines.Add(line);
-            }
-            LogWritten?.Invoke(line);
-        }
+        // The phone's log (logcat) goes to standard error, apart from the screen.
+        internal static void WriteLog(string level, string tag, string message) => Console.Error.WriteLine(level + "/" + tag + ": " + message);
 
         // An app class made as Android makes it: by its default constructor, else its (IntPtr, JniHandleOwnership) one.
         internal static object CreateInstance(Type type)
