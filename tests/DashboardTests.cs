@@ -9,20 +9,6 @@ namespace Tests
         private static string DaysAgo(int days) => DateTime.Today.AddDays(-days).ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
 
         [Fact]
-        public void ThePlanPickerListsBothPlansAndOpensTheChosenPlansDashboardOrTheProfile()
-        {
-            LogIn();
-            Assert.Contains("planPickerCardPlanBalance (AppCompatTextView): $95,257.93", Screen);
-            Assert.Contains("planPickerCardPlanBalance (AppCompatTextView): $21,556.34", Screen);
-
-            Do("tap profileButtonContainer");
-            Assert.Contains("== ProfileActivity ==", Screen);
-
-            Do("back", "item planPickerRecyclerView 1");
-            Assert.Contains("dash_collapsing_toolbar (CollapsingToolbarLayout): $21,556.34", Screen);
-        }
-
-        [Fact]
         public void TheDashboardCardsShowThePlansDataAndTheFullHistoryGoesBackFurtherThanTheCard()
         {
             LogIn();
@@ -39,6 +25,18 @@ namespace Tests
             Assert.Contains("toolbar (Toolbar): Activity history", Screen);
             Assert.Contains("entry_date (AppCompatTextView): " + DaysAgo(87), Screen);
             Assert.Contains("entry_subtitle_amount (AppCompatTextView): Previously $50.00", Screen);
+        }
+
+        [Fact]
+        public void TheRateOfReturnCardOpensItsDialogWhichClosesFromItsToolbar()
+        {
+            LogIn();
+            Do("item planPickerRecyclerView 0", "item dashboard_card_list 2 dashboard_cell_card_container");
+            Assert.Contains("toolbar (Toolbar): Rate of return", Screen);
+            Assert.Contains("html_dialog_webview (WebView): Your rate of return", Screen);
+
+            Do("tap toolbar");
+            Assert.Contains("dash_collapsing_toolbar (CollapsingToolbarLayout): $95,257.93", Screen);
         }
 
         [Fact]

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
 using Device;
 using Shared.Source.Util.DevelopmentFeatureFlags;
@@ -10,13 +12,14 @@ namespace Tests
     public abstract class DeviceFixture : IDisposable
     {
         protected readonly string DataDirectory = Path.Combine(Path.GetTempPath(), "device-test-" + Guid.NewGuid());
+        private readonly List<VeldaniaServerHost> _servers = new List<VeldaniaServerHost> {new VeldaniaServerHost()};
         protected DeviceSession Phone;
         protected string Screen;
 
         protected DeviceFixture()
         {
             DevelopmentFeatureFlags.Reset(); // the debug menu's flags live in memory, as in the app's process
-            Phone = new DeviceSession(VeldaniaServerHost.Start(), DataDirectory);
+            Phone = new DeviceSession(_servers[0].Url, DataDirectory);
             Screen = Phone.Start();
         }
 
@@ -35,7 +38,8 @@ namespace Tests
             change(data);
             var dataFile = Path.Combine(Path.GetTempPath(), "server-data-" + Guid.NewGuid() + ".json");
             File.WriteAllText(dataFile, data.ToJsonString());
-            Restart(VeldaniaServerHost.Start(dataFile));
+            _servers.Add(new VeldaniaServerHost(dataFile));
+            Restart(_servers.Last().Url);
         }
 
         protected string Do(params string[] commands)
@@ -55,6 +59,10 @@ namespace Tests
         protected void LogIn(string user = "jane", string password = "retire123") =>
             Do($"type username {user}", $"type password {password}", "tap loginButton");
 
-        public void Dispose() => Phone.Stop();
+        public void Dispose()
+        {
+            Phone.Stop();
+            _servers.ForEach(server => server.Dispose());
+        }
     }
 }

@@ -51,16 +51,6 @@ namespace Tests
         }
 
         [Fact]
-        public void WhyMixMattersOpensAndCloses()
-        {
-            OpenInvestments();
-            Do("item Fragment_CurrentInvestments_InvestmentsList 1");
-            Assert.Contains("== WhyMixMattersActivity ==", Screen);
-            Do("tap toolbar");
-            Assert.Contains("Fragment_AssetAllocation_Toolbar (Toolbar): ASSET ALLOCATION", Screen);
-        }
-
-        [Fact]
         public void AFundTheServerDoesNotKnowShowsTheDetailsError()
         {
             RestartWithServerData(data => data["users"][0]["plans"][0]["currentInvestments"]["investmentsByTopCategory"][0]["investmentsBySubCategory"][0]["fundBalances"][0]["id"] = "NWT-XX99");

@@ -1,3 +1,8 @@
+using System;
+using System.Reflection;
+using AndroidApp.Source;
+using Autofac;
+using Shared.Source.Session;
 using Xunit;
 
 namespace Tests
@@ -92,11 +97,19 @@ namespace Tests
         }
 
         [Fact]
-        public void ComingBackWithinTheTimeoutKeepsTheUserLoggedIn()
+        public void ComingBackWithinTheTimeoutKeepsTheUserLoggedInAndPastItLogsThemOut()
         {
             LogIn();
             Do("item planPickerRecyclerView 0", "background", "foreground");
             Assert.Contains("== BaseNavBarActivity ==", Screen);
+
+            Do("background");
+            // The app's 15 minutes in the background, as its clock sees them.
+            var session = EmployeeMobileApp.Container.Resolve<IUserAccessController>();
+            var backgrounded = typeof(UserAccessController).GetField("_lastBackgroundTimestamp", BindingFlags.Instance | BindingFlags.NonPublic);
+            backgrounded.SetValue(session, ((DateTime) backgrounded.GetValue(session)).AddMinutes(-16));
+            Do("foreground");
+            Assert.Contains("== LoginActivity ==", Screen);
         }
     }
 }

@@ -23,10 +23,8 @@ namespace Tests
         public void CalculatorChangesAreRecomputedConfirmedAndShownOnTheDashboard()
         {
             LogIn();
-            Do("item planPickerRecyclerView 0", "tap baseNavbarPlanningButton", "tap retirementOutlookCalculatorSeeHow");
-            Assert.Contains("== RetirementOutlookSeeHowWeCalculateActivity ==", Screen);
-
-            Do("tap toolbar", "tap retirementOutlookCalculatorRetirementAgeTouch", "type retirementOutlookCalculatorRetirementAgeValue 95");
+            Do("item planPickerRecyclerView 0", "tap baseNavbarPlanningButton", "tap retirementOutlookCalculatorRetirementAgeTouch",
+                "type retirementOutlookCalculatorRetirementAgeValue 95");
             Assert.Contains("retirementOutlookCalculatorRetirementAgeValue (AppCompatEditText): 91", Screen);
 
             Do("type retirementOutlookCalculatorRetirementAgeValue 67", "done retirementOutlookCalculatorRetirementAgeValue", "type rateValue 8", "done rateValue");

@@ -5,17 +5,19 @@ namespace Tests
     public class StartTests : DeviceFixture
     {
         [Fact]
-        public void TheAppStartsAtLoginAndAPlanOpensItsDashboardFromTheServersData()
+        public void TheAppStartsAtLoginAndThePlanPickerOpensTheProfileOrAPlansDashboard()
         {
             Assert.Contains("== LoginActivity ==", Screen);
             Assert.Contains("rememberMeLabel (AppCompatTextView): Remember me", Screen);
 
             LogIn();
-            Assert.Contains("== PlanPickerActivity ==", Screen);
-            Assert.Contains("planPickerCardPlanName (AppCompatTextView): Northwind Traders 401(k) Retirement Plan", Screen);
-            Assert.Contains("planPickerCardPlanName (AppCompatTextView): Contoso Health 403(b) Savings Plan", Screen);
+            Assert.Contains("planPickerCardPlanBalance (AppCompatTextView): $95,257.93", Screen);
+            Assert.Contains("planPickerCardPlanBalance (AppCompatTextView): $21,556.34", Screen);
 
-            Do("item planPickerRecyclerView 0");
+            Do("tap profileButtonContainer");
+            Assert.Contains("== ProfileActivity ==", Screen);
+
+            Do("back", "item planPickerRecyclerView 0");
             Assert.Contains("== BaseNavBarActivity ==", Screen);
             Assert.Contains("dash_collapsing_toolbar (CollapsingToolbarLayout): $95,257.93", Screen);
             Assert.Contains("rate (AppCompatTextView): 6%", Screen);

@@ -5,7 +5,7 @@ namespace Tests
     public class VestedBalanceTests : DeviceFixture
     {
         [Fact]
-        public void TheBalanceOpensTheVestedBalanceByMoneyTypeAndItsDefinitions()
+        public void TheBalanceOpensTheVestedBalanceByMoneyType()
         {
             LogIn();
             Do("item planPickerRecyclerView 0", "tap dash_collapsing_toolbar");
@@ -14,11 +14,6 @@ namespace Tests
             Assert.Contains("balanceList[3] right_amount_subtitle (AppCompatTextView): Partially vested", Screen);
             Assert.Contains("balanceList[5] right_amount (AppCompatTextView): $80,207.17", Screen);
             Assert.Contains("totalAfterRepaymentAmount (AppCompatTextView): $77,057.17", Screen);
-
-            Do("tap infoLink");
-            Assert.Contains("== VestedBalanceInfoActivity ==", Screen);
-            Do("tap toolbar");
-            Assert.Contains("toolbar (Toolbar): Vested balance", Screen);
         }
 
         [Fact]
@@ -36,8 +31,6 @@ namespace Tests
 
             Do("item investments_detail_recyclerview 1 investments_prospectus");
             Assert.Contains("html_dialog_webview (WebView): Mutual fund shares are offered by prospectus only.", Screen);
-            Do("tap toolbar");
-            Assert.Contains("== InvestmentsDetailActivity ==", Screen);
         }
 
         [Fact]

@@ -13,7 +13,10 @@ namespace VeldaniaServer
         private const string DefaultUrl = "http://127.0.0.1:5080";
         private const string BearerPrefix = "Bearer ";
 
-        public static void Main(string[] args)
+        public static void Main(string[] args) => Create(args).Run();
+
+        // The server made from its arguments, not yet started.
+        public static WebApplication Create(string[] args)
         {
             var builder = WebApplication.CreateBuilder(args);
             var urls = builder.Configuration["urls"] ?? DefaultUrl;
@@ -106,7 +109,7 @@ namespace VeldaniaServer
                 await serializer.WriteAsync(http.Response.Body, result, http.RequestAborted);
             });
 
-            app.Run();
+            return app;
         }
 
         private static bool IsLocked(JsonObject user) => user["locked"]?.GetValue<bool>() == true;

@@ -224,7 +224,7 @@ namespace AndroidApp.Source.App.SavingsRate
             var errorDispose = _viewModel.ValidationError.ObserveOnCurrentThread().SubscribeUntilNavigate(OnValidationError, this);
             _disposable.Add(errorDispose);
 
-            var dismissalDispose = _viewModel.ShowDismissalAlert.ObserveOnCurrentThread().SafeSubscribe(alert => AndroidApp.Source.Util.Extensions.PresentAlertDialog(this, alert));
+            var dismissalDispose = _viewModel.ShowDismissalAlert.ObserveOnCurrentThread().SafeSubscribe(alert => this.PresentAlertDialog(alert));
             _disposable.Add(dismissalDispose);
         }
     }

@@ -10,6 +10,7 @@ using AndroidX.AppCompat.App;
 using AndroidX.AppCompat.Widget;
 using Autofac;
 using Shared.Source.App.Base;
+using Shared.Source.App.Dashboard.Cards;
 using Shared.Source.App.RetirementOutlook;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
@@ -59,6 +60,10 @@ namespace AndroidApp.Source.App.RetirementOutlook
             _loadingSpinner = view.FindViewById<ProgressBar>(Resource.Id.transparent_blocking_loader);
             _loadingBackground = view.FindViewById<View>(Resource.Id.transparent_blocking_loader_background_color);
             _cardView = view.FindViewById(Resource.Id.retirement_salary_gate_tooltip);
+
+            _cardTitle.Text = RetirementOutlookItemViewModel.CardTitle;
+            _salaryEntrySubtitle.Text = RetirementOutlookItemViewModel.SalaryEntrySubtitle;
+            _salaryEntryInfo.Text = RetirementOutlookItemViewModel.SalaryAskDescription;
 
             _salaryEntryEditText.AddListener(SalaryGateViewModel.SalaryFormatter);
 

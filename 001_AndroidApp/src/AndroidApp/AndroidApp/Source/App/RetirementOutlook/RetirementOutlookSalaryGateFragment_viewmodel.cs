@@ -1,6 +1,5 @@
 using Android.Views;
 using AndroidApp.Source.Util;
-using Shared.Source.App.Dashboard.Cards;
 using Shared.Source.Util.Extensions;
 
 namespace AndroidApp.Source.App.RetirementOutlook
@@ -9,10 +8,6 @@ namespace AndroidApp.Source.App.RetirementOutlook
     {
         private void SubscribeToViewModel()
         {
-            _cardTitle.Text = RetirementOutlookItemViewModel.CardTitle;
-            _salaryEntrySubtitle.Text = RetirementOutlookItemViewModel.SalaryEntrySubtitle;
-            _salaryEntryInfo.Text = RetirementOutlookItemViewModel.SalaryAskDescription;
-
             _viewModel.PartnerBrand.ObserveOnCurrentThread().SafeSubscribe(brand => SetBranding(_toolbar, brand)).AddToCompositeDisposable(_disposable);
             _viewModel.ShowLoadingIndicatorEvent.ObserveOnCurrentThread().SafeSubscribe(isLoading =>
             {

@@ -1,3 +1,5 @@
+using System;
+using Android.Views;
 using Android.Widget;
 using AndroidApp.Source.CustomViews;
 using AndroidApp.Source.Util;
@@ -11,28 +13,28 @@ namespace AndroidApp.Source.App.RetirementOutlook
     {
         private void SubscribeToViewModel()
         {
-            Bind(_viewModel.PartnerBrand, brand => SetBranding(_toolbar, brand));
-            Bind(_viewModel.PerMonthValue, text => _perMonthValue.Text = text);
-            Bind(_viewModel.PerMonthFadeOut, FadeOutPerMonthValue);
-            Bind(_viewModel.RateValue, _rateValue.SetText);
-            Bind(_viewModel.RateSliderPosition, SetRateSliderPosition);
-            Bind(_viewModel.RateValueColor, SetRateTextColor);
-            Bind(_viewModel.RateSliderColor, SetSliderColor);
-            Bind(_viewModel.RateBorderColor, SetRateOutlineColor);
-            Bind(_viewModel.Salary, _salary.SetText);
-            Bind(_viewModel.RetirementAge, _retirementAge.SetText);
-            Bind(_viewModel.OutsideAssets, _outsideAssets.SetText);
-            Bind(_viewModel.ProjectedBalanceValue, text => _balanceValue.Text = text);
-            Bind(_viewModel.ProjectedBalanceFadeOut, FadeOutBalanceValue);
-            Bind(_viewModel.RateWhileSavingValue, text => _rateWhileSaving.Text = text);
-            Bind(_viewModel.RateWhileRetiredValue, text => _rateWhileRetired.Text = text);
-            Bind(_viewModel.InflationValue, text => _inflation.Text = text);
-            Bind(_viewModel.LifeExpectancyValue, text => _lifeExpectancy.Text = text);
-            Bind(_viewModel.IncludeSocSecValue, text => _socSec.Text = text);
-            Bind(_viewModel.MaritalStatusValue, text => _married.Text = text);
-            Bind(_viewModel.ShowBottomSheet, _bottomSheet.ShowBottomBar);
-            Bind(_viewModel.ShowLoadingIndicatorEvent, ShowLoadingSpinner);
-            Bind(_viewModel.Error, Activity.PresentAlertDialog);
+            _viewModel.PartnerBrand.ObserveOnCurrentThread().SafeSubscribe(brand => SetBranding(_toolbar, brand)).AddToCompositeDisposable(_disposable);
+            _viewModel.PerMonthValue.ObserveOnCurrentThread().SafeSubscribe(text => _perMonthValue.Text = text).AddToCompositeDisposable(_disposable);
+            _viewModel.PerMonthFadeOut.ObserveOnCurrentThread().SafeSubscribe(FadeOutPerMonthValue).AddToCompositeDisposable(_disposable);
+            _viewModel.RateValue.ObserveOnCurrentThread().SafeSubscribe(_rateValue.SetText).AddToCompositeDisposable(_disposable);
+            _viewModel.RateSliderPosition.ObserveOnCurrentThread().SafeSubscribe(SetRateSliderPosition).AddToCompositeDisposable(_disposable);
+            _viewModel.RateValueColor.ObserveOnCurrentThread().SafeSubscribe(SetRateTextColor).AddToCompositeDisposable(_disposable);
+            _viewModel.RateSliderColor.ObserveOnCurrentThread().SafeSubscribe(SetSliderColor).AddToCompositeDisposable(_disposable);
+            _viewModel.RateBorderColor.ObserveOnCurrentThread().SafeSubscribe(SetRateOutlineColor).AddToCompositeDisposable(_disposable);
+            _viewModel.Salary.ObserveOnCurrentThread().SafeSubscribe(_salary.SetText).AddToCompositeDisposable(_disposable);
+            _viewModel.RetirementAge.ObserveOnCurrentThread().SafeSubscribe(_retirementAge.SetText).AddToCompositeDisposable(_disposable);
+            _viewModel.OutsideAssets.ObserveOnCurrentThread().SafeSubscribe(_outsideAssets.SetText).AddToCompositeDisposable(_disposable);
+            _viewModel.ProjectedBalanceValue.ObserveOnCurrentThread().SafeSubscribe(text => _balanceValue.Text = text).AddToCompositeDisposable(_disposable);
+            _viewModel.ProjectedBalanceFadeOut.ObserveOnCurrentThread().SafeSubscribe(FadeOutBalanceValue).AddToCompositeDisposable(_disposable);
+            _viewModel.RateWhileSavingValue.ObserveOnCurrentThread().SafeSubscribe(text => _rateWhileSaving.Text = text).AddToCompositeDisposable(_disposable);
+            _viewModel.RateWhileRetiredValue.ObserveOnCurrentThread().SafeSubscribe(text => _rateWhileRetired.Text = text).AddToCompositeDisposable(_disposable);
+            _viewModel.InflationValue.ObserveOnCurrentThread().SafeSubscribe(text => _inflation.Text = text).AddToCompositeDisposable(_disposable);
+            _viewModel.LifeExpectancyValue.ObserveOnCurrentThread().SafeSubscribe(text => _lifeExpectancy.Text = text).AddToCompositeDisposable(_disposable);
+            _viewModel.IncludeSocSecValue.ObserveOnCurrentThread().SafeSubscribe(text => _socSec.Text = text).AddToCompositeDisposable(_disposable);
+            _viewModel.MaritalStatusValue.ObserveOnCurrentThread().SafeSubscribe(text => _married.Text = text).AddToCompositeDisposable(_disposable);
+            _viewModel.ShowBottomSheet.ObserveOnCurrentThread().SafeSubscribe(_bottomSheet.ShowBottomBar).AddToCompositeDisposable(_disposable);
+            _viewModel.ShowLoadingIndicatorEvent.ObserveOnCurrentThread().SafeSubscribe(ShowLoadingSpinner).AddToCompositeDisposable(_disposable);
+            _viewModel.Error.ObserveOnCurrentThread().SafeSubscribe(Activity.PresentAlertDialog).AddToCompositeDisposable(_disposable);
         }
 
         private void SetUserActionHandlers()
@@ -60,8 +62,8 @@ namespace AndroidApp.Source.App.RetirementOutlook
             _bottomSheet.SetButtonHandlers(HandleSavePressed, _viewModel.OnCancelPressed);
         }
 
-        private void SetFieldHandlers(TextFormatWrapper<AppCompatEditText> field, Android.Views.View touch,
-            System.Action<string> onEntered, System.Action<bool> onFocusChanged)
+        private void SetFieldHandlers(TextFormatWrapper<AppCompatEditText> field, View touch,
+            Action<string> onEntered, Action<bool> onFocusChanged)
         {
             touch.SetOnClickListener(new ViewClickListener(field.TextView.FocusAndShowKeyboard));
             field.TextView.OnFocusChangeListener = new FocusChangedListener(onFocusChanged);
@@ -70,11 +72,6 @@ namespace AndroidApp.Source.App.RetirementOutlook
                 onEntered(field.TextView.Text);
                 FinishEditing(field.TextView);
             }));
-        }
-
-        private void Bind<T>(System.IObservable<T> source, System.Action<T> onNext)
-        {
-            source.ObserveOnCurrentThread().SafeSubscribe(onNext).AddToCompositeDisposable(_disposable);
         }
     }
 }
