@@ -1,6 +1,5 @@
-// Stand-in for Android.Net.Uri: a parsed URI (scheme, host, path, query parameters) that prints as the text it came from.
+// Stand-in for Android.Net.Uri: a parsed URI (scheme, host, query) that prints as the text it came from.
 using System;
-using System.Linq;
 
 namespace Android.Net
 {
