@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using Android.Views;
+using AndroidX.AppCompat.App;
 using Xunit;
 
 namespace Tests
@@ -25,6 +27,11 @@ namespace Tests
             Assert.Contains("toolbar (Toolbar): Activity history", Screen);
             Assert.Contains("entry_date (AppCompatTextView): " + DaysAgo(87), Screen);
             Assert.Contains("entry_subtitle_amount (AppCompatTextView): Previously $50.00", Screen);
+
+            // Back on the dashboard, screen readers read it again.
+            Do("tap toolbar");
+            var dashboard = ((AppCompatActivity) AndroidStandIn.Device.CurrentActivity).SupportFragmentManager.FindFragmentByTag("Dashboard");
+            Assert.Equal(ImportantForAccessibility.Yes, dashboard.View.ImportantForAccessibility);
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using Android.Views;
 using Xunit;
 
 namespace Tests
@@ -25,6 +26,8 @@ namespace Tests
             Assert.Contains("fundDetails_expenseRatioPercent (AppCompatTextView): 0.02%", Screen);
             Assert.Contains("fundDetails_benchmarkValue (AppCompatTextView): Benchmark S&P 500 TR USD", Screen);
             Assert.Contains("recycler[1] percent (AppCompatTextView): 5.81%", Screen);
+            var performance = (ViewGroup) Phone.Find("recycler");
+            Assert.Equal(ViewStates.Gone, performance.GetChildAt(performance.ChildCount - 1).Visibility); // the closing divider
 
             Do("tap Month end");
             Assert.Contains("recycler[1] title (AppCompatTextView): Past month", Screen);

@@ -1,5 +1,8 @@
 using System;
+using System.IO;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Text.Json.Nodes;
 using AndroidApp.Source;
 using Autofac;
 using Shared.Source.Session;
@@ -59,6 +62,12 @@ namespace Tests
             LogIn();
             Do("tap button2", "tap profileButtonContainer", "tap enable_biometrics", "biometric ok");
             Assert.Contains("enable_biometrics (Switch): [on]", Screen);
+            var keys = JsonNode.Parse(File.ReadAllText(Path.Combine(DataDirectory, "keystore", "keys.json")));
+            using (var key = RSA.Create())
+            {
+                key.ImportPkcs8PrivateKey(Convert.FromBase64String((string) keys["KeyAliasBiometrics"]["pkcs8"]), out _);
+                Assert.Equal(2048, key.KeySize);
+            }
 
             Do("tap log_out_button", "tap button1", "tap biometricsLoginButton", "biometric ok");
             Assert.Contains("== PlanPickerActivity ==", Screen);

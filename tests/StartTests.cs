@@ -1,3 +1,9 @@
+using System;
+using System.Linq;
+using AndroidApp.Source;
+using Autofac;
+using Shared.Source.GraphQL.AppModels;
+using Shared.Source.Util;
 using Xunit;
 
 namespace Tests
@@ -22,6 +28,15 @@ namespace Tests
             Assert.Contains("dash_collapsing_toolbar (CollapsingToolbarLayout): $95,257.93", Screen);
             Assert.Contains("rate (AppCompatTextView): 6%", Screen);
             Assert.DoesNotContain("crashed", Screen);
+        }
+
+        [Fact]
+        public void EachPlanBrandShowsItsOwnLogo()
+        {
+            var branding = EmployeeMobileApp.Container.Resolve<IBrandingHelper>();
+            var logos = Enum.GetValues<DashboardModel.BrandIdentifier>().Select(brand => branding.MapBrand(brand))
+                .Where(brand => brand.ImageResource != branding.Default.ImageResource).Select(brand => brand.ImageResource).ToList();
+            Assert.Equal(logos.Count, logos.Distinct().Count());
         }
 
         [Fact]

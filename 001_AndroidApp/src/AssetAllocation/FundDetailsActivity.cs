@@ -95,7 +95,7 @@ namespace AndroidApp.Source.App.AssetAllocation
             DismissAction = NavigateBack;
             GetDynamicViews();
             
-            base.OnCreate(savedInstanceState);
+            base.OnCreate(null); // its tab fragments are made anew with their data, never restored
         }
 
         protected override void OnResume()

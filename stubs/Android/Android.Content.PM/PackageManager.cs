@@ -1,4 +1,5 @@
 // Stand-in for Android.Content.PM: the package manager's package info (from the app's manifest) and the manifest enums.
+using System.Collections.Generic;
 using AndroidStandIn;
 
 namespace Android.Content.PM
@@ -28,6 +29,9 @@ namespace Android.Content.PM
             var activity = ActivityManager.Resolve(intent);
             return activity == null ? null : new ResolveInfo {ActivityInfo = new ActivityInfo {PackageName = Device.PackageName}};
         }
+
+        // The services that take the intent: the app declares none, and nothing else is installed.
+        public IList<ResolveInfo> QueryIntentServices(Intent intent, int flags) => new List<ResolveInfo>();
 
         public PackageInfo GetPackageInfo(string packageName, int flags)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the rest of Android.Views: LayoutInflater, Window, touch and key events, menu items, the view enums and overlay.
+// Stand-in for the rest of Android.Views: LayoutInflater, Window, touch and key events, the touch slop, menu items, the view enums and overlay.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -114,6 +114,8 @@ namespace Android.Views
 
         public float RawY => 1;
 
+        public float GetX() => 1;
+
         public float GetY() => 1;
 
         internal View ChildOnPath(ViewGroup parent)
@@ -127,7 +129,20 @@ namespace Android.Views
     {
         Down = 0,
         Up = 1,
-        Move = 2
+        Move = 2,
+        Cancel = 3
+    }
+
+    public class ViewConfiguration : Java.Lang.Object
+    {
+        private ViewConfiguration()
+        {
+        }
+
+        public static ViewConfiguration Get(Context context) => new ViewConfiguration();
+
+        // Android's 8dp touch slop at the stand-in's density.
+        public int ScaledTouchSlop => (int) (8 * AndroidStandIn.ResourceTable.Density);
     }
 
     public class KeyEvent : Java.Lang.Object

@@ -20,7 +20,7 @@ namespace AndroidApp.Source.Crypto
         private const int AesKeySize = 128;
         private const string AesCipher = "AES/GCM/NoPadding";
 
-        private const int RsaKeySize = 1024;
+        private const int RsaKeySize = 2048;
         private const string RsaCipher = "RSA/ECB/OAEPWithSHA-512AndMGF1Padding";
         private readonly KeyStore _keyStore = KeyStore.GetInstance(KeyStoreType);
 

@@ -6,7 +6,6 @@ using Android.Graphics;
 using Android.Runtime;
 using Android.Util;
 using Android.Views;
-using AndroidApp.Source.Util;
 
 namespace AndroidApp.Source.CustomViews
 {
@@ -65,8 +64,8 @@ namespace AndroidApp.Source.CustomViews
             {
                 var ringWidth = styledAttrs?.GetDimension(0, 0);
                 var spacerWidth = styledAttrs?.GetDimension(2, 0);
-                _ringWidth = ringWidth != null ? ringWidth.GetValueOrDefault().DpToPx(Context) : 0;
-                _spacerWidth = spacerWidth != null ? spacerWidth.GetValueOrDefault().DpToPx(Context) : 0;
+                _ringWidth = ringWidth != null ? (int) ringWidth.GetValueOrDefault() : 0;
+                _spacerWidth = spacerWidth != null ? (int) spacerWidth.GetValueOrDefault() : 0;
                 _spacerColor = styledAttrs?.GetColor(1, (int) Color.Transparent) ?? Color.Transparent;
             }
             finally

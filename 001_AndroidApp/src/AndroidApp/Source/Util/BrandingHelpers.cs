@@ -20,7 +20,7 @@ namespace AndroidApp.Source.Util
                     Resource.Color.b1f_brand_dark, Resource.Drawable.img_b1f_full, Resource.Color.brand_deep_blue,
                     brandIdentifier.AccessibilityString()),
                 BrandIdentifier.Valvolix_Family_Insurance => new Brand(Resource.Color.cfi_brand, Resource.Color.cfi_brand_dark,
-                    Resource.Drawable.img_ic_full, Resource.Color.brand_deep_blue,
+                    Resource.Drawable.img_cfi_full, Resource.Color.brand_deep_blue,
                     brandIdentifier.AccessibilityString()),
                 BrandIdentifier.Selvonia_Valley_Insurance => new Brand(Resource.Color.cvi_brand,
                     Resource.Color.cvi_brand_dark, Resource.Drawable.img_cvi_full, Resource.Color.brand_deep_blue,

@@ -25,7 +25,7 @@ public class EditTextWithKeyboardListener : AppCompatEditText
         
     public override bool OnKeyPreIme(Keycode keyCode, KeyEvent e)
     {
-        if (_onKeyPreIme(keyCode, e))
+        if (_onKeyPreIme?.Invoke(keyCode, e) == true)
             return true;
 
         return base.OnKeyPreIme(keyCode, e);

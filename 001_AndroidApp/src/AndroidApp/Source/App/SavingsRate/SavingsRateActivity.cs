@@ -100,7 +100,7 @@ namespace AndroidApp.Source.App.SavingsRate
 
             DismissAction = _viewModel.HandleCloseButtonPressed;
 
-            base.OnCreate(savedInstanceState);
+            base.OnCreate(null); // its tab fragments are made anew with their data, never restored
         }
 
         protected override void OnResume()

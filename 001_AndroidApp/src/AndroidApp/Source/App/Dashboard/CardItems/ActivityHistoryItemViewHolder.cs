@@ -87,6 +87,8 @@ namespace AndroidApp.Source.App.Dashboard.CardItems
                     
                     _loadingGradient.FadeViewOut(200);
                     _loadingGradient.Visibility = Android.Views.ViewStates.Gone;
+                    _errorText.Visibility = Android.Views.ViewStates.Gone;
+                    _noActivityText.Visibility = Android.Views.ViewStates.Gone;
                     _title.Visibility = Android.Views.ViewStates.Visible;
                     _recyclerView.Visibility = Android.Views.ViewStates.Visible;
                     break;

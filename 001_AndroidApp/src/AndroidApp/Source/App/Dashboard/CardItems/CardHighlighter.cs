@@ -64,12 +64,14 @@ namespace AndroidApp.Source.App.Dashboard.CardItems
                     {
                         var containerLocation = new int[2];
                         _container.GetLocationOnScreen(containerLocation);
-                        var left = containerLocation[0];
-                        var top = containerLocation[1];
+                        var rootLocation = new int[2];
+                        _root.GetLocationOnScreen(rootLocation);
+                        var left = containerLocation[0] - rootLocation[0];
+                        var top = containerLocation[1] - rootLocation[1];
                         var right = left + _container.MeasuredWidth;
                         var bottom = top + _container.MeasuredHeight;
 
-                        var toolbarBottom = GetToolbarBottomY(_root);
+                        var toolbarBottom = GetToolbarBottomY(_root) - rootLocation[1];
 
                         var rectangle = new Rect(left, Math.Max(toolbarBottom, top), right, bottom);
 

@@ -349,6 +349,7 @@ namespace AndroidApp.Source.App
 
             if (destFragment != null)
             {
+                destFragment.View?.Let(it => it.ImportantForAccessibility = ImportantForAccessibility.Yes);
                 SetFragmentHandlers(destFragment);
                 SupportFragmentManager.PopBackStackImmediate(tag, 0);
                 return;

@@ -108,6 +108,12 @@ namespace AndroidApp.Source.App.SavingsRate
             base.OnStop();
         }
 
+        protected override void OnDestroy()
+        {
+            _scope.Dispose();
+            base.OnDestroy();
+        }
+
         private void SetUpViews()
         {
             _loadingSpinner = FindViewById<ProgressBar>(Resource.Id.loading_spinner);

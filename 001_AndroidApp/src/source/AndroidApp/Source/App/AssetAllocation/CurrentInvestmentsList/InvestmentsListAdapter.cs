@@ -125,6 +125,8 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
             {
                 return;
             }
+
+            (holder as RingChartViewHolder)?.BindToViewModel(_viewModel);
             
             if (position < 2)
             {

@@ -49,6 +49,14 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
             _chartAdapter.SetData(viewModel.AssetTopCategories);
             dividerRecyclerView?.SetAdapter(_chartAdapter);
 
+            BindToViewModel(viewModel);
+        }
+
+        // Subscribes again when the list reuses the holder that it recycled.
+        public void BindToViewModel(CurrentInvestmentsViewModel viewModel)
+        {
+            if (_disposable.Count > 0) return;
+
             viewModel.AssetDataUpdated
                 .ObserveOnCurrentThread()
                 .SafeSubscribe(_ => { UpdateData(viewModel.AssetTopCategories); })
@@ -57,7 +65,7 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
 
         public void OnViewRecycled()
         {
-            _disposable.Dispose();
+            _disposable.Clear();
         }
 
         private void UpdateData(IListDataSource<AssetTopCategory> dataSource)

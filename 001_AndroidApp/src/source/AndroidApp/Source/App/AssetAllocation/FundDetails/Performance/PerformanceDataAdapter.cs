@@ -45,7 +45,7 @@ namespace AndroidApp.Source.App.AssetAllocation.FundDetails.Performance
                     break;
                 case PerformanceDividerViewHolder dividerHolder:
                     var showDivider = position < _data.Count - 1;
-                    dividerHolder.BindToItemData(data, showDivider);
+                    dividerHolder.BindToItemData(data, !showDivider);
                     break;
             }
         }
