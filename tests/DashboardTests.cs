@@ -74,13 +74,18 @@ namespace Tests
         [Fact]
         public void ACardWhoseRequestFailsShowsItsErrorState()
         {
-            RestartWithServerData(data => data["users"][0]["plans"][0]["financialSummary"].AsObject().Remove("rateOfReturn"));
+            RestartWithServerData(data =>
+            {
+                data["users"][0]["plans"][0]["financialSummary"].AsObject().Remove("rateOfReturn");
+                data["configuration"]["cards"].AsArray().RemoveAt(4); // no recent activity card
+            });
 
             LogIn();
             Do("item planPickerRecyclerView 0");
             Assert.Contains("explanation_text (TextView): Your rate of return couldn't be loaded.", Screen);
             Assert.Contains("monthlyIncomeText (AppCompatTextView): $4,336.40", Screen);
             Assert.DoesNotContain("crashed", Screen);
+            Assert.Contains("event dashboard_error_card_load Bundle[[error_count, 1], [error_list,", Log.ToString());
         }
 
         [Fact]

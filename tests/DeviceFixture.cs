@@ -13,11 +13,14 @@ namespace Tests
     {
         protected readonly string DataDirectory = Path.Combine(Path.GetTempPath(), "device-test-" + Guid.NewGuid());
         private readonly List<VeldaniaServerHost> _servers = new List<VeldaniaServerHost> {new VeldaniaServerHost()};
+        private readonly TextWriter _standardError = Console.Error;
+        protected readonly StringWriter Log = new StringWriter(); // the phone's log, analytics events among it
         protected DeviceSession Phone;
         protected string Screen;
 
         protected DeviceFixture()
         {
+            Console.SetError(Log);
             DevelopmentFeatureFlags.Reset(); // the debug menu's flags live in memory, as in the app's process
             Phone = new DeviceSession(_servers[0].Url, DataDirectory);
             Screen = Phone.Start();
@@ -63,6 +66,7 @@ namespace Tests
         {
             Phone.Stop();
             _servers.ForEach(server => server.Dispose());
+            Console.SetError(_standardError);
         }
     }
 }

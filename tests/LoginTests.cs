@@ -84,6 +84,9 @@ namespace Tests
             Assert.Contains("== LoginActivity ==", Screen);
             Assert.Contains("username (TextInputEditText): sam", Screen);
 
+            Do("open employeemobileapp://login?ref;username=ann;username=bob");
+            Assert.Contains("username (TextInputEditText): ann", Screen);
+
             Do("tap rememberMe");
             LogIn();
             Do("tap profileButtonContainer", "tap log_out_button", "tap button1");

@@ -17,6 +17,9 @@ namespace Tests
             Do("tap button1", "type retirement_salary_gate_edit_text 65000", "done retirement_salary_gate_edit_text");
             Assert.Contains("perMonthValue (AppCompatTextView): $2,754.39", Screen);
             Assert.Contains("retirementOutlookCalculatorSalaryValue (AppCompatEditText): 65,000", Screen);
+
+            Do("type retirementOutlookCalculatorSalaryValue 65,0001234567890123456789");
+            Assert.DoesNotContain("crashed", Screen);
         }
 
         [Fact]
@@ -38,6 +41,15 @@ namespace Tests
             Do("tap bottomSheetPositiveButton", "tap confirm_button", "tap okButton");
             Assert.Contains("monthlyIncomeText (AppCompatTextView): $4,966.20", Screen);
             Assert.Contains("description (AppCompatTextView): You are saving 8% of your pay as pre-tax.", Screen);
+        }
+
+        [Fact]
+        public void CancellingReportsOnlyTheValuesThatChanged()
+        {
+            LogIn();
+            Do("item planPickerRecyclerView 0", "tap baseNavbarPlanningButton", "tap retirementOutlookCalculatorRetirementAgeTouch",
+                "type retirementOutlookCalculatorRetirementAgeValue 67", "done retirementOutlookCalculatorRetirementAgeValue", "tap bottomSheetNegativeButton");
+            Assert.Contains("event ret_outlook_cancel Bundle[[retirement_outlook_changes, Age]]", Log.ToString());
         }
     }
 }

@@ -29,6 +29,10 @@ namespace Tests
             Do("item investments_list 0");
             Assert.Contains("investments_detail_balance (AppCompatTextView): $15,703.86", Screen);
 
+            Do("item investments_detail_recyclerview 1 investments_fact_sheet");
+            Assert.Contains("android.intent.action.VIEW https://funds.example.com/ch-td45 --", Screen);
+            Do("back");
+
             Do("item investments_detail_recyclerview 1 investments_prospectus");
             Assert.Contains("html_dialog_webview (WebView): Mutual fund shares are offered by prospectus only.", Screen);
         }

@@ -30,7 +30,7 @@ namespace Shared.Source.Util
         {
             return plans
                 .Select(MapPlanToBalanceAmount)
-                .Aggregate((a, b) => a + b)
+                .Aggregate(0m, (a, b) => a + b)
                 .ToDollarValueString();
         }
 

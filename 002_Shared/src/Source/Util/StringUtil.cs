@@ -18,7 +18,8 @@ namespace Shared.Source.Util
 
             var char1 = before.ToCharArray().ElementAtOrNull(position);
 
-            if (!char1.HasValue || char.IsDigit(char1.Value))
+            // A non-digit at the start has no digit before it to delete.
+            if (!char1.HasValue || char.IsDigit(char1.Value) || position == 0)
             {
                 return false;
             }

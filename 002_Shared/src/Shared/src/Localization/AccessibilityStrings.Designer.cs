@@ -277,6 +277,12 @@ namespace Shared.Resources.Localization {
             }
         }
         
+        public static string InvestmentDetail_PerformanceTab_Selected {
+            get {
+                return ResourceManager.GetString("InvestmentDetail_PerformanceTab_Selected", resourceCulture);
+            }
+        }
+        
         public static string InvestmentDetail_NavTotalReturns {
             get {
                 return ResourceManager.GetString("InvestmentDetail_NavTotalReturns", resourceCulture);

@@ -241,7 +241,7 @@ namespace Shared.Source.App.Dashboard
                 [CardType.RecentActivity] = CardLoadStatus.NotLoaded,
                 [CardType.SavingsRate] = CardLoadStatus.NotLoaded,
                 [CardType.RetirementOutlook] = CardLoadStatus.NotLoaded
-            };
+            }.Where(card => cardData.Contains(card.Key)).ToDictionary(card => card.Key, card => card.Value);
 
             var firstCard = cardData.FirstOrDefault();
 

@@ -234,8 +234,9 @@ namespace Shared.Source.Api.Veldania
         private BaseException WrapResponseError(GraphQLError error)
         {
             var message = error.Message;
-            var extensions = error.AdditionalEntries["extensions"];
-            var code = extensions["code"]?.ToString();
+            JToken extensions = null;
+            error.AdditionalEntries?.TryGetValue("extensions", out extensions);
+            var code = extensions?["code"]?.ToString();
             BaseException e;
             if(code != null)
             {

@@ -48,7 +48,11 @@ namespace Shared.Source.App.FullScreenError
                 })
                 .SwitchIfFalse(_veldaniaRepository.GetDashboardDataObservable())
                 .DoOnComplete(() => _apiCallInProgress.OnNext(false))
-                .Subscribe(OnRetrySuccess, err => _logger.Error(_tag, err.Message));
+                .Subscribe(OnRetrySuccess, err =>
+                {
+                    _apiCallInProgress.OnNext(false);
+                    _logger.Error(_tag, err.Message);
+                });
         }
 
         private void OnRetrySuccess(GraphQL.AppModels.DashboardModel data)

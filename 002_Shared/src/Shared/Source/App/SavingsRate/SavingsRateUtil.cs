@@ -82,7 +82,8 @@ namespace Shared.Source.App.SavingsRate
         public static string MapSavingsRateIntToString(int savingsRate, GraphQL.AppModels.SavingsRateModel.DeferralType valueType,
             bool includingSymbol = false)
         {
-            var rateString = FormatValueTypeFromInt(savingsRate, valueType, includingSymbol);
+            var rateString = FormatValueTypeFromInt(savingsRate, valueType,
+                includingSymbol && valueType != GraphQL.AppModels.SavingsRateModel.DeferralType.Dollar);
 
             return FormatStringWithValueType(rateString, valueType, includingSymbol);
         }

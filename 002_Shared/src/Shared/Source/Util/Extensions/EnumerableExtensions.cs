@@ -39,14 +39,8 @@ namespace Shared.Source.Util.Extensions
             this IEnumerable<TSource> source,
             Func<int, TSource, TResult> selector
         ) {
-            var index = 0;
             return source.Select(
-                (it) =>
-                {
-                    var output = selector(index, it);
-                    index++;
-                    return output;
-                }
+                (it, index) => selector(index, it)
             );
         }
 

@@ -24,7 +24,7 @@ namespace Shared.Source.Util.Extensions
         {
             var syncContext = SynchronizationContext.Current;
 
-            return observable.ObserveOn(syncContext);
+            return syncContext == null ? observable : observable.ObserveOn(syncContext);
         }
 
         public static Action<Exception> OnSafeSubscribeError = null;

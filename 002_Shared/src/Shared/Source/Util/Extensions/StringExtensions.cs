@@ -23,7 +23,8 @@ namespace Shared.Source.Util.Extensions
         /// </summary>
         public static long SafeParseToLong(this string inString, long defaultVal = 0)
         {
-            return (long)SafeParseToDecimal(inString, defaultVal);
+            var parsedVal = SafeParseToDecimal(inString, defaultVal);
+            return parsedVal >= long.MinValue && parsedVal <= long.MaxValue ? (long)parsedVal : defaultVal;
         }
 
         /// <summary>

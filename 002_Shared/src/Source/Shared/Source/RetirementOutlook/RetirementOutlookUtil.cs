@@ -33,7 +33,7 @@ namespace Shared.Source.App.RetirementOutlook
                 changesList.Add(EventParameter.Value.Age.GetDescription());
             }
 
-            if ((decimal) repo.OriginalPreTaxRate != repo.Data.SavingsRate)
+            if (repo.OriginalPreTaxRate != (int?) (repo.Data.SavingsRate * 100))
             {
                 changesList.Add(EventParameter.Value.PreTaxSavingsRate.GetDescription());
             }

@@ -37,7 +37,9 @@ namespace Shared.Source.Platform.DeepLinks
                     var keyValParams = uri.Query.TrimStart('?')
                         .Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
                         .Select(part => part.Split('='))
-                        .ToDictionary(split => split[0], split => split[1]);
+                        .Where(split => split.Length > 1)
+                        .GroupBy(split => split[0])
+                        .ToDictionary(group => group.Key, group => group.First()[1]);
                     var loginData = new LoginDeepLinkData();
                     if (keyValParams.ContainsKey(UsernameParameter))
                     {

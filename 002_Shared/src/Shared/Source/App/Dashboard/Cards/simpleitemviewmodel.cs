@@ -10,7 +10,7 @@ namespace Shared.Source.App.Dashboard.Cards
         private readonly string _tag = typeof(SimpleItemViewModel).FullName;
         private readonly Subject<DashboardItemData> _dataUpdatedSubject = new Subject<DashboardItemData>();
 
-        public IObservable<IDashboardItemData> DataUpdated { get; }
+        public IObservable<IDashboardItemData> DataUpdated => _dataUpdatedSubject;
         public DashboardItemBackgroundStyle Style { get; private set; }
 
         public class DashboardItemData : IDashboardItemData

@@ -29,6 +29,7 @@ namespace Shared.Source.App.Investments.Old
 		private List<IInvestmentsDetailItemViewModel> _itemViewData;
 
 		private Uri _factSheetOrFundInfoUri;
+		private Uri _fundInfoUri;
 		private Uri _prospectusUri;
 
 		private readonly IObservable<string> _disclaimerHtml;
@@ -101,7 +102,7 @@ namespace Shared.Source.App.Investments.Old
 		{
 			var analyticsEvent = isDalviTec ? AnalyticsEvent.InvestmentsFundInformation : AnalyticsEvent.InvestmentsFactSheetLink;
 			_analyticsController.FireEvent(analyticsEvent);
-			_navigateToUrlEvent.OnNext(_factSheetOrFundInfoUri);
+			_navigateToUrlEvent.OnNext(isDalviTec ? _fundInfoUri : _factSheetOrFundInfoUri);
 		}
 
 		private void HandleProspectusOrDisclaimerPressed(bool isDalviTec)
@@ -146,6 +147,11 @@ namespace Shared.Source.App.Investments.Old
 			if (!string.IsNullOrEmpty(investment.ProspectusUrl))
 			{
 				_prospectusUri = new Uri(investment.ProspectusUrl);
+			}
+
+			if (!string.IsNullOrEmpty(investment.InformationUrl))
+			{
+				_fundInfoUri = new Uri(investment.InformationUrl);
 			}
 		}
 

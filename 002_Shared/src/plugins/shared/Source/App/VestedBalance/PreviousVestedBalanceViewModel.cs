@@ -83,7 +83,8 @@ namespace Shared.Source.App.VestedBalance
 
             // Get Feature flags
             var dashboardData = _dashboardData.Catch(Observable.Return<DashboardModel>(null)).FilterNonNull();
-            _featuresConfiguration = dashboardData.Select(it => it.Features);
+            // Without dashboard data no feature is on, so the empty lists show the screen's error.
+            _featuresConfiguration = _dashboardData.Select(it => it.Features).Catch(Observable.Return(new List<DashboardModel.FeatureType>()));
 
             PageTitle = _featuresConfiguration.VestedBalanceFlag()
                 .Select(vestedBalance => vestedBalance ? VestedBalanceTitle : YourInvestmentsTitle);

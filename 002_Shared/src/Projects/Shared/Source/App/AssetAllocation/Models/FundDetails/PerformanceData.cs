@@ -18,7 +18,7 @@ namespace Shared.Source.App.AssetAllocation.FundDetails
 
         public string GetTabAccessibilityLabel(string tabTitle, bool isSelected)
         {
-            return string.Format(AccessibilityStrings.InvestmentDetail_PerformanceTab_NotSelected, tabTitle);
+            return string.Format(isSelected ? AccessibilityStrings.InvestmentDetail_PerformanceTab_Selected : AccessibilityStrings.InvestmentDetail_PerformanceTab_NotSelected, tabTitle);
         }
 
         public struct PerformanceTitle : IPerformanceItem
