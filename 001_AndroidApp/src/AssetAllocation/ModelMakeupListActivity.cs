@@ -90,6 +90,12 @@ namespace AndroidApp.Source.App.AssetAllocation
             base.OnStop();
         }
 
+        protected override void OnDestroy()
+        {
+            _scope.Dispose();
+            base.OnDestroy();
+        }
+
         private void SetUpToolBar()
         {
             _toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);

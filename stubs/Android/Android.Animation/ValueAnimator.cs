@@ -1,4 +1,5 @@
-// Stand-in for Android.Animation.ValueAnimator: animations end at once, so a started animator reports its end value to its update listeners.
+// Stand-in for Android.Animation.ValueAnimator: animations end at once, so a started animator reports its end value to its update listeners
+// unless it is cancelled first.
 using System.Collections.Generic;
 using System.Linq;
 using Android.OS;
@@ -16,6 +17,7 @@ namespace Android.Animation
         private readonly List<IAnimatorUpdateListener> _listeners = new List<IAnimatorUpdateListener>();
         private readonly ITypeEvaluator _evaluator;
         private readonly Java.Lang.Object[] _values;
+        private bool _running;
 
         private ValueAnimator(ITypeEvaluator evaluator, Java.Lang.Object[] values)
         {
@@ -40,8 +42,14 @@ namespace Android.Animation
         // On the next frame the animation is already at its end: fraction 1 between the last two values.
         public void Start()
         {
+            _running = true;
             Looper.MainLooper.Post(() =>
             {
+                if (!_running)
+                {
+                    return;
+                }
+                _running = false;
                 AnimatedValue = _values.Length > 1 ? _evaluator.Evaluate(1f, _values[_values.Length - 2], _values[_values.Length - 1]) : _values.FirstOrDefault();
                 foreach (var listener in _listeners.ToList())
                 {
@@ -49,6 +57,9 @@ namespace Android.Animation
                 }
             });
         }
+
+        // A cancelled animator gives its listeners no further update.
+        public void Cancel() => _running = false;
 
         public interface IAnimatorUpdateListener : IJavaObject
         {

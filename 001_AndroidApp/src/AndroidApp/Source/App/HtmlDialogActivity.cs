@@ -79,5 +79,11 @@ namespace AndroidApp.Source.App
             _disposable.Clear();
             base.OnStop();
         }
+
+        protected override void OnDestroy()
+        {
+            _scope.Dispose();
+            base.OnDestroy();
+        }
     }
 }

@@ -37,6 +37,7 @@ namespace AndroidApp.Source.CustomViews
         {
             base.OnDrawOver(c, parent, state);
             _onHeaderClick = null;
+            _stickyHeaderYPosition = 0;
             if (c == null) return;
             var child = parent?.GetChildAt(_startingHeaderPosition);
             if (child == null) return;

@@ -21,7 +21,7 @@ namespace AndroidApp.Source.Util
             {
                 return default;
             }
-            return (px / displayMetrics.Density) + 0.5f;
+            return px / displayMetrics.Density;
         }
     }
 }

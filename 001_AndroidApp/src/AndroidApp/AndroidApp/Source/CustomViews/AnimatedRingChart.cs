@@ -13,6 +13,7 @@ namespace AndroidApp.Source.CustomViews;
 public class AnimatedRingChart : RingChart, ValueAnimator.IAnimatorUpdateListener
 {
     private const int AnimationDuration = 1000;
+    private ValueAnimator _animator;
     
     protected AnimatedRingChart(System.IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
     public AnimatedRingChart(Context context) : base(context) { }
@@ -24,7 +25,8 @@ public class AnimatedRingChart : RingChart, ValueAnimator.IAnimatorUpdateListene
     {
         var startDataPoints = dataPoints.Select(it => new Data {Color = it.Color, Value = 0}).ToList();
 
-        var animator = ValueAnimator.OfObject(new DataAnimationEvaluator(),
+        _animator?.Cancel();
+        var animator = _animator = ValueAnimator.OfObject(new DataAnimationEvaluator(),
             new DataObj {Data = startDataPoints}, new DataObj {Data = dataPoints});
         animator?.SetDuration(AnimationDuration);
         animator?.AddUpdateListener(this);

@@ -60,6 +60,12 @@ namespace AndroidApp.Source.App.AssetAllocation
 
             base.OnStop();
         }
+
+        protected override void OnDestroy()
+        {
+            _scope.Dispose();
+            base.OnDestroy();
+        }
         
         private void SetUpToolBar()
         {

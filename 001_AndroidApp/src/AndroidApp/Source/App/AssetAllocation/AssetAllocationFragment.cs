@@ -69,11 +69,19 @@ namespace AndroidApp.Source.App.AssetAllocation
             vm?.NavEvent.ObserveOnCurrentThread().SafeSubscribe(nav).AddToCompositeDisposable(disposable);
         }
         
+        public override void OnDestroyView()
+        {
+            _viewPager?.RemoveOnPageChangeListener(_onTabSelectedHandler);
+            _disposable.Clear();
+            base.OnDestroyView();
+        }
+
         public override void OnDestroy()
         {
             _viewPager.RemoveOnPageChangeListener(_onTabSelectedHandler);
             _toolbar?.SetOnClickListener(null);
             _disposable.Clear();
+            _scope.Dispose();
             
             base.OnDestroy();
         }

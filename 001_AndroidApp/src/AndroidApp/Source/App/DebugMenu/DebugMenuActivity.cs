@@ -45,6 +45,12 @@ namespace AndroidApp.Source.App.DebugMenu
             SubscribeToViewModel();
         }
 
+        protected override void OnDestroy()
+        {
+            _scope.Dispose();
+            base.OnDestroy();
+        }
+
         private void UpdateList(System.Reactive.Unit _)
         {
             ListAdapter = new ArrayAdapter(this, Android.Resource.Layout.SimpleListItem1, _viewModel.ListEntries.ToArray());

@@ -68,15 +68,6 @@ namespace AndroidApp.Source.App.Investments
                 _transactionType.ContentDescription = balanceItem.LeftAccessibilityString;
                 _vestedPercentage.ContentDescription = balanceItem.RightAccessibilityString;
 
-                if (balanceItem.Style == global::Shared.Source.App.VestedBalance.BalanceListItemViewData.ItemStyle.Bold)
-                {
-                    Extensions.SetTextColor(_vestedBalance, Resource.Color.green);
-                }
-                else
-                {
-                    Extensions.SetTextColor(_vestedBalance, Resource.Color.gray_500);
-                }
-
                 if (balanceItem.Style == global::Shared.Source.App.VestedBalance.BalanceListItemViewData.ItemStyle.Red)
                 {
                     TextViewCompat.SetTextAppearance(_vestedBalance,
@@ -88,6 +79,15 @@ namespace AndroidApp.Source.App.Investments
                     TextViewCompat.SetTextAppearance(_vestedBalance,
                         Resource.Style.TextAppearance_AppCompat_Medium);
                     Extensions.SetTextColor(_vestedPercentage, Resource.Color.green_700);
+                }
+
+                if (balanceItem.Style == global::Shared.Source.App.VestedBalance.BalanceListItemViewData.ItemStyle.Bold)
+                {
+                    Extensions.SetTextColor(_vestedBalance, Resource.Color.green);
+                }
+                else
+                {
+                    Extensions.SetTextColor(_vestedBalance, Resource.Color.gray_500);
                 }
             }
         }

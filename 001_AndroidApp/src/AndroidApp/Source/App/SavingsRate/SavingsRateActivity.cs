@@ -128,6 +128,12 @@ namespace AndroidApp.Source.App.SavingsRate
             base.OnStop();
         }
 
+        protected override void OnDestroy()
+        {
+            _scope.Dispose();
+            base.OnDestroy();
+        }
+
         private void HandleNavEvent(NavigationViewModel.NavigationEventData navEvent)
         {
             switch (navEvent.Destination)
@@ -189,6 +195,7 @@ namespace AndroidApp.Source.App.SavingsRate
             _viewPager.Adapter.NotifyDataSetChanged();
             _viewPager.SetCurrentItem(pageData.CurrentIndex, false);
 
+            _viewPager.RemoveOnPageChangeListener(_onTabSelectedHandler);
             _viewPager.AddOnPageChangeListener(_onTabSelectedHandler);
         }
 

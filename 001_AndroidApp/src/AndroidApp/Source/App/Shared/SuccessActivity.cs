@@ -84,6 +84,12 @@ namespace AndroidApp.Source.App.Shared
             base.OnStop();
         }
 
+        protected override void OnDestroy()
+        {
+            _scope.Dispose();
+            base.OnDestroy();
+        }
+
         private void SetUpViews()
         {
             _headerText = FindViewById<AndroidX.AppCompat.Widget.AppCompatTextView>(Resource.Id.headerText);

@@ -85,6 +85,12 @@ namespace AndroidApp.Source.App.RetirementOutlook
             base.OnStop();
         }
 
+        protected override void OnDestroy()
+        {
+            _scope.Dispose();
+            base.OnDestroy();
+        }
+
         private void SetUpToolBar()
         {
             _toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);

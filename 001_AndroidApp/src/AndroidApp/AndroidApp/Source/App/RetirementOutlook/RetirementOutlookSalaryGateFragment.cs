@@ -87,6 +87,7 @@ namespace AndroidApp.Source.App.RetirementOutlook
         public override void OnDestroy()
         {
             _disposable.Clear();
+            _scope.Dispose();
             base.OnDestroy();
         }
 

@@ -160,6 +160,8 @@ namespace AndroidApp.Source.App.Dashboard.CardItems
             {
                 _rate2View.Visibility = Android.Views.ViewStates.Gone;
                 _rate3View.Visibility = Android.Views.ViewStates.Gone;
+                _divider1.Visibility = Android.Views.ViewStates.Gone;
+                _divider2.Visibility = Android.Views.ViewStates.Gone;
 
                 return;
             }
@@ -176,6 +178,7 @@ namespace AndroidApp.Source.App.Dashboard.CardItems
             if (count < 3)
             {
                 _rate3View.Visibility = Android.Views.ViewStates.Gone;
+                _divider2.Visibility = Android.Views.ViewStates.Gone;
 
                 return;
             }

@@ -72,6 +72,12 @@ namespace AndroidApp.Source.App.SavingsRate
             base.OnStop();
         }
 
+        protected override void OnDestroy()
+        {
+            _scope.Dispose();
+            base.OnDestroy();
+        }
+
         private void SetUpToolBar()
         {
             _toolbar = FindViewById<Toolbar>(Resource.Id.toolbar);

@@ -94,6 +94,12 @@ namespace AndroidApp.Source.App.SavingsRate
             base.OnStop();
         }
 
+        protected override void OnDestroy()
+        {
+            _scope.Dispose();
+            base.OnDestroy();
+        }
+
         private void SetUpViews()
         {
             _headerText = FindViewById<AppCompatTextView>(Resource.Id.header_textview);

@@ -41,6 +41,11 @@ namespace AndroidApp.Source.App.Dashboard
             IDashboardItemViewModel viewModel = _cardItems[position];
 
             ItemContainerViewHolder viewHolder = holder as ItemContainerViewHolder;
+            if (viewModel.Style == DashboardItemBackgroundStyle.ProminentCard)
+            {
+                DrawableCompat.SetTint(viewHolder.ItemView.FindViewById<FrameLayout>(Resource.Id.dashboard_cell_background).Background,
+                    ContextCompat.GetColor(viewHolder.ItemView.Context, _brandingColor));
+            }
             CreateCardViewHolder(viewHolder, viewModel);
         }
 
