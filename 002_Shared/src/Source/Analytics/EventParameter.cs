@@ -267,6 +267,7 @@ namespace Shared.Source.Analytics {
                         case AuthException.ExceptionType.Other:
                             break;
                         case AuthException.ExceptionType.InvalidRefreshToken:
+                            errorSource = Value.ErrorToken;
                             break;
                         default:
                             throw new ArgumentOutOfRangeException();

@@ -67,12 +67,13 @@ namespace Shared.Source.App.SavingsRate
             _savingsRateChangeRepository = savingsRateChangeRepository;
             _consequencesRepository = consequencesRepository;
 
-            var dashboard = _veldaniaRepository.GetDashboardDataObservable().SelectPlan(_veldaniaRepository.GetSelectedPlanIid())
+            var dashboardPlan = _veldaniaRepository.GetDashboardDataObservable().SelectPlan(_veldaniaRepository.GetSelectedPlanIid());
+            var dashboard = dashboardPlan
                 .Catch<DashboardPlan, Exception>((_) => Observable.Return((DashboardPlan) null))
                 .FilterNonNull();
 
             PartnerBrand = dashboard.SelectBrand().MapBrand(brandingHelper);
-            _balance = dashboard.SelectBalance().Select(it => it.Amount);
+            _balance = dashboardPlan.FilterNonNull().SelectBalance().Select(it => it.Amount); // a failed request reaches the validation's error alert
             SavingsRatesChanged = MapPageDataToSavingsRateChanged(PageData);
             _pageData.OnNext(new PageData{CurrentIndex = -1});
             GetPageData();
@@ -300,7 +301,7 @@ namespace Shared.Source.App.SavingsRate
             var type = MapTaxTypeToSavingsRateTypeParameter(selectedPage.TaxType);
             if (type == null) return;
 
-            _analyticsController.FireEvent(analyticsEvent.Value, status, errorSource);
+            _analyticsController.FireEvent(analyticsEvent.Value, status, errorSource, type);
         }
 
         private async Task FirePageCloseAnalyticsEventAsync(PageData pageData)

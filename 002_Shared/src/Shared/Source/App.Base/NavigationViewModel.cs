@@ -55,7 +55,7 @@ namespace Shared.Source.App.Base
             InvestmentsButtonColor = NavEvent.Select(it => it.Destination).Select(it => it == NavigationDestinations.AssetAllocation)
                 .Select(it => it ? ActiveTabButtonColor : InactiveTabButtonColor).StartWith(InactiveTabButtonColor);
 
-            PlanningButtonColor = NavEvent.Select(it => it.Destination).Select(it => it == NavigationDestinations.RetirementOutlookCalculator)
+            PlanningButtonColor = NavEvent.Select(it => it.Destination).Select(it => it == NavigationDestinations.RetirementOutlookCalculator || it == NavigationDestinations.OutlookSalaryGate)
                 .Select(it => it ? ActiveTabButtonColor : InactiveTabButtonColor).StartWith(InactiveTabButtonColor);
         }
 

@@ -220,6 +220,7 @@ namespace AndroidApp.Source.App.Profile
 
         protected override void OnDestroy()
         {
+            _viewModel.TearDown();
             _scope.Dispose();
             base.OnDestroy();
         }

@@ -99,11 +99,11 @@ namespace Shared.Source.Api.Auth
                 var errorJsonReader = new JsonTextReader(errorStreamReader);
                 var errorResult = _serializer.Deserialize<AuthErrorResponse>(errorJsonReader);
                 if (errorResult == null) throw new AuthException($"{code}:No Response Body", exceptionType);
-                if (errorResult.Error.Equals(ErrorTypes.InvalidToken.GetDescription()))
+                if (errorResult.Error == ErrorTypes.InvalidToken.GetDescription())
                 {
                     exceptionType = AuthException.ExceptionType.InvalidRefreshToken;
                 }
-                if (errorResult.Error.Equals(ErrorTypes.LockedUser.GetDescription()))
+                if (errorResult.Error == ErrorTypes.LockedUser.GetDescription())
                 {
                     exceptionType = AuthException.ExceptionType.AccountLocked;
                 }

@@ -23,7 +23,7 @@ namespace Shared.Source.App.HtmlDialogs
 
 		public void ViewDidShow()
 		{
-			AnalyticsController.FireEvent(AnalyticsEvent.ScreenTermsAndConditions);
+			AnalyticsController.FireEvent(AnalyticsEvent.ScreenFinancialLiteracy);
 		}
 	}
 }

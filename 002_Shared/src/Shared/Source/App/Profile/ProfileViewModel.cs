@@ -126,7 +126,7 @@ namespace Shared.Source.App.Profile
             GetDashboardData();
 
             _biometricsController.BiometricsStateObservable.ObserveOnCurrentThread().SafeSubscribe(state =>
-                _biometricsButtonVisible.OnNext(state.HasFlag(BiometricsFlags.HardwareReadyForSetup)));
+                _biometricsButtonVisible.OnNext(state.HasFlag(BiometricsFlags.HardwareReadyForSetup))).AddToCompositeDisposable(_disposable);
             _biometricsValue.OnNext(_biometricsController.BiometricsFlags.HasFlag(BiometricsFlags.UserEnabled));
             switch (configuration.CurrentConfiguration)
             {

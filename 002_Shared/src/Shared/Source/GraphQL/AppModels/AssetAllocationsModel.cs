@@ -14,7 +14,7 @@ namespace Shared.Source.GraphQL.AppModels
         {
             return new AssetAllocationsModel
             {
-                Plans = apiData?.Data?.Plans?.Nodes.Select(FromApiData).ToListOrEmpty() ?? new List<Plan>()
+                Plans = apiData?.Data?.Plans?.Nodes?.Select(FromApiData).ToListOrEmpty() ?? new List<Plan>()
             };
         }
 

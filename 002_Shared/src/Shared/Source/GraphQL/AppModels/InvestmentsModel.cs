@@ -54,6 +54,7 @@ namespace Shared.Source.GraphQL.AppModels
                         Type = FundType.Model,
                         FactSheetUrl = apiData.FactSheetUrl,
                         ProspectusUrl = apiData.ProspectusUrl,
+                        InformationUrl = apiData.FundInformationUrl,
                         SubFunds = apiData.SubFunds.Select(FromApiData).ToListOrEmpty()
                     };
                 default:

@@ -40,7 +40,8 @@ namespace Shared.Source.Util.Extensions
 
         public static int SafeParseToInt(this string inString, int defaultVal = 0)
         {
-            return (int)SafeParseToLong(inString, defaultVal);
+            var parsedVal = SafeParseToLong(inString, defaultVal);
+            return parsedVal >= int.MinValue && parsedVal <= int.MaxValue ? (int)parsedVal : defaultVal;
         }
 
         // Removes all characters from the string that aren't .0-9

@@ -192,7 +192,7 @@ namespace Shared.Source.App.RetirementOutlook
 
             _outlookData.Select(it => it.Salary)
                 .Select(it => it.ToDollarValueString(0, ""))
-                .Concat(_updatedSalaryValue)
+                .Merge(_updatedSalaryValue)
                 .Subscribe(_salaryReplaySubject);
             _salaryReplaySubject.OnNext(LoadingValueString);
 
@@ -200,7 +200,7 @@ namespace Shared.Source.App.RetirementOutlook
                 .Concat(_updatedAgeValue).SafeSubscribe(it => _retirementAgeReplaySubject.OnNext(it));
             _retirementAgeReplaySubject.OnNext(LoadingValueString);
             _outlookData.Select(it => it.OutsideAssets).Select(it => it.ToDollarValueString(0, ""))
-                .Concat(_updatedAssetsValue).SafeSubscribe(it => _outsideAssetsReplaySubject.OnNext(it));
+                .Merge(_updatedAssetsValue).SafeSubscribe(it => _outsideAssetsReplaySubject.OnNext(it));
             _outsideAssetsReplaySubject.OnNext(LoadingValueString);
 
             _outlookData.Select(it => it.BalanceAtRetirement)

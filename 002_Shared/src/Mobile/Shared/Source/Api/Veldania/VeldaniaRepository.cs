@@ -459,7 +459,7 @@ namespace Shared.Source.Api.Veldania
             var response = SavingsRateConsequencesModel.FromApiData(apiResponse);
 
             //  Checks the response
-            if (data?.ValidateSavingsRateChangesForEmployee.IsValid == true)
+            if (data?.ValidateSavingsRateChangesForEmployee?.IsValid == true)
             {
                 return response;
             }

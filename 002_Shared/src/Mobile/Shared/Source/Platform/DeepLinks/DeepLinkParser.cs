@@ -43,7 +43,7 @@ namespace Shared.Source.Platform.DeepLinks
                     var loginData = new LoginDeepLinkData();
                     if (keyValParams.ContainsKey(UsernameParameter))
                     {
-                        loginData.Username = keyValParams[UsernameParameter];
+                        loginData.Username = Uri.UnescapeDataString(keyValParams[UsernameParameter]);
                     }
 
                     _deepLinkDataReceived.OnNext(loginData);

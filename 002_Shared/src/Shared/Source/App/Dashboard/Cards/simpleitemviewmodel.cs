@@ -8,7 +8,7 @@ namespace Shared.Source.App.Dashboard.Cards
     public class SimpleItemViewModel : IDashboardItemViewModel
     {
         private readonly string _tag = typeof(SimpleItemViewModel).FullName;
-        private readonly Subject<DashboardItemData> _dataUpdatedSubject = new Subject<DashboardItemData>();
+        private readonly ReplaySubject<DashboardItemData> _dataUpdatedSubject = new ReplaySubject<DashboardItemData>(1);
 
         public IObservable<IDashboardItemData> DataUpdated => _dataUpdatedSubject;
         public DashboardItemBackgroundStyle Style { get; private set; }

@@ -149,9 +149,9 @@ namespace Shared.Source.App.Dashboard.Cards.ActivityHistory
             }
 
             var activityHistoryCardEntries = activityHistoryEntryList
-                .Take(MaxNumberOfItemsToDisplay)
                 .Select(item => new FormattedActivityHistoryEntry(item))
                 .Where(item => item.HasAllRequiredElements)
+                .Take(MaxNumberOfItemsToDisplay)
                 .ToList();
 
             var interactive = forceInteractive || activityHistoryEntryList.Count > MaxNumberOfItemsToDisplay;
