@@ -1,5 +1,4 @@
-// Resource ids in the shape Xamarin.Android generates: numbered by aapt from the files in Resources/
-// (values/public.xml keeps the numbers that the code writes as literals).
+// Resource ids in the shape Xamarin.Android generates: numbered by aapt from the files in Resources/.
 namespace AndroidApp
 {
     public partial class Resource

@@ -95,7 +95,7 @@ namespace AndroidApp.Source.Util
             return source.TakeWhile(_ => !activity.IsFinishing).SafeSubscribe(onNext);
         }
 
-        public static void LaunchChromeCustomTab(this Context context, Uri uri, int brandColorId = 2131099882)
+        public static void LaunchChromeCustomTab(this Context context, Uri uri, int brandColorId = Resource.Color.brand_distribution)
         {
             var packageName = CustomTabsHelper.GetPackageNameToUse(context);
             if (packageName != null)

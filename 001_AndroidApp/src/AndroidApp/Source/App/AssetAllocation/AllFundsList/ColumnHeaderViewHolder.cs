@@ -51,15 +51,15 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
 
         public ColumnHeaderViewHolder(View itemView)
         {
-            _scrollView = itemView.FindViewById<HorizontalScrollView>(2131296750);
-            _expenseRatio = GetHeaderViews(itemView, 2131296477);
-            _morningstarRating = GetHeaderViews(itemView, 2131296596);
-            _returnYtd = GetHeaderViews(itemView, 2131296721);
-            _return1Year = GetHeaderViews(itemView, 2131296717);
-            _return3Year = GetHeaderViews(itemView, 2131296718);
-            _return5Year = GetHeaderViews(itemView, 2131296719);
-            _return10Year = GetHeaderViews(itemView, 2131296716);
-            _sinceInception = GetHeaderViews(itemView, 2131296775);
+            _scrollView = itemView.FindViewById<HorizontalScrollView>(Resource.Id.scroll_view);
+            _expenseRatio = GetHeaderViews(itemView, Resource.Id.expense_ratio);
+            _morningstarRating = GetHeaderViews(itemView, Resource.Id.morningstar_rating);
+            _returnYtd = GetHeaderViews(itemView, Resource.Id.return_ytd);
+            _return1Year = GetHeaderViews(itemView, Resource.Id.return_1_year);
+            _return3Year = GetHeaderViews(itemView, Resource.Id.return_3_year);
+            _return5Year = GetHeaderViews(itemView, Resource.Id.return_5_year);
+            _return10Year = GetHeaderViews(itemView, Resource.Id.return_10_year);
+            _sinceInception = GetHeaderViews(itemView, Resource.Id.since_inception);
         }
 
         public void OnViewRecycled()
@@ -126,10 +126,10 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
             var header = new Header
             {
                 HeaderItem = itemView,
-                SelectedBackground = itemView.FindViewById(2131296767),
-                ColumnName = itemView.FindViewById<AppCompatTextView>(2131296403),
-                UpChevron = itemView.FindViewById(2131296863),
-                DownChevron = itemView.FindViewById(2131296461),
+                SelectedBackground = itemView.FindViewById(Resource.Id.selected_background),
+                ColumnName = itemView.FindViewById<AppCompatTextView>(Resource.Id.column_name),
+                UpChevron = itemView.FindViewById(Resource.Id.up_chevron),
+                DownChevron = itemView.FindViewById(Resource.Id.down_chevron),
             };
             return header;
         }

@@ -126,8 +126,8 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
             var vh = TopCategoryViewHolder.Inflate(parent);
             vh.ItemView.Post(() =>
             {
-                var container = vh.ItemView.FindViewById<HorizontalScrollView>(2131296750);
-                var row = vh.ItemView.FindViewById<LinearLayout>(2131296402);
+                var container = vh.ItemView.FindViewById<HorizontalScrollView>(Resource.Id.scroll_view);
+                var row = vh.ItemView.FindViewById<LinearLayout>(Resource.Id.column_headers);
                     
                 _totalScrollWidth = row.Width;
                 _totalScrollWidth -= container.Width;

@@ -25,7 +25,7 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
 
         public static RingChartViewHolder Inflate(ViewGroup parent, CurrentInvestmentsViewModel viewModel)
         {
-            var itemView = LayoutInflater.From(parent.Context).Inflate(2131493051, parent, false);
+            var itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.current_investments_ring_chart, parent, false);
             return new RingChartViewHolder(itemView, viewModel);
         }
 
@@ -34,14 +34,14 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
             _disposable?.Dispose();
             _disposable = new CompositeDisposable();
             
-            var keyTitleText = itemView.FindViewById<AppCompatTextView>(2131296551);
+            var keyTitleText = itemView.FindViewById<AppCompatTextView>(Resource.Id.key_title);
             keyTitleText.Let(it => { it.Text = CurrentInvestmentsViewModel.ChartKeyTitle; });
             
-            _ringChart = itemView.FindViewById<AnimatedRingChart>(2131296389);
+            _ringChart = itemView.FindViewById<AnimatedRingChart>(Resource.Id.chart);
         
-            var dividerRecyclerView = itemView.FindViewById<RecyclerView>(2131296550);
+            var dividerRecyclerView = itemView.FindViewById<RecyclerView>(Resource.Id.key_list);
             
-            var drawable = itemView.Context?.GetDrawable(2131230975);
+            var drawable = itemView.Context?.GetDrawable(Resource.Drawable.investments_value_row_divider);
             var dividerItemDecorator = new DividerItemDecorator(drawable);
             dividerRecyclerView?.AddItemDecoration(dividerItemDecorator);
             

@@ -11,7 +11,7 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
     {
         public static SeeAllFundsViewHolder Inflate(ViewGroup parent, CurrentInvestmentsViewModel viewModel)
         {
-            var itemView = LayoutInflater.From(parent.Context).Inflate(2131492955, parent, false);
+            var itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.asset_list_see_all_funds, parent, false);
             return new SeeAllFundsViewHolder(itemView, viewModel);
         }
 

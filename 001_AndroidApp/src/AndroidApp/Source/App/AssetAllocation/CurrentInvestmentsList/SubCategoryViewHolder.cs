@@ -17,13 +17,13 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
 
         public static SubCategoryViewHolder Inflate(ViewGroup parent)
         {
-            var itemView = LayoutInflater.From(parent.Context).Inflate(2131492960, parent, false);
+            var itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.asset_list_sub_category, parent, false);
             return new SubCategoryViewHolder(itemView);
         }
 
         private SubCategoryViewHolder(View itemView) : base(itemView)
         {
-            _name = itemView.FindViewById<AppCompatTextView>(2131296384);
+            _name = itemView.FindViewById<AppCompatTextView>(Resource.Id.category_name);
         }
 
         public void BindToItemData(IAssetListItem data)

@@ -20,16 +20,16 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
 
         public static TopCategoryViewHolder Inflate(ViewGroup parent)
         {
-            var itemView = LayoutInflater.From(parent.Context).Inflate(2131492961, parent, false);
+            var itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.asset_list_top_category, parent, false);
             return new TopCategoryViewHolder(itemView);
         }
 
         private TopCategoryViewHolder(View itemView) : base(itemView)
         {
             _container = itemView;
-            _name = itemView.FindViewById<AppCompatTextView>(2131296384);
-            _percent = itemView.FindViewById<AppCompatTextView>(2131296662);
-            _underline = itemView.FindViewById(2131296859);
+            _name = itemView.FindViewById<AppCompatTextView>(Resource.Id.category_name);
+            _percent = itemView.FindViewById<AppCompatTextView>(Resource.Id.percent);
+            _underline = itemView.FindViewById(Resource.Id.underline);
         }
 
         public void BindToItemData(IAssetListItem data)

@@ -18,7 +18,7 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
         public static WhyMixMattersViewHolder Inflate(ViewGroup parent, CurrentInvestmentsViewModel viewModel, bool showWhiteBackGround)
         {
             _showWhiteBackGround = showWhiteBackGround;
-            var itemView = LayoutInflater.From(parent.Context).Inflate(2131492962, parent, false);
+            var itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.asset_list_why_mix_matters, parent, false);
             return new WhyMixMattersViewHolder(itemView, viewModel);
         }
 
