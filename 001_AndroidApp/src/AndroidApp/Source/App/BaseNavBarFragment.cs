@@ -88,7 +88,7 @@ namespace AndroidApp.Source.App
         public void HideKeyboard(View view)
         {
             var keyboard = Activity.GetSystemService(global::Android.Content.Context.InputMethodService) as global::Android.Views.InputMethods.InputMethodManager;
-            keyboard.HideSoftInputFromWindow(view.WindowToken, 0);
+            keyboard.HideSoftInputFromWindow(view.WindowToken, global::Android.Views.InputMethods.HideSoftInputFlags.None);
         }
     }
 }

@@ -80,13 +80,11 @@ namespace AndroidApp.Source.App.RetirementOutlook
             LayoutInflater inflater, ViewGroup container, 
             Bundle savedInstanceState
         ) {
-            var view =
-                inflater.Inflate(
-                    Resource.Layout.RetirementOutlookCalculatorLayout,
-                    container,
-                    false
-                );
-            return view;
+            return inflater.Inflate(
+                Resource.Layout.RetirementOutlookCalculatorLayout,
+                container,
+                false
+            );
         }
         
         public override void OnViewCreated(View view, Bundle savedInstanceState)
@@ -297,11 +295,11 @@ namespace AndroidApp.Source.App.RetirementOutlook
         private void SetRateTextColor(global::Shared.Source.App.SavingsRate.SavingsRateUtil.RateColorValues color)
         {
             var textColorId = SavingsRateUtil.MapEnumValueToColorId(color);
-            var forceProofColor =
+            var textColor =
                 new Android.Graphics.Color(Activity.GetColor(textColorId));
 
-            _rateValue.TextView.SetTextColor(forceProofColor);
-            _percentSign.SetTextColor(forceProofColor);
+            _rateValue.TextView.SetTextColor(textColor);
+            _percentSign.SetTextColor(textColor);
         }
         
         private void SetRateSliderPosition(int pos)
@@ -338,8 +336,7 @@ namespace AndroidApp.Source.App.RetirementOutlook
         private void SetRateOutlineColor(global::Shared.Source.App.SavingsRate.SavingsRateUtil.RateColorValues color)
         { 
             var drawableId = SavingsRateUtil.MapEnumValueToOutlineDrawableId(color);
-            var drawable = Activity.GetDrawable(drawableId);
-            _rateBorder.Background = drawable;
+            _rateBorder.Background = Activity.GetDrawable(drawableId);
         }
         
         private void FinishEditing(View view) {

@@ -143,7 +143,7 @@ namespace AndroidApp.Source.App.RetirementOutlook
             }
 
             _salaryEntryEditText.TextView.ClearFocus();
-            imm.HideSoftInputFromWindow(_salaryEntryEditText.TextView.WindowToken, 0);
+            imm.HideSoftInputFromWindow(_salaryEntryEditText.TextView.WindowToken, Android.Views.InputMethods.HideSoftInputFlags.None);
         }
     }
 }

@@ -34,8 +34,7 @@ namespace AndroidApp.Source.App.SavingsRate
 
         private DeferralTaxType GetTaxType()
         {
-            var typeInt = Intent.Extras?.GetInt(_typeParam) ?? 0;
-            return (DeferralTaxType)typeInt;
+            return (DeferralTaxType)(Intent.Extras?.GetInt(_typeParam) ?? 0);
         }
 
         private readonly ILifetimeScope _scope;
@@ -213,26 +212,19 @@ namespace AndroidApp.Source.App.SavingsRate
 
         private void SubscribeToViewModel()
         {
-            var pageDataDisp = _viewModel.PageData.ObserveOnCurrentThread().SafeSubscribe(SetUpTabLayout);
-            _disposable.Add(pageDataDisp);
+            _disposable.Add(_viewModel.PageData.ObserveOnCurrentThread().SafeSubscribe(SetUpTabLayout));
 
-            var showSheetDisp = _viewModel.SavingsRatesChanged.ObserveOnCurrentThread().SafeSubscribe(_bottomSheet.ShowBottomBar);
-            _disposable.Add(showSheetDisp);
+            _disposable.Add(_viewModel.SavingsRatesChanged.ObserveOnCurrentThread().SafeSubscribe(_bottomSheet.ShowBottomBar));
 
-            var loadingDisp = _viewModel.Loading.ObserveOnCurrentThread().SafeSubscribe(OnLoadingChange);
-            _disposable.Add(loadingDisp);
+            _disposable.Add(_viewModel.Loading.ObserveOnCurrentThread().SafeSubscribe(OnLoadingChange));
 
-            var navDisp = _viewModel.NavEvent.ObserveOnCurrentThread().SubscribeUntilNavigate(HandleNavEvent, this);
-            _disposable.Add(navDisp);
+            _disposable.Add(_viewModel.NavEvent.ObserveOnCurrentThread().SubscribeUntilNavigate(HandleNavEvent, this));
 
-            var brandDispose = _viewModel.PartnerBrand.ObserveOnCurrentThread().SafeSubscribe((IBrand branding) => SetBranding(_toolbar, branding));
-            _disposable.Add(brandDispose);
+            _disposable.Add(_viewModel.PartnerBrand.ObserveOnCurrentThread().SafeSubscribe((IBrand branding) => SetBranding(_toolbar, branding)));
 
-            var errorDispose = _viewModel.ValidationError.ObserveOnCurrentThread().SubscribeUntilNavigate(OnValidationError, this);
-            _disposable.Add(errorDispose);
+            _disposable.Add(_viewModel.ValidationError.ObserveOnCurrentThread().SubscribeUntilNavigate(OnValidationError, this));
 
-            var dismissalDispose = _viewModel.ShowDismissalAlert.ObserveOnCurrentThread().SafeSubscribe(alert => this.PresentAlertDialog(alert));
-            _disposable.Add(dismissalDispose);
+            _disposable.Add(_viewModel.ShowDismissalAlert.ObserveOnCurrentThread().SafeSubscribe(alert => this.PresentAlertDialog(alert)));
         }
     }
 }

@@ -110,7 +110,7 @@ namespace AndroidApp.Source.App.SavingsRate
         {
             _sliderMinLabel.Text = _viewModel.SliderMinLabel;
             _sliderMaxLabel.Text = _viewModel.SliderMaxLabel;
-            if ((int)Build.VERSION.SdkInt >= 26) _rateSlider.Min = _viewModel.SliderMin;
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O) _rateSlider.Min = _viewModel.SliderMin;
             _rateSlider.Max = _viewModel.SliderMax;
         }
 
@@ -122,12 +122,12 @@ namespace AndroidApp.Source.App.SavingsRate
 
         private void SetRateTextColor(RateColorValues color)
         {
-            var drawableId = SavingsRateUtil.MapEnumValueToColorId(color);
-            var mColor = new Android.Graphics.Color(ContextCompat.GetColor(Context, drawableId));
+            var colorId = SavingsRateUtil.MapEnumValueToColorId(color);
+            var textColor = new Android.Graphics.Color(ContextCompat.GetColor(Context, colorId));
 
-            _rateValue.TextView.SetTextColor(mColor);
-            _percentText.SetTextColor(mColor);
-            _dollarText.SetTextColor(mColor);
+            _rateValue.TextView.SetTextColor(textColor);
+            _percentText.SetTextColor(textColor);
+            _dollarText.SetTextColor(textColor);
         }
 
         private void SetSliderColor(RateColorValues color)
@@ -139,15 +139,14 @@ namespace AndroidApp.Source.App.SavingsRate
         private void SetRateOutlineColor(RateColorValues color)
         {
             var drawableId = SavingsRateUtil.MapEnumValueToOutlineDrawableId(color);
-            var drawable = ContextCompat.GetDrawable(Context, drawableId);
-            _rateBorder.Background = drawable;
+            _rateBorder.Background = ContextCompat.GetDrawable(Context, drawableId);
         }
 
         private void FinishEditing(View view)
         {
             Activity.CurrentFocus?.ClearFocus();
             var imm = (Android.Views.InputMethods.InputMethodManager)view.Context.GetSystemService(global::Android.Content.Context.InputMethodService);
-            imm.HideSoftInputFromWindow(view.WindowToken, 0);
+            imm.HideSoftInputFromWindow(view.WindowToken, Android.Views.InputMethods.HideSoftInputFlags.None);
         }
     }
 }

@@ -138,26 +138,26 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
                 return;
             }
 
-            var next = _items.ItemAtIndex(position - 2);
-            var previous = _items.ItemAtIndex(position - 1);
+            var item = _items.ItemAtIndex(position - 2);
+            var nextItem = _items.ItemAtIndex(position - 1);
             var shouldShowShadow =
-                (next is global::Shared.Source.App.AssetAllocation.List.AssetDisclaimer ||
-                 next is global::Shared.Source.App.AssetAllocation.List.Asset) &&
-                previous is global::Shared.Source.App.AssetAllocation.List.AssetTopCategory;
+                (item is global::Shared.Source.App.AssetAllocation.List.AssetDisclaimer ||
+                 item is global::Shared.Source.App.AssetAllocation.List.Asset) &&
+                nextItem is global::Shared.Source.App.AssetAllocation.List.AssetTopCategory;
                 
             switch (holder)
             {
                 case TopCategoryViewHolder topCategoryHolder:
-                    topCategoryHolder.BindToItemData(next);
+                    topCategoryHolder.BindToItemData(item);
                     break;
                 case SubCategoryViewHolder subCategoryHolder:
-                    subCategoryHolder.BindToItemData(next);
+                    subCategoryHolder.BindToItemData(item);
                     break;
                 case AssetViewHolder assetHolder:
-                    assetHolder.BindToItemData(next, shouldShowShadow);
+                    assetHolder.BindToItemData(item, shouldShowShadow);
                     break;
                 case DisclaimerViewHolder disclaimerHolder:
-                    disclaimerHolder.BindToItemData(next, shouldShowShadow);
+                    disclaimerHolder.BindToItemData(item, shouldShowShadow);
                     break;
             }
         }
@@ -191,8 +191,8 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
         
         private void BindItem(TopCategoryViewHolder holder, int position)
         {
-            var next = _items.ItemAtIndex(position - 2);
-            holder?.BindToItemData(next);
+            var item = _items.ItemAtIndex(position - 2);
+            holder?.BindToItemData(item);
         }
 
         private void ShowLoadingSpinner(bool show)

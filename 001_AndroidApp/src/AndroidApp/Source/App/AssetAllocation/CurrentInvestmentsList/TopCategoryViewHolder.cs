@@ -39,8 +39,8 @@ namespace AndroidApp.Source.App.AssetAllocation.CurrentInvestmentsList
             _name.Text = topCategory.LongName;
             _percent.Text = topCategory.PercentValue;
 
-            var color = RingChartAdapter.MapEnumToColorId(topCategory.CategoryColor);
-            var chartColor = RingChartAdapter.MapColorIdToColor(color, _container.Context);
+            var colorId = RingChartAdapter.MapEnumToColorId(topCategory.CategoryColor);
+            var chartColor = RingChartAdapter.MapColorIdToColor(colorId, _container.Context);
             var drawable = new ColorDrawable(chartColor);
 
             _underline.Background = drawable;

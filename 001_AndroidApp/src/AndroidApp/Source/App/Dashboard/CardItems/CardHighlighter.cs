@@ -216,7 +216,7 @@ namespace AndroidApp.Source.App.Dashboard.CardItems
             var focusedView = _rootView.FindFocus() ?? _rootView;
 
             var imm = (InputMethodManager) _rootView.Context.GetSystemService(Context.InputMethodService);
-            imm.HideSoftInputFromWindow(focusedView.WindowToken, 0);
+            imm.HideSoftInputFromWindow(focusedView.WindowToken, HideSoftInputFlags.None);
         }
 
         public bool HandleTouchEvent(MotionEvent e)

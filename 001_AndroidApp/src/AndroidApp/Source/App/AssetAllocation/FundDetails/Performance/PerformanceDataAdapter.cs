@@ -22,14 +22,13 @@ namespace AndroidApp.Source.App.AssetAllocation.FundDetails.Performance
         {
             var item = _data.ElementAtOrDefault(position);
 
-            var itemType = item switch
+            return item switch
             {
                 PerformanceTitle _ => (int) ItemViewType.Title,
                 PerformancePercent _ => (int) ItemViewType.Percent,
                 PerformanceDivider _ => (int) ItemViewType.Divider,
                 _ => (int) ItemViewType.Default
             };
-            return itemType;
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
@@ -52,8 +51,7 @@ namespace AndroidApp.Source.App.AssetAllocation.FundDetails.Performance
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
-            var itemViewType = (ItemViewType) viewType;
-            return itemViewType switch
+            return (ItemViewType) viewType switch
             {
                 ItemViewType.Title => PerformanceTitleViewHolder.Inflate(parent),
                 ItemViewType.Percent => PerformancePercentViewHolder.Inflate(parent),
