@@ -43,16 +43,14 @@ namespace AndroidApp.Source.Crypto
         {
             var textBytes = Encoding.UTF8.GetBytes(plainText);
             var encryptedBytes = Encrypt(useBiometrics, textBytes);
-            var result = Base64.EncodeToString(encryptedBytes, Base64Flags.Default);
-            return result;
+            return Base64.EncodeToString(encryptedBytes, Base64Flags.Default);
         }
 
         public string Decrypt(Cipher cipher, string cipherText)
         {
             var cipherBytes = Base64.Decode(cipherText, Base64Flags.Default);
             var result = Decrypt(cipher, cipherBytes);
-            var textResult = Encoding.UTF8.GetString(result);
-            return textResult;
+            return Encoding.UTF8.GetString(result);
         }
 
         private byte[] Encrypt(bool useBiometrics, byte[] plainText)
@@ -98,8 +96,7 @@ namespace AndroidApp.Source.Crypto
             var aesCipher = GetAesCipher();
             var gcmSpec = new GCMParameterSpec(128, ivBytes);
             aesCipher.Init(CipherMode.DecryptMode, symetricKey, gcmSpec);
-            var result = aesCipher.DoFinal(aesEncryptedBytes);
-            return result;
+            return aesCipher.DoFinal(aesEncryptedBytes);
         }
 
         private IPrivateKey GetPrivateKey(KeyStore keyStore, string alias, bool useBiometrics)
@@ -136,22 +133,22 @@ namespace AndroidApp.Source.Crypto
 
         private Cipher GetRsaCipher(KeyStore keyStore, string alias, CipherMode mode, bool useBiometrics)
         {
-            var key = new OAEPParameterSpec("SHA-256", "MGF1", MGF1ParameterSpec.Sha1, PSource.PSpecified.Default);
-            IKey realKey;
+            var oaepSpec = new OAEPParameterSpec("SHA-256", "MGF1", MGF1ParameterSpec.Sha1, PSource.PSpecified.Default);
+            IKey key;
             if (mode == CipherMode.WrapMode)
             {
                 var publicKey = GetPublicKey(keyStore, alias, useBiometrics);
-                realKey = KeyFactory.GetInstance(publicKey.Algorithm).GeneratePublic(new X509EncodedKeySpec(publicKey.GetEncoded()));
+                key = KeyFactory.GetInstance(publicKey.Algorithm).GeneratePublic(new X509EncodedKeySpec(publicKey.GetEncoded()));
             }
             else
             {
-                realKey = GetPrivateKey(keyStore, alias, useBiometrics);
+                key = GetPrivateKey(keyStore, alias, useBiometrics);
             }
 
             var cipher = GetRsaCipher();
             try
             {
-                cipher.Init(mode, realKey, key);
+                cipher.Init(mode, key, oaepSpec);
             }
             catch (KeyPermanentlyInvalidatedException)
             {
@@ -171,8 +168,7 @@ namespace AndroidApp.Source.Crypto
             var spec = builder.Build();
             var gen = KeyPairGenerator.GetInstance("RSA", keyStore.Provider);
             gen.Initialize(spec);
-            var keyPair = gen.GenerateKeyPair();
-            return keyPair;
+            return gen.GenerateKeyPair();
         }
 
         private IKey CreateSymmetricAesKey()

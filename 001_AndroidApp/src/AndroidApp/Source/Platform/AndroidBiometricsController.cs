@@ -74,16 +74,16 @@ public sealed class AndroidBiometricsController : BiometricsControllerBase
 
     protected override async Task SetUpPlatformBiometrics(string promptTitle, string promptMessage)
     {
-        var fragment = _fragmentActivityProvider.GetFragmentActivity();
-        await ShowLoginWithBiometricsPromptAsync(null, fragment, promptTitle, promptMessage);
+        var fragmentActivity = _fragmentActivityProvider.GetFragmentActivity();
+        await ShowLoginWithBiometricsPromptAsync(null, fragmentActivity, promptTitle, promptMessage);
     }
 
     protected override async Task<string> AuthenticateWithPlatformBiometrics(string promptMessage)
     {
-        var fragment = _fragmentActivityProvider.GetFragmentActivity();
+        var fragmentActivity = _fragmentActivityProvider.GetFragmentActivity();
         var toUnlock = GetCipherToUnlock();
 
-        var result = await ShowLoginWithBiometricsPromptAsync(toUnlock, fragment, promptMessage, null);
+        var result = await ShowLoginWithBiometricsPromptAsync(toUnlock, fragmentActivity, promptMessage, null);
         
         switch (result)
         {
@@ -148,9 +148,7 @@ public sealed class AndroidBiometricsController : BiometricsControllerBase
     {
         try
         {
-            var cipher = (SecureStore as AndroidSecureStore)?.GetLockedCipher();
-
-            return cipher;
+            return (SecureStore as AndroidSecureStore)?.GetLockedCipher();
         }
         catch (Exception e)
         {
@@ -222,7 +220,7 @@ public sealed class AndroidBiometricsController : BiometricsControllerBase
 
         try
         {
-            var cipher = (SecureStore as AndroidSecureStore)?.GetLockedCipher();
+            (SecureStore as AndroidSecureStore)?.GetLockedCipher();
             return new BiometricsHardwareState
             {
                 HardwareExists = true,

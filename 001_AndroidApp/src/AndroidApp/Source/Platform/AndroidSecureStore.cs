@@ -31,21 +31,18 @@ public class AndroidSecureStore : ISecureStore
     {
         var value = _settingsStore.GetString(key);
         var cipher = _cryptoHelper.GetUnlockedCipherForDecrypt();
-        var decryptedVal = _cryptoHelper.Decrypt(cipher, value);
-        return decryptedVal;
+        return _cryptoHelper.Decrypt(cipher, value);
     }
 
     public string GetString(Cipher cipher, string key)
     {
         var value = _settingsStore.GetString(key);
-        var decryptedVal = _cryptoHelper.Decrypt(cipher, value);
-        return decryptedVal;
+        return _cryptoHelper.Decrypt(cipher, value);
     }
 
     public Cipher? GetLockedCipher()
     {
-        var cipher = _cryptoHelper.GetLockedCipherForDecrypt();
-        return cipher;
+        return _cryptoHelper.GetLockedCipherForDecrypt();
     }
 
     public void RemoveString(string key)
