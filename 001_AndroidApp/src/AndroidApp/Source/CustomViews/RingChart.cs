@@ -62,11 +62,11 @@ namespace AndroidApp.Source.CustomViews
             var styledAttrs = Context?.ObtainStyledAttributes(attrs, Resource.Styleable.RingChart, 0, 0);
             try
             {
-                var ringWidth = styledAttrs?.GetDimension(0, 0);
-                var spacerWidth = styledAttrs?.GetDimension(2, 0);
+                var ringWidth = styledAttrs?.GetDimension(Resource.Styleable.RingChart_ringWidth, 0);
+                var spacerWidth = styledAttrs?.GetDimension(Resource.Styleable.RingChart_spacerWidth, 0);
                 _ringWidth = ringWidth != null ? (int) ringWidth.GetValueOrDefault() : 0;
                 _spacerWidth = spacerWidth != null ? (int) spacerWidth.GetValueOrDefault() : 0;
-                _spacerColor = styledAttrs?.GetColor(1, (int) Color.Transparent) ?? Color.Transparent;
+                _spacerColor = styledAttrs?.GetColor(Resource.Styleable.RingChart_spacerColor, Color.Transparent) ?? Color.Transparent;
             }
             finally
             {

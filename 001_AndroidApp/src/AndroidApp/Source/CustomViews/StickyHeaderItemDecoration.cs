@@ -16,7 +16,7 @@ namespace AndroidApp.Source.CustomViews
             void OnHeaderRemoved(RecyclerView.ViewHolder header);
         }
 
-        private int _currentHeaderPosition = -1;
+        private int _currentHeaderPosition = RecyclerView.NoPosition;
         private float _stickyHeaderHeight;
         private readonly int _marginHeight;
         private readonly IStickyHeader _listener;
@@ -94,18 +94,18 @@ namespace AndroidApp.Source.CustomViews
         {
             var widthSpec = View.MeasureSpec.MakeMeasureSpec(parent.Width, MeasureSpecMode.Exactly);
             var heightSpec = View.MeasureSpec.MakeMeasureSpec(parent.Height, MeasureSpecMode.Unspecified);
-            if (!(parent.LayoutParameters is ViewGroup.MarginLayoutParams childParams)) return;
+            if (!(parent.LayoutParameters is ViewGroup.MarginLayoutParams parentParams)) return;
 
-            var childWidth = parent.PaddingLeft;
-            childWidth += parent.PaddingRight;
-            childWidth += childParams.LeftMargin;
-            childWidth += childParams.RightMargin;
-            var childWidthSpec = ViewGroup.GetChildMeasureSpec(widthSpec, childWidth, header.LayoutParameters?.Width ?? default(int));
-            var childHeight = parent.PaddingTop;
-            childHeight += parent.PaddingBottom;
-            childHeight += childParams.TopMargin;
-            childHeight += childParams.BottomMargin;
-            var childHeightSpec = ViewGroup.GetChildMeasureSpec(heightSpec, childHeight, header.LayoutParameters?.Height ?? default(int));
+            var horizontalPadding = parent.PaddingLeft;
+            horizontalPadding += parent.PaddingRight;
+            horizontalPadding += parentParams.LeftMargin;
+            horizontalPadding += parentParams.RightMargin;
+            var childWidthSpec = ViewGroup.GetChildMeasureSpec(widthSpec, horizontalPadding, header.LayoutParameters?.Width ?? default(int));
+            var verticalPadding = parent.PaddingTop;
+            verticalPadding += parent.PaddingBottom;
+            verticalPadding += parentParams.TopMargin;
+            verticalPadding += parentParams.BottomMargin;
+            var childHeightSpec = ViewGroup.GetChildMeasureSpec(heightSpec, verticalPadding, header.LayoutParameters?.Height ?? default(int));
             header.Measure(childWidthSpec, childHeightSpec);
             var headerHeight = header.MeasuredHeight;
             _stickyHeaderHeight = headerHeight;

@@ -6,15 +6,15 @@ namespace AndroidApp.Source.Util
     {
         public static int GetSnapPosition(this SnapHelper snapHelper, RecyclerView recyclerView)
         {
-            var layoutManager = recyclerView.GetLayoutManager() as RecyclerView.LayoutManager;
+            var layoutManager = recyclerView.GetLayoutManager();
             if (layoutManager == null)
             {
-                return -1;
+                return RecyclerView.NoPosition;
             }
             var snapView = snapHelper.FindSnapView(layoutManager);
             if (snapView == null)
             {
-                return -1;
+                return RecyclerView.NoPosition;
             }
             return layoutManager.GetPosition(snapView);
         }

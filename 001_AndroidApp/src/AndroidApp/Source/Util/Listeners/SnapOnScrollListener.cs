@@ -11,16 +11,16 @@ namespace AndroidApp.Source.Util.Listeners
             NotifyOnScrollStateIdle
         }
 
-        private readonly Action<int> _onEnd;
+        private readonly Action<int> _onSnapPositionChange;
         private SnapHelper _snapHelper;
         private Behavior _behavior;
-        private int _previousSnapPosition = -1;
+        private int _previousSnapPosition = RecyclerView.NoPosition;
 
         public SnapOnScrollListener(SnapHelper snapHelper, Behavior behavior, Action<int> snapPositionChange)
         {
             _snapHelper = snapHelper;
             _behavior = behavior;
-            _onEnd = snapPositionChange;
+            _onSnapPositionChange = snapPositionChange;
         }
 
         public override void OnScrolled(RecyclerView recyclerView, int dx, int dy)
@@ -49,7 +49,7 @@ namespace AndroidApp.Source.Util.Listeners
             var snapPositionChanged = _previousSnapPosition != snapPosition;
             if (snapPositionChanged)
             {
-                _onEnd?.Invoke(snapPosition);
+                _onSnapPositionChange?.Invoke(snapPosition);
                 _previousSnapPosition = snapPosition;
             }
         }
