@@ -108,7 +108,7 @@ namespace AndroidApp.Source.App.AssetAllocation
                 })
                 .AddToCompositeDisposable(_disposable);
 
-            ((NavigationViewModel)_viewModel).NavEvent
+            _viewModel.NavEvent
                 .ObserveOnCurrentThread()
                 .SafeSubscribe(HandleNavEvent)
                 .AddToCompositeDisposable(_disposable);

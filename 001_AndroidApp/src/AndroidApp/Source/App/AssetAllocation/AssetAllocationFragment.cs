@@ -65,8 +65,7 @@ namespace AndroidApp.Source.App.AssetAllocation
 
         public override void SubscribeToNavEvent(System.Reactive.Disposables.CompositeDisposable disposable, Action<NavigationViewModel.NavigationEventData> nav)
         {
-            NavigationViewModel vm = _viewModel;
-            vm?.NavEvent.ObserveOnCurrentThread().SafeSubscribe(nav).AddToCompositeDisposable(disposable);
+            _viewModel?.NavEvent.ObserveOnCurrentThread().SafeSubscribe(nav).AddToCompositeDisposable(disposable);
         }
         
         public override void OnDestroyView()
@@ -129,20 +128,17 @@ namespace AndroidApp.Source.App.AssetAllocation
         
         public override void OnDashboardNavButtonPressed()
         {
-            var navigationViewModel = (NavigationViewModel)_viewModel;
-            navigationViewModel.HandleDashboardButtonPressed();
+            _viewModel.HandleDashboardButtonPressed();
         }
 
         public override void OnInvestmentsNavButtonPressed()
         {
-            var navigationViewModel = (NavigationViewModel)_viewModel;
-            navigationViewModel.HandleInvestmentsButtonPressed();
+            _viewModel.HandleInvestmentsButtonPressed();
         }
 
         public override void OnPlanningNavButtonPressed()
         {
-            var navigationViewModel = (NavigationViewModel)_viewModel;
-            navigationViewModel.HandlePlanningButtonPressed();
+            _viewModel.HandlePlanningButtonPressed();
         }
 
         private void SetBranding(Toolbar toolBar, IBrand iBrand)

@@ -19,7 +19,6 @@ using Shared.Source.Util.Extensions;
 using System;
 using System.Reactive;
 using System.Reactive.Disposables;
-using Color = Android.Graphics.Color;
 using ProgressBar = Android.Widget.ProgressBar;
 
 namespace AndroidApp.Source.App.AssetAllocation
@@ -275,7 +274,7 @@ namespace AndroidApp.Source.App.AssetAllocation
             _categories.Text = data.Categories;
             _categories.ContentDescription = data.AccessibilityLabel;
 
-            _categoriesDivider.SetBackgroundResource((int)new Color(RingChartAdapter.MapEnumToColorId(data.Color)));
+            _categoriesDivider.SetBackgroundResource(RingChartAdapter.MapEnumToColorId(data.Color));
             _categoriesDivider.Visibility = ViewStates.Visible;
         }
 

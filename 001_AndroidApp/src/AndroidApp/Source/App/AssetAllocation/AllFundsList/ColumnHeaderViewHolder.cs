@@ -123,7 +123,7 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
 
         private static Header GetHeaderViews(View itemView)
         {
-            var header = new Header
+            return new Header
             {
                 HeaderItem = itemView,
                 SelectedBackground = itemView.FindViewById(Resource.Id.selected_background),
@@ -131,7 +131,6 @@ namespace AndroidApp.Source.App.AssetAllocation.AllFundsList
                 UpChevron = itemView.FindViewById(Resource.Id.up_chevron),
                 DownChevron = itemView.FindViewById(Resource.Id.down_chevron),
             };
-            return header;
         }
 
         private void BindToItemData(TopCategory.Header headerData, Header header)

@@ -12,7 +12,7 @@ namespace AndroidApp.Source.App.AssetAllocation.ModelMakeup
 {
     public class ColumnHeaderViewHolder
     {
-        private readonly ConstraintLayout _scrollView;
+        private readonly ConstraintLayout _columnHeaders;
         private readonly AppCompatTextView _expenseRatio;
         private readonly AppCompatTextView _modelPercentage;
         private readonly AppCompatTextView _actualPercentage;
@@ -22,7 +22,7 @@ namespace AndroidApp.Source.App.AssetAllocation.ModelMakeup
 
         public ColumnHeaderViewHolder(View itemView)
         {
-            _scrollView = itemView.FindViewById<ConstraintLayout>(Resource.Id.column_headers);
+            _columnHeaders = itemView.FindViewById<ConstraintLayout>(Resource.Id.column_headers);
             _expenseRatio = itemView.FindViewById<AppCompatTextView>(Resource.Id.expense_ratio_header);
             _modelPercentage = itemView.FindViewById<AppCompatTextView>(Resource.Id.model_percentage_header);
             _actualPercentage = itemView.FindViewById<AppCompatTextView>(Resource.Id.actual_percentage_header);
@@ -36,14 +36,13 @@ namespace AndroidApp.Source.App.AssetAllocation.ModelMakeup
 
         public List<(TopCategory.ColumnType type, int width)> GetColumnWidths()
         {
-            var columns = new List<(TopCategory.ColumnType, int)>
+            return new List<(TopCategory.ColumnType, int)>
             {
                 (TopCategory.ColumnType.ExpenseRatio, _expenseRatio.Width),
                 (TopCategory.ColumnType.ModelPercentage, _modelPercentage.Width),
                 (TopCategory.ColumnType.ActualPercentage, _actualPercentage.Width),
                 (TopCategory.ColumnType.Balance, _balance.Width),
             };
-            return columns;
         }
 
         public void BindToItemData(IModelMakeupListItem data, bool isOwned)
@@ -56,7 +55,7 @@ namespace AndroidApp.Source.App.AssetAllocation.ModelMakeup
             _disposable?.Dispose();
             _disposable = new CompositeDisposable();
             
-            _scrollView.ContentDescription = headerData.GetColumnHeaderAccessibiltyLabel(isOwned);
+            _columnHeaders.ContentDescription = headerData.GetColumnHeaderAccessibiltyLabel(isOwned);
             BindToItemData(headerData.ExpenseRatio, _expenseRatio);
             BindToItemData(headerData.ModelPercentage, _modelPercentage);
             if (isOwned)
@@ -73,13 +72,13 @@ namespace AndroidApp.Source.App.AssetAllocation.ModelMakeup
 
         private void SubscribeToScrollPosition(IObservable<int> scrollPosition)
         {
-            _scrollView.Post(() =>
+            _columnHeaders.Post(() =>
             {
                 scrollPosition
                     .ObserveOnCurrentThread()
                     .SafeSubscribe(x =>
                     {
-                        _scrollView.ScrollTo(x, 0);
+                        _columnHeaders.ScrollTo(x, 0);
                     })
                     .AddToCompositeDisposable(_disposable);
             });

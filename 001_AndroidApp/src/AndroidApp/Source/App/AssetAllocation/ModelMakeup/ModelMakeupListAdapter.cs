@@ -100,13 +100,11 @@ namespace AndroidApp.Source.App.AssetAllocation.ModelMakeup {
         }
 
         private TopCategoryViewHolder InflateTopCategoryViewHolder(ViewGroup parent) {
-            var view = TopCategoryViewHolder.Inflate(parent);
-            return view;
+            return TopCategoryViewHolder.Inflate(parent);
         }
 
         private InvestmentViewHolder InflateInvestmentViewHolder(ViewGroup parent) {
-            var view = InvestmentViewHolder.Inflate(parent);
-            return view;
+            return InvestmentViewHolder.Inflate(parent);
         }
     }
 }
