@@ -136,9 +136,8 @@ namespace AndroidApp.Source.App
             var rawDestination = intent?.GetIntExtra(NavDestinationKey, -1);
             var destination = rawDestination is { } nonNullRawDestination && nonNullRawDestination >= 0 ? (NavigationDestinations)nonNullRawDestination : NavigationDestinations.Dashboard;
             var rawNavSource = intent?.GetIntExtra(NavSourceKey, -1);
-            var rawExtra = intent?.GetStringExtra(NavDestinationExtraKey);
-            var navSource = rawNavSource.HasValue ? rawNavSource.Value is { } nonNullNavSource ? (NavigationDestinations?) nonNullNavSource : null : null;
-            var extra = rawExtra is { } nonNullRawExtra ? nonNullRawExtra : null;
+            var extra = intent?.GetStringExtra(NavDestinationExtraKey);
+            var navSource = (NavigationDestinations?) rawNavSource;
 
             if (!string.IsNullOrWhiteSpace(extra))
             {
@@ -362,19 +361,19 @@ namespace AndroidApp.Source.App
 
             lastFragment?.View?.Let(it => it.ImportantForAccessibility = ImportantForAccessibility.No);
 
-            var transition = SupportFragmentManager.BeginTransaction();
+            var transaction = SupportFragmentManager.BeginTransaction();
             var enterAnimation = navEvent.Destination == NavigationDestinations.Dashboard
                 ? Resource.Animation.fade_in
                 : Resource.Animation.right_slide_in;
 
-            transition.SetCustomAnimations(enterAnimation, Resource.Animation.fade_in, Resource.Animation.fade_in, Resource.Animation.fade_out);
+            transaction.SetCustomAnimations(enterAnimation, Resource.Animation.fade_in, Resource.Animation.fade_in, Resource.Animation.fade_out);
 
             SetFragmentHandlers(destFragment);
 
-            transition.Add(Resource.Id.baseNavbarFragmentContainer, destFragment, navEvent.Destination.ToString());
-            transition.AddToBackStack(tag);
-            transition.SetReorderingAllowed(true);
-            transition.Commit();
+            transaction.Add(Resource.Id.baseNavbarFragmentContainer, destFragment, navEvent.Destination.ToString());
+            transaction.AddToBackStack(tag);
+            transaction.SetReorderingAllowed(true);
+            transaction.Commit();
         }
 
         void SetFragmentHandlers(Fragment destFragment)
@@ -430,8 +429,7 @@ namespace AndroidApp.Source.App
         {
             if (navEvent.Extra is not string advisorString) return;
 
-            var intent = ModelMakeupListActivity.GetIntent(advisorString);
-            this.NavToSlideUpActivity(intent);
+            this.NavToSlideUpActivity(ModelMakeupListActivity.GetIntent(advisorString));
         }
 
         void NavigateToSavingsRateActivity(SavingsRateModel.DeferralTaxType taxType)
@@ -439,8 +437,7 @@ namespace AndroidApp.Source.App
             var context = BaseContext;
             if (context == null) return;
 
-            var intent = SavingsRateActivity.GetIntent(context, taxType);
-            this.NavToSlideUpActivity(intent);
+            this.NavToSlideUpActivity(SavingsRateActivity.GetIntent(context, taxType));
         }
 
         static RetirementOutlookCalculatorFragment GetOutlookCalculatorFragment(NavigationViewModel.NavigationEventData navEvent)

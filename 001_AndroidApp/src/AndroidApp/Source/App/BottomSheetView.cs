@@ -78,13 +78,13 @@ namespace AndroidApp.Source.App
                 _onStateChanged = onStateChanged;
             }
 
-            public override void OnSlide(View bottomSheet, float newState)
+            public override void OnSlide(View bottomSheet, float slideOffset)
             {
             }
 
-            public override void OnStateChanged(View p0, int p1)
+            public override void OnStateChanged(View bottomSheet, int newState)
             {
-                _onStateChanged(p1 == BottomSheetBehavior.StateExpanded);
+                _onStateChanged(newState == BottomSheetBehavior.StateExpanded);
             }
         }
     }

@@ -52,7 +52,7 @@ namespace AndroidApp.Source.App.Dashboard
 
         public DashboardFragment()
         {
-            _scope = ((ILifetimeScope) EmployeeMobileApp.Container).BeginLifetimeScope();
+            _scope = EmployeeMobileApp.Container.BeginLifetimeScope();
             _viewModel = _scope.Resolve<DashboardViewModel>();
         }
 
@@ -154,8 +154,7 @@ namespace AndroidApp.Source.App.Dashboard
                 .SafeSubscribe((firstName) =>
                 {
                     _profileTextView.Text = firstName;
-                    string profileAccessibilityLabel = string.Format(DashboardViewModel.ProfileButtonAccessibilityString, firstName);
-                    _profileTextView.ContentDescription = profileAccessibilityLabel;
+                    _profileTextView.ContentDescription = string.Format(DashboardViewModel.ProfileButtonAccessibilityString, firstName);
                 }).AddToCompositeDisposable(_disposable);
 
             _viewModel.ShouldDisplayBalanceCaret
@@ -249,8 +248,8 @@ namespace AndroidApp.Source.App.Dashboard
             
             _toolbar.SetBackgroundColor(color);
             _collapsingToolbar.SetBackgroundColor(color);
-            _collapsingToolbar.SetExpandedTitleColor((int) textColor);
-            _collapsingToolbar.SetCollapsedTitleTextColor((int) textColor);
+            _collapsingToolbar.SetExpandedTitleColor(textColor);
+            _collapsingToolbar.SetCollapsedTitleTextColor(textColor);
 
             _balanceView.SetBalanceDateTextColor(textColor);
             
@@ -361,10 +360,10 @@ namespace AndroidApp.Source.App.Dashboard
                 }
             }
       
-            public BalanceView(View activity)
+            public BalanceView(View view)
             {
-                _balanceDateTextView = activity.FindViewById<TextView>(Resource.Id.dash_collapsing_balance_sub);
-                _caretImageView = activity.FindViewById<ImageView>(Resource.Id.dash_balance_carrot);
+                _balanceDateTextView = view.FindViewById<TextView>(Resource.Id.dash_collapsing_balance_sub);
+                _caretImageView = view.FindViewById<ImageView>(Resource.Id.dash_balance_carrot);
                 _caretImageView?.Let(it => it.Visibility = ViewStates.Invisible);
                 _caretImageView.ImportantForAccessibility = ImportantForAccessibility.NoHideDescendants;
             }
@@ -372,7 +371,7 @@ namespace AndroidApp.Source.App.Dashboard
             public void OnOffsetChanged(AppBarLayout appBarLayout, int verticalOffset)
             {
                 int totalScrollRange = appBarLayout.TotalScrollRange;
-                float alpha = (float) Math.Abs(verticalOffset) / (float) totalScrollRange;
+                float alpha = (float) Math.Abs(verticalOffset) / totalScrollRange;
                 HandleAlphaOnBalanceExtras(alpha);
             }
 

@@ -59,7 +59,7 @@ namespace AndroidApp.Source.App.FullScreenError
             _logoutButton.Click += _logoutButtonHandler;
 
             _viewModel.NavEvent.ObserveOnCurrentThread()
-                .SafeSubscribe(HandleNaveEvent)
+                .SafeSubscribe(HandleNavEvent)
                 .AddToCompositeDisposable(_disposable);
 
             _viewModel.ApiCallInProgress.SafeSubscribe(
@@ -103,7 +103,7 @@ namespace AndroidApp.Source.App.FullScreenError
             _logoutButton.Click -= _logoutButtonHandler;
         }
 
-        private void HandleNaveEvent(FullScreenErrorViewModel.NavigationEvents navEvent)
+        private void HandleNavEvent(FullScreenErrorViewModel.NavigationEvents navEvent)
         {
             switch (navEvent)
             {

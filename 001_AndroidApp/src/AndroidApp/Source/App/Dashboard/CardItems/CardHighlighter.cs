@@ -160,8 +160,7 @@ namespace AndroidApp.Source.App.Dashboard.CardItems
                 var isHorizontallyInRange = left < x && x <= right;
                 var isVerticallyInRange = top < y && y <= bottom;
 
-                var result = isHorizontallyInRange && isVerticallyInRange;
-                return result;
+                return isHorizontallyInRange && isVerticallyInRange;
             }
         }
 

@@ -88,10 +88,9 @@ namespace AndroidApp.Source.App.Dashboard.CardItems
 
             // data (specifically the error text) can be set before view visibility, so make sure the data is loaded after adding these subviews
 
-            var disposable = itemViewModel.DataUpdated
+            viewHolder.CompositeDisposable.Add(itemViewModel.DataUpdated
                                                  .ObserveOnCurrentThread()
-                                                 .SafeSubscribe(BindToItemData);
-            viewHolder.CompositeDisposable.Add(disposable);
+                                                 .SafeSubscribe(BindToItemData));
 
             _onClick = itemViewModel.HandlePressAction;
         }
