@@ -133,66 +133,53 @@ namespace AndroidApp.Source.App.Investments
 
         private void SubscribeToViewModel()
         {
-            var disposable = _viewModel.InvestmentsDataUpdated
+            _disposable.Add(_viewModel.InvestmentsDataUpdated
                 .ObserveOnCurrentThread()
                 .SafeSubscribe(
-                    _ => { _investmentsRecyclerAdapter.NotifyDataSetChanged(); });
-            _disposable.Add(disposable);
+                    _ => { _investmentsRecyclerAdapter.NotifyDataSetChanged(); }));
 
-            disposable = _viewModel.VestedBalanceDataUpdated
+            _disposable.Add(_viewModel.VestedBalanceDataUpdated
                 .ObserveOnCurrentThread()
-                .SafeSubscribe(_ => { _balanceListRecyclerAdapter.NotifyDataSetChanged(); });
-            _disposable.Add(disposable);
+                .SafeSubscribe(_ => { _balanceListRecyclerAdapter.NotifyDataSetChanged(); }));
 
-            disposable = _viewModel.ShowBalanceBySourceList.ObserveOnCurrentThread()
+            _disposable.Add(_viewModel.ShowBalanceBySourceList.ObserveOnCurrentThread()
                 .Select(show => show ? ViewStates.Visible : ViewStates.Gone)
                 .SafeSubscribe(vis =>
                 {
                     _balanceBySourceTitle.Visibility = vis;
                     _balanceList.Visibility = vis;
-                });
-            _disposable.Add(disposable);
+                }));
 
-            disposable = _viewModel.ShowFootNote.ObserveOnCurrentThread()
+            _disposable.Add(_viewModel.ShowFootNote.ObserveOnCurrentThread()
                 .Select(show => show ? ViewStates.Visible : ViewStates.Gone)
-                .SafeSubscribe(vis => _footnote.Visibility = vis);
-            _disposable.Add(disposable);
+                .SafeSubscribe(vis => _footnote.Visibility = vis));
 
-            disposable = _viewModel.PageTitle.ObserveOnCurrentThread()
-                .SafeSubscribe(title => _toolbar.Title = title);
-            _disposable.Add(disposable);
+            _disposable.Add(_viewModel.PageTitle.ObserveOnCurrentThread()
+                .SafeSubscribe(title => _toolbar.Title = title));
 
-            disposable = _viewModel.Error.ObserveOnCurrentThread()
-                .SafeSubscribe(HandleErrorState);
-            _disposable.Add(disposable);
+            _disposable.Add(_viewModel.Error.ObserveOnCurrentThread()
+                .SafeSubscribe(HandleErrorState));
 
-            disposable = _viewModel.ErrorMessage.ObserveOnCurrentThread()
-                .SafeSubscribe(msg => _errorMessage.Text = msg);
-            _disposable.Add(disposable);
+            _disposable.Add(_viewModel.ErrorMessage.ObserveOnCurrentThread()
+                .SafeSubscribe(msg => _errorMessage.Text = msg));
 
-            disposable = _viewModel.ShowErrorMessage.ObserveOnCurrentThread()
-                .SafeSubscribe(show => _errorMessage.Visibility = show ? ViewStates.Visible : ViewStates.Gone);
-            _disposable.Add(disposable);
+            _disposable.Add(_viewModel.ShowErrorMessage.ObserveOnCurrentThread()
+                .SafeSubscribe(show => _errorMessage.Visibility = show ? ViewStates.Visible : ViewStates.Gone));
 
-            disposable = _viewModel.PartnerBrand.ObserveOnCurrentThread()
-                .SafeSubscribe(brand => SetBranding(_toolbar, brand));
-            _disposable.Add(disposable);
+            _disposable.Add(_viewModel.PartnerBrand.ObserveOnCurrentThread()
+                .SafeSubscribe(brand => SetBranding(_toolbar, brand)));
 
-            disposable = _viewModel.NavigateBackEvent.ObserveOnCurrentThread()
-                .SafeSubscribe(_ => NavigateBack());
-            _disposable.Add(disposable);
+            _disposable.Add(_viewModel.NavigateBackEvent.ObserveOnCurrentThread()
+                .SafeSubscribe(_ => NavigateBack()));
 
-            disposable = _viewModel.NavigateToDetailEvent.ObserveOnCurrentThread()
-                .SafeSubscribe(NavToInvestmentsDetailActivity);
-            _disposable.Add(disposable);
+            _disposable.Add(_viewModel.NavigateToDetailEvent.ObserveOnCurrentThread()
+                .SafeSubscribe(NavToInvestmentsDetailActivity));
 
-            disposable = _viewModel.Balance.ObserveOnCurrentThread()
-                .SafeSubscribe(balance => _errorBalance.Text = balance);
-            _disposable.Add(disposable);
+            _disposable.Add(_viewModel.Balance.ObserveOnCurrentThread()
+                .SafeSubscribe(balance => _errorBalance.Text = balance));
 
-            disposable = _viewModel.BalanceDate.ObserveOnCurrentThread()
-                .SafeSubscribe(date => _errorBalanceDate.Text = date);
-            _disposable.Add(disposable);
+            _disposable.Add(_viewModel.BalanceDate.ObserveOnCurrentThread()
+                .SafeSubscribe(date => _errorBalanceDate.Text = date));
         }
 
         private void NavToInvestmentsDetailActivity(string investmentId)

@@ -54,8 +54,7 @@ namespace AndroidApp.Source.App.Investments
 
         public static Color MapColorIdToColor(int id, Context context)
         {
-            var value = ResourcesCompat.GetColor(context.Resources, id, null);
-            return new Color(value);
+            return new Color(ResourcesCompat.GetColor(context.Resources, id, null));
         }
 
         public override int ItemCount => _items.ItemCount();

@@ -43,8 +43,8 @@ namespace AndroidApp.Source.App.Shared
         {
             _viewModel = _scope.Resolve<SuccessViewModel>();
 
-            var source = (SuccessViewModel.NavigationSource?)(this.Intent?.Extras?.GetInt(SourceKey) ?? (int)SuccessViewModel.NavigationSource.Unknown);
-            _viewModel.SetNavigationSource(source ?? SuccessViewModel.NavigationSource.Unknown);
+            var source = (SuccessViewModel.NavigationSource)(this.Intent?.Extras?.GetInt(SourceKey) ?? (int)SuccessViewModel.NavigationSource.Unknown);
+            _viewModel.SetNavigationSource(source);
 
             SetContentView(Resource.Layout.SuccessActivity);
 
@@ -104,11 +104,10 @@ namespace AndroidApp.Source.App.Shared
 
         private void SubscribeToViewModel()
         {
-            var navDispose = _viewModel.NavToDashboardEvent.ObserveOnCurrentThread()
-                .SafeSubscribe((_ => NavToDashboard()));
-            _disposable.Add(navDispose);
+            _disposable.Add(_viewModel.NavToDashboardEvent.ObserveOnCurrentThread()
+                .SafeSubscribe((_ => NavToDashboard())));
 
-            var brandDispose = _viewModel.PartnerBrand.ObserveOnCurrentThread().SafeSubscribe(
+            _disposable.Add(_viewModel.PartnerBrand.ObserveOnCurrentThread().SafeSubscribe(
                (IBrand branding) =>
                {
                    if (!(branding is Source.Util.BrandingHelper.Brand brand))
@@ -116,8 +115,7 @@ namespace AndroidApp.Source.App.Shared
                        return;
                    }
                    SetBranding(_toolbar, brand);
-               });
-            _disposable.Add(brandDispose);
+               }));
         }
 
         private void NavToDashboard()

@@ -61,9 +61,7 @@ namespace AndroidApp.Source.App.VestedBalance
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
-            var view = inflater.Inflate(Resource.Layout.VestedBalanceFragment, container, false);
-
-            return view;
+            return inflater.Inflate(Resource.Layout.VestedBalanceFragment, container, false);
         }
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
