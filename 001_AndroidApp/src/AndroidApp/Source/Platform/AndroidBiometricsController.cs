@@ -8,6 +8,7 @@ using Javax.Crypto;
 using Shared.Source.Api.Support;
 using Shared.Source.Biometrics;
 using Shared.Source.Platform;
+using Shared.Source.Session;
 using Xamarin.Essentials;
 
 namespace AndroidApp.Source.Platform;
@@ -93,7 +94,7 @@ public sealed class AndroidBiometricsController : BiometricsControllerBase
 
         try
         {
-            var token = (SecureStore as AndroidSecureStore)?.GetString(result, "RefreshTokenSecureStoreKey");
+            var token = (SecureStore as AndroidSecureStore)?.GetString(result, UserAccessController.RefreshTokenSecureStoreKey);
 
             if (token is null)
             {

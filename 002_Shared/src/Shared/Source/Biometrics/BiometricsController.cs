@@ -3,6 +3,7 @@ using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using Shared.Source.Api.Support;
 using Shared.Source.Platform;
+using Shared.Source.Session;
 using Shared.Resources.Localization;
 using Shared.Source.Util;
 using Shared.Source.Util.Extensions;
@@ -88,7 +89,7 @@ namespace Shared.Source.Biometrics
             if (refreshToken != null)
             {
                 SecureStore.SetStringWithBiometricsLock(
-                    "RefreshTokenSecureStoreKey",
+                    UserAccessController.RefreshTokenSecureStoreKey,
                     refreshToken
                 );
 
@@ -163,9 +164,7 @@ namespace Shared.Source.Biometrics
                 BiometricsFlags = BiometricsStateExtensions.RemovingFlags(BiometricsFlags, BiometricsFlags.UserEnabled);
             }
 
-            bool hardwareStateIsValid = !biometricsPreviouslyEnabled || platformState.HardwareStateIsValid;
-
-            return hardwareStateIsValid;
+            return !biometricsPreviouslyEnabled || platformState.HardwareStateIsValid;
         }
 
         private void OnBiometricsStateChange(BiometricsFlags biometricsFlags)

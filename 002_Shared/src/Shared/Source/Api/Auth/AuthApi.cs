@@ -113,8 +113,7 @@ namespace Shared.Source.Api.Auth
             var resultStream = await response.Content.ReadAsStreamAsync();
             var streamReader = new System.IO.StreamReader(resultStream);
             var jsonReader = new JsonTextReader(streamReader);
-            var result = _serializer.Deserialize<AuthResponse>(jsonReader);
-            return result;
+            return _serializer.Deserialize<AuthResponse>(jsonReader);
         }
 
         private List<KeyValuePair<string, string>> GetAuthenticateRequestBody(string username, string password)

@@ -32,18 +32,14 @@ namespace Shared.Source.Api.Veldania
             var query = new GraphQLRequest
                 {Query = RequestStrings.Dashboard, Variables = new {buildNumberFilter = new {push_build = buildNumber}}};
 
-            var graphQlResponse = await MakeRequestApiCall(query);
-
-            return graphQlResponse;
+            return await MakeRequestApiCall(query);
         }
 
         public async Task<JObject> GetRateOfReturnData(long planIid)
         {
             var query = new GraphQLRequest {Query = RequestStrings.RateOfReturn, Variables = new {planFilter = new {planIids = new[] { planIid }}}};
 
-            var graphQlResponse = await MakeRequestApiCall(query);
-
-            return graphQlResponse;
+            return await MakeRequestApiCall(query);
         }
 
         public async Task<JObject> GetActivityHistory(long planIid, int days)
@@ -52,9 +48,7 @@ namespace Shared.Source.Api.Veldania
             var query = new GraphQLRequest
                 {Query = RequestStrings.ActivityHistory, Variables = new {planFilter = new {planIids = new[] {planIid}}, activityFilter = new {from = from, to = DateTime.Today}}};
 
-            var graphQlResponse = await MakeRequestApiCall(query);
-
-            return graphQlResponse;
+            return await MakeRequestApiCall(query);
         }
 
         public async Task<JObject> GetInvestments(long planIid)
@@ -62,9 +56,7 @@ namespace Shared.Source.Api.Veldania
             var query = new GraphQLRequest
                 {Query = RequestStrings.Investments, Variables = new {planFilter = new {planIids = new[] {planIid}}, investmentsFilter = new {forceRefresh = true}}};
 
-            var graphQlResponse = await MakeRequestApiCall(query);
-
-            return graphQlResponse;
+            return await MakeRequestApiCall(query);
         }
 
         public async Task<JObject> GetFundDetails(long planIid, string fundId)
@@ -73,27 +65,21 @@ namespace Shared.Source.Api.Veldania
                 {Query = RequestStrings.FundDetails, Variables = new {planFilter = new {planIids = new[] {planIid}}, investmentOptionsFilter = new {fundId = fundId}}};
 
 
-            var graphQlResponse = await MakeRequestApiCall(query);
-
-            return graphQlResponse;
+            return await MakeRequestApiCall(query);
         }
 
         public async Task<JObject> GetVestedBalance(long planIid)
         {
             var query = new GraphQLRequest {Query = RequestStrings.VestedBalance, Variables = new {planFilter = new {planIids = new[] {planIid}}}};
 
-            var graphQlResponse = await MakeRequestApiCall(query);
-
-            return graphQlResponse;
+            return await MakeRequestApiCall(query);
         }
         
         public async Task<JObject> GetSavingsRates(long planIid)
         {
             var query = new GraphQLRequest {Query = RequestStrings.SavingsRate, Variables = new {planFilter = new {planIids = new[] { planIid} }}};
 
-            var graphQlResponse = await MakeRequestApiCall(query);
-
-            return graphQlResponse;
+            return await MakeRequestApiCall(query);
         }
 
         public async Task<JObject> GetRetirementOutlookCardData(long planIid)
@@ -101,9 +87,7 @@ namespace Shared.Source.Api.Veldania
             var query = new GraphQLRequest
                 {Query = RequestStrings.RetirementOutlookCardData, Variables = new {planFilter = new {planIids = new[] {planIid}}}};
 
-            var graphQlResponse = await MakeRequestApiCall(query);
-
-            return graphQlResponse;
+            return await MakeRequestApiCall(query);
         }
 
         public async Task<JObject> GetRetirementOutlookFullData(long planIid)
@@ -111,9 +95,7 @@ namespace Shared.Source.Api.Veldania
             var query = new GraphQLRequest
                 {Query = RequestStrings.RetirementOutlookFullData, Variables = new {planFilter = new {planIids = new[] {planIid}}}};
 
-            var graphQlResponse = await MakeRequestApiCall(query);
-
-            return graphQlResponse;
+            return await MakeRequestApiCall(query);
         }
 
         public async Task<JObject> GetRetirementOutlookCalculationData(long planIid,
@@ -127,9 +109,7 @@ namespace Shared.Source.Api.Veldania
                 }
             };
 
-            var graphQlResponse = await MakeRequestApiCall(query);
-
-            return graphQlResponse;
+            return await MakeRequestApiCall(query);
         }
         
         public async Task<JObject> GetAssetAllocationData(long planIid)
@@ -137,9 +117,7 @@ namespace Shared.Source.Api.Veldania
             var query = new GraphQLRequest
                 {Query = RequestStrings.AssetAllocations, Variables = new {planFilter = new {planIids = new[] { planIid }}}};
 
-            var graphQlResponse = await MakeRequestApiCall(query);
-
-            return graphQlResponse;
+            return await MakeRequestApiCall(query);
         }
 
         public async Task<JObject> ValidateSavingsRateChanges(GraphQL.AppModels.SavingsRateChange changes, decimal balance)
@@ -154,9 +132,7 @@ namespace Shared.Source.Api.Veldania
                     }
                 };
 
-            var graphQlResponse = await MakeMutationApiCall(query);
-
-            return graphQlResponse;
+            return await MakeMutationApiCall(query);
         }
 
         public async Task<JObject> SaveSavingsRateChanges(GraphQL.AppModels.SavingsRateChange changes)
@@ -164,9 +140,7 @@ namespace Shared.Source.Api.Veldania
             var query = new GraphQLRequest
                 {Query = RequestStrings.SavingsRateSaveData, Variables = new {input = changes.ToApiData(changes.ToApiChangesData(), null)}};
 
-            var graphQlResponse = await MakeMutationApiCall(query);
-
-            return graphQlResponse;
+            return await MakeMutationApiCall(query);
         }
 
         public async Task<JObject> SaveRetirementOutlookData(long planIid, GraphQL.AppModels.RetirementOutlookOverrides overrideData)
@@ -174,9 +148,7 @@ namespace Shared.Source.Api.Veldania
             var query = new GraphQLRequest
                 {Query = RequestStrings.RetirementOutlookSaveData, Variables = new {overrides = overrideData.ToApiData(planIid)}};
 
-            var graphQlResponse = await MakeMutationApiCall(query);
-
-            return graphQlResponse;
+            return await MakeMutationApiCall(query);
         }
 
 
@@ -185,9 +157,7 @@ namespace Shared.Source.Api.Veldania
             var query = new GraphQLRequest
                 {Query = RequestStrings.MinimumVersion};
 
-            var graphQlResponse = await MakeRequestApiCall(query);
-
-            return graphQlResponse;
+            return await MakeRequestApiCall(query);
         }
 
         private async Task<JObject> MakeMutationApiCall(GraphQLRequest request, bool ignoreErrors = false)

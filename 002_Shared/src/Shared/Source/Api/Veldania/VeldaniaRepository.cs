@@ -325,7 +325,7 @@ namespace Shared.Source.Api.Veldania
             {
                 response.Plans.FirstOrDefault()?.InvestmentOptions.Let(it =>
                 {
-                    resultPlan.InvestmentOptions.AddRange(it.Where(it2 => resultPlan.InvestmentOptions.All(it3=>it3.Id != it2.Id)));
+                    resultPlan.InvestmentOptions.AddRange(it.Where(fetchedOption => resultPlan.InvestmentOptions.All(cachedOption=>cachedOption.Id != fetchedOption.Id)));
                 });
                 return apiFund;
             }
@@ -424,9 +424,7 @@ namespace Shared.Source.Api.Veldania
             var responseJObject = await _api.GetRetirementOutlookCalculationData(iid, overrideData);
             var data = responseJObject?.ToObject<RetirementOutlookCalculationData>();
             var apiResponse = new RetirementOutlookCalculationDataResponse {Data = data};
-            var response = RetirementOutlookCalculationModel.FromApiData(iid, apiResponse);
-
-            return response;
+            return RetirementOutlookCalculationModel.FromApiData(iid, apiResponse);
         }
 
         //  Gets the Asset Allocations data
