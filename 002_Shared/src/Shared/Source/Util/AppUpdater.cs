@@ -48,12 +48,12 @@ namespace Shared.Source.Util
                 currentVersion = 0;
             }
 
-            bool isBeyondMinVersion = currentVersion < minVersion;
-            if (isBeyondMinVersion)
+            bool isBelowMinVersion = currentVersion < minVersion;
+            if (isBelowMinVersion)
             {
                 _analytics.FireEvent(AnalyticsEvent.ForceUpdateAppPrompt);
             }
-            return isBeyondMinVersion;
+            return isBelowMinVersion;
         }
     }
 }

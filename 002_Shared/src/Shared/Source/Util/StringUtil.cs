@@ -16,10 +16,10 @@ namespace Shared.Source.Util
 
             var position = before.FindFirstDifferingChar(after);
 
-            var char1 = before.ToCharArray().ElementAtOrNull(position);
+            var deletedChar = before.ToCharArray().ElementAtOrNull(position);
 
             // A non-digit at the start has no digit before it to delete.
-            if (!char1.HasValue || char.IsDigit(char1.Value) || position == 0)
+            if (!deletedChar.HasValue || char.IsDigit(deletedChar.Value) || position == 0)
             {
                 return false;
             }

@@ -11,16 +11,15 @@ namespace Shared.Source.GraphQL.AppModels
 
 		public static RetirementOutlookFullModel FromApiData(RetirementOutlookFullDataResponse apiData)
 		{
-			var retirementOutlookFullModel = new RetirementOutlookFullModel
+			return new RetirementOutlookFullModel
 			{
 				Plans = apiData.Data.Plans.Nodes.Select(FromApiData).ToListOrEmpty()
 			};
-			return retirementOutlookFullModel;
 		}
 
 		private static Plan FromApiData(Employee apiData)
 		{
-			var plan = new Plan
+			return new Plan
 			{
 				IId = apiData.IId,
 				CurrentAge = (int) apiData.RetirementOutlook.CalculatorInputs.CurrentAge,
@@ -32,13 +31,12 @@ namespace Shared.Source.GraphQL.AppModels
 				PostRetirementRateOfReturn = apiData.RetirementOutlook.CalculatorInputs.PostRetirementRateOfReturn,
 				PreRetirementInflationRate = apiData.RetirementOutlook.CalculatorInputs.PreRetirementInflationRate,
 				PreRetirementRateOfReturn = apiData.RetirementOutlook.CalculatorInputs.PreRetirementRateOfReturn,
-				RetirementAge = (decimal) apiData.RetirementOutlook.CalculatorInputs.RetirementAge,
+				RetirementAge = apiData.RetirementOutlook.CalculatorInputs.RetirementAge,
 				Salary = apiData.RetirementOutlook.CalculatorInputs.Salary,
 				MonthlyIncome = apiData.RetirementOutlook.Projections.MonthlyIncome,
 				BalanceAtRetirement = apiData.RetirementOutlook.Projections.BalanceAtRetirement,
 				SavingsRateUsed = apiData.RetirementOutlook.Projections.SavingsRateUsed
 			};
-			return plan;
 		}
 
 		public class Plan

@@ -38,8 +38,8 @@ namespace Shared.Source.Util.Extensions
                 },
                 err =>
                 {
-                    var payload2 = "Error in Observable SafeSubscribe.Subscription point: " + err.InnerException?.StackTrace;
-                    var error = new Exception(payload2, err);
+                    var message = "Error in Observable SafeSubscribe.Subscription point: " + err.InnerException?.StackTrace;
+                    var error = new Exception(message, err);
                     OnSafeSubscribeError?.Invoke(error);
                 }
             );
