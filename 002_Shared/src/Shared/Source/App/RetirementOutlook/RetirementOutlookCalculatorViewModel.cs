@@ -250,7 +250,7 @@ namespace Shared.Source.App.RetirementOutlook
 
         public void SetUp(ISetupData setupData = null)
         {
-            _navSource = (setupData as SetupData)?.Source ?? 0;
+            _navSource = (setupData as SetupData)?.Source ?? NavigationSource.Dashboard;
         }
 
         public void ViewDidShow()

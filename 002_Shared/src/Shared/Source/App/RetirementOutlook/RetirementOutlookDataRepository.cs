@@ -33,8 +33,7 @@ namespace Shared.Source.App.RetirementOutlook
         
         public int GetNewRateAsInt()
         {
-            var hundred = 100;
-            return (int) (Data.SavingsRate * hundred).Value;
+            return (int) (Data.SavingsRate * 100).Value;
         }
     }
 }

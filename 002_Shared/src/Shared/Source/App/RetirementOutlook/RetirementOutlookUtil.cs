@@ -28,7 +28,7 @@ namespace Shared.Source.App.RetirementOutlook
                 changesList.Add(EventParameter.Value.Salary.GetDescription());
             }
 
-            if (repo.OriginalRetirementAge != (decimal?) repo.Data.RetirementAge)
+            if (repo.OriginalRetirementAge != repo.Data.RetirementAge)
             {
                 changesList.Add(EventParameter.Value.Age.GetDescription());
             }
@@ -53,7 +53,7 @@ namespace Shared.Source.App.RetirementOutlook
             {
                 if (networkException.ErrorType is NetworkException.ExceptionType type)
                 {
-                    if ((int) type <= 2)
+                    if (type <= NetworkException.ExceptionType.CertPinningFailure)
                     {
                         return new AlertViewData
                         {
@@ -65,9 +65,9 @@ namespace Shared.Source.App.RetirementOutlook
                 }
             }
 
-            if (e is VeldaniaApiException ascenException)
+            if (e is VeldaniaApiException apiException)
             {
-                if (ascenException.ErrorType is VeldaniaApiException.ExceptionType type)
+                if (apiException.ErrorType is VeldaniaApiException.ExceptionType type)
                 {
                     if (type == VeldaniaApiException.ExceptionType.VerifySavingsRateNotAllowed)
                     {
@@ -96,7 +96,7 @@ namespace Shared.Source.App.RetirementOutlook
 
             var changeData = data.Deferrals.Select(it =>
             {
-                int? newRate = it.TaxType == SavingsRateModel.DeferralTaxType.PreTax ? newPreTaxRate : (int?) null;
+                int? newRate = it.TaxType == SavingsRateModel.DeferralTaxType.PreTax ? newPreTaxRate : null;
                 return MapDeferralDataToChangeData(valueType, it, newRate);
             }).ToListOrEmpty();
 
@@ -111,7 +111,7 @@ namespace Shared.Source.App.RetirementOutlook
         {
             var prev = (valueType == SavingsRateModel.DeferralType.Dollar) ? data.DollarAmount : data.PercentageAmount;
 
-            var value = newRate?.Transform(it => (decimal) it / new decimal(100));
+            var value = newRate?.Transform(it => it / 100M);
             
             return new SavingsRateChange.SavingsRate
             {

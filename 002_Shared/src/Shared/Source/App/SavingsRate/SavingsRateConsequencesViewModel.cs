@@ -64,9 +64,9 @@ namespace Shared.Source.App.SavingsRate
                 .SelectBrand()
                 .MapBrand(brandingHelper);
 
-            var oldDollar = consequencesRepository.Consequences?.MonthlyDollarsReduction?.ToDollarValueString();
-            var newDollar = consequencesRepository.Consequences?.MonthlyIncomeReduction?.ToDollarValueString();
-            var body = string.Format(LocalizedStrings.Consequences_Copy_Body, oldDollar, newDollar);
+            var monthlySavingsReduction = consequencesRepository.Consequences?.MonthlyDollarsReduction?.ToDollarValueString();
+            var monthlyIncomeReduction = consequencesRepository.Consequences?.MonthlyIncomeReduction?.ToDollarValueString();
+            var body = string.Format(LocalizedStrings.Consequences_Copy_Body, monthlySavingsReduction, monthlyIncomeReduction);
             DescriptionText = new StyleableString(body)
                 .SetStyleWithRegex(@"[\$ ]+?(\d+([,\.\d]+)?)", StyleableString.Styles.EmphasizedText);
 

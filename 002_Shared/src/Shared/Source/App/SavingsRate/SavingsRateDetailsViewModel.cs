@@ -143,7 +143,7 @@ namespace Shared.Source.App.SavingsRate
         {
             var iId = _veldaniaRepository.GetSelectedPlanIid();
             return pageData
-                .Select(changes => MapPageDataToSavingsRateChange(changes, iId))
+                .Select(data => MapPageDataToSavingsRateChange(data, iId))
                 .FilterNonNull();
         }
 
@@ -465,19 +465,17 @@ namespace Shared.Source.App.SavingsRate
                 .Select(MapPageToChangeData)
                 .ToListOrEmpty();
 
-            var change = new SavingsRateChange()
+            return new SavingsRateChange()
             {
                 IId = iId,
                 SavingsRates = savingsRates
             };
-
-            return change;
         }
 
         private static SavingsRateChange.SavingsRate MapPageToChangeData(PageData.Page page)
         {
             var value = page.ViewModel.GetSavingsRate();
-            var change = new SavingsRateChange.SavingsRate()
+            return new SavingsRateChange.SavingsRate()
             {
                 DeferralTaxType = page.TaxType,
                 DeferralType = page.ViewModel.DeferralType,
@@ -486,15 +484,13 @@ namespace Shared.Source.App.SavingsRate
                 PreviousValue = page.InitialSavingsRateValue,
                 Value = value
             };
-
-            return change;
         }
 
         private static AlertViewData MapSavingsRateChangedToAlertViewData(bool changed, Action primaryButtonAction, Action cancelButtonAction)
         {
             if (!changed) return null;
 
-            var alertViewData = new AlertViewData
+            return new AlertViewData
             {
                 Message = LocalizedStrings.Savings_Rate_Cancellation_Dialog_Title,
                 CancelButtonText = LocalizedStrings.No,
@@ -502,7 +498,6 @@ namespace Shared.Source.App.SavingsRate
                 PrimaryButtonAction = primaryButtonAction,
                 CancelButtonAction = cancelButtonAction
             };
-            return alertViewData;
         }
 
         private static IObservable<bool> MapPageDataToSavingsRateChanged(IObservable<PageData> pageDataObservable)
@@ -520,7 +515,7 @@ namespace Shared.Source.App.SavingsRate
 
         private static PageData? PageDataSubmitLoadingCheck(PageData pageData, bool loading)
         {
-            return loading ? null : pageData as PageData?;
+            return loading ? null : pageData;
         }
     }
 }

@@ -104,7 +104,7 @@ namespace Shared.Source.App.SavingsRate
 
         public decimal GetSavingsRate()
         {
-            return SavingsRateUtil.MapIntToSavingsRateString(_updatedRateValue.Value, DeferralType);
+            return SavingsRateUtil.MapIntToSavingsRate(_updatedRateValue.Value, DeferralType);
         }
 
         private class FocusState
@@ -170,7 +170,7 @@ namespace Shared.Source.App.SavingsRate
 
         public void OnRateTextEntered(string newRate)
         {
-            var limit = IsDollar() ? 9999 : 100;
+            var limit = IsDollar() ? SavingsRateUtil.MaxDollarAmount : SavingsRateUtil.MaxPercentage;
             var clampedRate = newRate.SafeParseToInt().Limit(0, limit);
             _updatedRateValue.OnNext(clampedRate);
         }
@@ -192,11 +192,10 @@ namespace Shared.Source.App.SavingsRate
                 return RateFormatter(after, retValue);
             }
 
-            var limit = IsDollar() ? 9999 : 100;
-            var value = after.CleanDecimalString().SafeParseToDecimal(decimal.Zero).Limit(decimal.Zero, limit)
+            var limit = IsDollar() ? SavingsRateUtil.MaxDollarAmount : SavingsRateUtil.MaxPercentage;
+            return after.CleanDecimalString().SafeParseToDecimal(decimal.Zero).Limit(decimal.Zero, limit)
                 .ToInt()
                 .Transform(MapRateIntValueToString);
-            return value;
         }
         
         private string MapRateIntValueToString(int rate)
@@ -278,12 +277,12 @@ namespace Shared.Source.App.SavingsRate
 
         private static int MapDeferralTypeToMinimumSliderValue(DeferralType type)
         {
-            return type == DeferralType.Dollar ? 0 : 0;
+            return type == DeferralType.Dollar ? SavingsRateUtil.MinimumSliderDollarValue : SavingsRateUtil.MinimumSliderPercentValue;
         }
 
         private static int MapDeferralTypeToMaximumSliderValue(DeferralType type)
         {
-            return type == DeferralType.Dollar ? 500 : 20;
+            return type == DeferralType.Dollar ? SavingsRateUtil.MaximumSliderDollarValue : SavingsRateUtil.MaximumSliderPercentValue;
         }
 
         private static string MapSliderValueToLabel(DeferralType type, int value)

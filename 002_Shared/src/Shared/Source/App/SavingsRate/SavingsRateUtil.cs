@@ -74,7 +74,7 @@ namespace Shared.Source.App.SavingsRate
                 ? (int) (savingsRate * MaxPercentage)
                 : (int) savingsRate;
 
-        public static decimal MapIntToSavingsRateString(int savingsRateInt, GraphQL.AppModels.SavingsRateModel.DeferralType valueType) =>
+        public static decimal MapIntToSavingsRate(int savingsRateInt, GraphQL.AppModels.SavingsRateModel.DeferralType valueType) =>
             valueType == GraphQL.AppModels.SavingsRateModel.DeferralType.Percent
                 ? savingsRateInt / (decimal) MaxPercentage
                 : savingsRateInt;
