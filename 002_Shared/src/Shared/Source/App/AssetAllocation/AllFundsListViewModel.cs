@@ -35,7 +35,7 @@ namespace Shared.Source.App.AssetAllocation
             _analytics = analytics;
             PartnerBrand = _veldaniaRepository.GetDashboardDataObservable().SelectPlan(_veldaniaRepository.GetSelectedPlanIid()).SelectBrand().MapBrand(brandingHelper);
             
-	        var tachyosInvestment = new Investment
+	        var targetRetirement2015Investment = new Investment
 	        {
 		        Name = "Vanguard Target Retirement 2015 Inv",
 		        ExpenseRatio = "0.11%",
@@ -47,7 +47,7 @@ namespace Shared.Source.App.AssetAllocation
 		        Return10Year = "12.42%",
 		        SinceInception = "10.00%"
 	        };
-	        var corellianInvestment = new Investment
+	        var targetRetirement2025Investment = new Investment
 	        {
 		        Name = "Vanguard Target Retirement 2025 Inv",
 		        ExpenseRatio = "0.12%",
@@ -59,7 +59,7 @@ namespace Shared.Source.App.AssetAllocation
 		        Return10Year = "12.42%",
 		        SinceInception = "10.00%"
 	        };
-	        var spacetownInvestment = new Investment
+	        var targetRetirement2030Investment = new Investment
 	        {
 		        Name = "Vanguard Target Retirement 2030 Inv",
 		        ExpenseRatio = "0.13%",
@@ -71,7 +71,7 @@ namespace Shared.Source.App.AssetAllocation
 		        Return10Year = "12.42%",
 		        SinceInception = "10.00%"
 	        };
-	        var houdiniInvestment = new Investment
+	        var targetRetirement2035Investment = new Investment
 	        {
 		        Name = "Vanguard Target Retirement 2035 Inv",
 		        ExpenseRatio = "N/A",
@@ -83,7 +83,7 @@ namespace Shared.Source.App.AssetAllocation
 		        Return10Year = "12.42%",
 		        SinceInception = "10.00%"
 	        };
-	        var mustafarInvestment = new Investment
+	        var targetRetirement2040Investment = new Investment
 	        {
 		        Name = "Vanguard Target Retirement 2040 Inv",
 		        ExpenseRatio = "0.15%",
@@ -95,7 +95,7 @@ namespace Shared.Source.App.AssetAllocation
 		        Return10Year = "12.42%",
 		        SinceInception = "10.00%"
 	        };
-	        var serenitosInvestment = new Investment
+	        var targetRetirement2045Investment = new Investment
 	        {
 		        Name = "Vanguard Target Retirement 2045 Inv",
 		        ExpenseRatio = "0.16%",
@@ -107,7 +107,7 @@ namespace Shared.Source.App.AssetAllocation
 		        Return10Year = "12.42%",
 		        SinceInception = "10.00%"
 	        };
-	        var rebelInvestment = new Investment
+	        var targetRetirement2050Investment = new Investment
 	        {
 		        Name = "Vanguard Target Retirement 2050 Inv",
 		        ExpenseRatio = "0.17%",
@@ -119,7 +119,7 @@ namespace Shared.Source.App.AssetAllocation
 		        Return10Year = "12.42%",
 		        SinceInception = "10.00%"
 	        };
-	        var starWarsInvestment = new Investment
+	        var targetRetirement2055Investment = new Investment
 	        {
 		        Name = "Vanguard Target Retirement 2055 Inv",
 		        ExpenseRatio = "0.18%",
@@ -131,7 +131,7 @@ namespace Shared.Source.App.AssetAllocation
 		        Return10Year = "12.42%",
 		        SinceInception = "10.00%"
 	        };
-	        var mandalorianInvestment = new Investment
+	        var targetRetirement2060Investment = new Investment
 	        {
 		        Name = "Vanguard Target Retirement 2060 Inv",
 		        ExpenseRatio = "0.19%",
@@ -143,7 +143,7 @@ namespace Shared.Source.App.AssetAllocation
 		        Return10Year = "12.42%",
 		        SinceInception = "10.00%"
 	        };
-	        var vadersInvestment = new Investment
+	        var targetRetirement2065Investment = new Investment
 	        {
 		        Name = "Vanguard Target Retirement 2065 Inv",
 		        ExpenseRatio = "0.20%",
@@ -172,15 +172,15 @@ namespace Shared.Source.App.AssetAllocation
 			        Name = "U.S. EQUITY",
 			        CategoryColor = AssetTopCategory.Color.Noble
 		        },
-		        tachyosInvestment,
-		        corellianInvestment,
-		        spacetownInvestment,
+		        targetRetirement2015Investment,
+		        targetRetirement2025Investment,
+		        targetRetirement2030Investment,
 		        new SubCategory
 		        {
 			        Name = "INTERNATIONAL EQUITY",
 			        CategoryColor = AssetTopCategory.Color.Noble
 		        },
-		        houdiniInvestment,
+		        targetRetirement2035Investment,
 		        new TopCategory
 		        {
 			        Name = "Bond",
@@ -192,8 +192,8 @@ namespace Shared.Source.App.AssetAllocation
 			        Name = "U.S. BOND",
 			        CategoryColor = AssetTopCategory.Color.Iris
 		        },
-		        mustafarInvestment,
-		        serenitosInvestment,
+		        targetRetirement2040Investment,
+		        targetRetirement2045Investment,
 		        new TopCategory
 		        {
 			        Name = "Capital Preservation",
@@ -205,10 +205,10 @@ namespace Shared.Source.App.AssetAllocation
 			        Name = "CAPITAL PRESERVATION",
 			        CategoryColor = AssetTopCategory.Color.Coral
 		        },
-		        rebelInvestment,
-		        starWarsInvestment,
-		        mandalorianInvestment,
-		        vadersInvestment
+		        targetRetirement2050Investment,
+		        targetRetirement2055Investment,
+		        targetRetirement2060Investment,
+		        targetRetirement2065Investment
 	        });
 	        
 	        _dataUpdated.OnNext(Unit.Default);

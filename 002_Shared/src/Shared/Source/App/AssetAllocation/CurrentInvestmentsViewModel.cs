@@ -166,7 +166,7 @@ namespace Shared.Source.App.AssetAllocation
         private void MapApiDataToListViewData(AssetAllocationsModel.Plan apiData)
         {
 		    var listItems = MapMethods.MapAssetsListData(apiData, OnInvestmentPressed).ToList();
-		    bool hasSetAccesibilityLabelOnFirst = true;
+		    bool isFirstTopCategory = true;
 		    foreach (var item in listItems)
 		    {
 		        if (!(item is AssetList.AssetTopCategory topCategory))
@@ -174,12 +174,12 @@ namespace Shared.Source.App.AssetAllocation
 		            continue;
 		        }
 		        topCategory.HandleTopCategoryPressed = HandleTopCategoryPressed;
-		        if (!hasSetAccesibilityLabelOnFirst)
+		        if (!isFirstTopCategory)
 		        {
 		            continue;
 		        }
 		        SetupTopCategoryAccessibilityLabels(topCategory);
-		        hasSetAccesibilityLabelOnFirst = false;
+		        isFirstTopCategory = false;
 		    }
 		    AssetsListData.SetData(listItems.ToList());
         }

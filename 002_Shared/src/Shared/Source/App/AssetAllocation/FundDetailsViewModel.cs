@@ -457,34 +457,31 @@ namespace Shared.Source.App.AssetAllocation
             if (apiData.Type == FundType.Default || apiData.Type == FundType.Core)
             {
                 var apiDataCastedToFund = apiData as PlanFund;
-                var priceRow = new PriceRow()
+                result.Add(new PriceRow()
                 {
                     Price = apiDataCastedToFund.Price.ToDollarValueString(2, "").ToDollarStyleableString(),
                     Date = ownershipType == FundName.FundOwnershipType.Owned ? apiDataCastedToFund.PriceDate.ToEstString() : null
-                };
-                result.Add(priceRow);
+                });
             }
 
 
             if (apiData.Type == FundType.Default || apiData.Type == FundType.Core)
             {
-                var expenseRatioRow = new ExpenseRatioRow(handleExpenseRatioPressedAction)
+                result.Add(new ExpenseRatioRow(handleExpenseRatioPressedAction)
                 {
                     Value = apiData.ExpenseRatio.GetStyleablePercentOrNA(3)
-                };
-                result.Add(expenseRatioRow);
+                });
             }
 
             if (isModel)
             {
                 var modelPlanFundData = apiData as PlanModelFund;
-                var ringChart = new ModelRingChart(handleModelMakeupPressedAction)
+                result.Add(new ModelRingChart(handleModelMakeupPressedAction)
                 {
                     ChartKeyTitle = LocalizedStrings.ModelDetails_Chart_Title,
                     SeeInvestmentsButtonText = LocalizedStrings.ModelDetails_See_Investments_Button,
                     AssetTopCategories = MapModelCategoryData(modelPlanFundData.TargetSubFundComposition, fundOverview.Fund.Balance.GetValueOrDefault())
-                };
-                result.Add(ringChart);
+                });
                 result.Add(MapRebalanceData(modelPlanFundData));
             }
 
@@ -713,13 +710,12 @@ namespace Shared.Source.App.AssetAllocation
                 ? string.Format(AccessibilityStrings.InvestmentDetail_Performance_SinceInception_NoDate, percentSinceInception.String)
                 : string.Format(AccessibilityStrings.InvestmentDetail_Performance_SinceInceptionDate, date.ToEstString(), percentSinceInception.String);
 
-            var sinceInceptionData = new PerformanceData.PerformancePercent()
+            return new PerformanceData.PerformancePercent()
             {
                 Title = title,
                 Percent = percent.GetStyleablePercentOrNA(2),
                 AccessibilityLabel = accessibilityLabel
             };
-            return sinceInceptionData;
         }
 
         static PerformanceData.PerformancePercent MapSevenDayYieldPerformanceItem(decimal? percent, DateTime? asOfDate)
@@ -735,14 +731,12 @@ namespace Shared.Source.App.AssetAllocation
                 ? string.Format(AccessibilityStrings.InvestmentDetail_Performance_7DayYield_NoDate, styleablePercent.String)
                 : string.Format(AccessibilityStrings.InvestmentDetail_Performance_7DayYield, asOfDate.ToEstString(), styleablePercent.String);
 
-            var data = new PerformanceData.PerformancePercent()
+            return new PerformanceData.PerformancePercent()
             {
                 Title = title,
                 Percent = percent.GetStyleablePercentOrNA(2),
                 AccessibilityLabel = accessibilityLabel
             };
-
-            return data;
         }
 
         static int? MapMorningStarRating(MorningstarRating morningstarRating)

@@ -47,7 +47,7 @@ namespace Shared.Source.App.AssetAllocation
             {
                 MapApiDataToSubCategoryViewData(apiData)
             };
-            var assets = apiData.Funds.Select(it => MapApiDataToAssetViewData(it, topCategory, onItemPressed)).Select(it2 => it2 as IAssetListItem);
+            var assets = apiData.Funds.Select(it => MapApiDataToAssetViewData(it, topCategory, onItemPressed));
             returnValue.AddRange(assets);
             return returnValue;
         }
@@ -251,9 +251,8 @@ namespace Shared.Source.App.AssetAllocation
         private static string MapApiDataToAssetAssessibilityLabel(string assetName, decimal? balance)
         {
             var template = AccessibilityStrings.AssetAllocation_IndividualInvestment;
-            var title = assetName;
             var value = balance?.ToDollarValueString() ?? string.Empty;
-            return string.Format(template, title, value);
+            return string.Format(template, assetName, value);
         }
 
         private static bool MapAssetTypeToTappable(FundType? type) => type == FundType.Core || type == FundType.Model || type == FundType.Subfund;
@@ -264,7 +263,7 @@ namespace Shared.Source.App.AssetAllocation
                 FundType.Core => NavigationDestinations.InvestmentsDetail,
                 FundType.Subfund => NavigationDestinations.InvestmentsDetail,
                 FundType.Model => NavigationDestinations.InvestmentsDetail,
-                _ => (NavigationDestinations?)null
+                _ => null
             };
     }
 }

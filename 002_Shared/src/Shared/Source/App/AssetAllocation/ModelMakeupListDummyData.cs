@@ -10,7 +10,6 @@ namespace Shared.Source.App.AssetAllocation
     {
         public static List<IModelMakeupListItem> SetUpDummyInvestments(bool isOwned)
         {
-            var ownershipEnabled = isOwned;
             return new List<IModelMakeupListItem>
             {
                 new ModelMakeupRingChart
@@ -37,8 +36,8 @@ namespace Shared.Source.App.AssetAllocation
                     Name = "GM Fidelity Large Cap Growth R6",
                     ExpenseRatio = "0.16%",
                     ModelGoalMixPercentage = "4.00%",
-                    ActualPercentage = ownershipEnabled ? "4.12%" : null,
-                    Balance = ownershipEnabled ? "$6,090.77" : null
+                    ActualPercentage = isOwned ? "4.12%" : null,
+                    Balance = isOwned ? "$6,090.77" : null
                 },
 
                 new Investment
@@ -46,8 +45,8 @@ namespace Shared.Source.App.AssetAllocation
                     Name = "GM Fidelity Mid Cap Index",
                     ExpenseRatio = "0.09%",
                     ModelGoalMixPercentage = "3.00%",
-                    ActualPercentage = ownershipEnabled ? "3.07%" : null,
-                    Balance = ownershipEnabled ? "$4,541.27" : null
+                    ActualPercentage = isOwned ? "3.07%" : null,
+                    Balance = isOwned ? "$4,541.27" : null
                 },
 
                 new Investment
@@ -55,8 +54,8 @@ namespace Shared.Source.App.AssetAllocation
                     Name = "GM Fidelity Small Cap Index",
                     ExpenseRatio = "1.2%",
                     ModelGoalMixPercentage = "6.00%",
-                    ActualPercentage = ownershipEnabled ? "5.88%" : null,
-                    Balance = ownershipEnabled ? "$0.00" : null
+                    ActualPercentage = isOwned ? "5.88%" : null,
+                    Balance = isOwned ? "$0.00" : null
                 },
 
                 new SubCategory
@@ -69,16 +68,16 @@ namespace Shared.Source.App.AssetAllocation
                     Name = "GM Vanguard Value Index Adm B",
                     ExpenseRatio = "0.25%",
                     ModelGoalMixPercentage = "8.00%",
-                    ActualPercentage = ownershipEnabled ? "8.18%" : null,
-                    Balance = ownershipEnabled ? "$12,082.94" : null
+                    ActualPercentage = isOwned ? "8.18%" : null,
+                    Balance = isOwned ? "$12,082.94" : null
                 },
                 new Investment
                 {
                     Name = "GM American Funds Capital Inc Bldr R6",
                     ExpenseRatio = "0.09%", 
                     ModelGoalMixPercentage = "3.00%",
-                    ActualPercentage = ownershipEnabled ? "3.01%" : null,
-                    Balance = ownershipEnabled ? "$4,442.12" : null
+                    ActualPercentage = isOwned ? "3.01%" : null,
+                    Balance = isOwned ? "$4,442.12" : null
                 },
                 new TopCategory
                 {
@@ -96,24 +95,24 @@ namespace Shared.Source.App.AssetAllocation
                     Name = "GM Fidelity International Index",
                     ExpenseRatio = "1.2%",
                     ModelGoalMixPercentage = "2.00%",
-                    ActualPercentage = ownershipEnabled ? "2.04%" : null,
-                    Balance = ownershipEnabled ? "$3,009.64" : null
+                    ActualPercentage = isOwned ? "2.04%" : null,
+                    Balance = isOwned ? "$3,009.64" : null
                 },
                 new Investment
                 {
                     Name = "GM Vanguard Interim-Term Treas Index Adm",
                     ExpenseRatio = "0.09%",
                     ModelGoalMixPercentage = "28.00%",
-                    ActualPercentage = ownershipEnabled ? "27.81%" : null,
-                    Balance = ownershipEnabled ? "$41,066.63" : null
+                    ActualPercentage = isOwned ? "27.81%" : null,
+                    Balance = isOwned ? "$41,066.63" : null
                 },
                 new Investment
                 {
                     Name = "GM Western Asset Core Bond I",
                     ExpenseRatio = "1.2%",
                     ModelGoalMixPercentage = "27.00%",
-                    ActualPercentage = ownershipEnabled ? "26.81%" : null,
-                    Balance = ownershipEnabled ? "$39,563.67" : null
+                    ActualPercentage = isOwned ? "26.81%" : null,
+                    Balance = isOwned ? "$39,563.67" : null
                 },
                 new TopCategory { 
                     Name = "Capital Preservation",
@@ -130,8 +129,8 @@ namespace Shared.Source.App.AssetAllocation
                     Name = "GM Vanguard Federal Money Market Inv",
                     ExpenseRatio = "25.00%",
                     ModelGoalMixPercentage = "25.00%",
-                    ActualPercentage = ownershipEnabled ? "27.81%" : null,
-                    Balance = ownershipEnabled ? "$41,066.63" : null
+                    ActualPercentage = isOwned ? "27.81%" : null,
+                    Balance = isOwned ? "$41,066.63" : null
                 }
             };
         }

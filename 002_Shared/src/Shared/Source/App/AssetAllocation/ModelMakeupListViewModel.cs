@@ -150,7 +150,7 @@ namespace Shared.Source.App.AssetAllocation
         private void MapApiDataToListViewData(PlanModelFund modelDetails, Fund modelOverview)
         {
             var listViewData = new List<IModelMakeupListItem>();
-            var dataWasUpdated = false;
+            var hasOwnedInvestments = false;
             if (UseDummyData)
             {
                 _listData.SetData(ModelMakeupListDummyData.SetUpDummyInvestments(IsDummyDataOwned));
@@ -204,14 +204,13 @@ namespace Shared.Source.App.AssetAllocation
                             investmentIndex = 0;
                         }
 
-                        var listItem = MapSubFundToInvestment(subFund, extraSubFundData, OnFundPressed, investmentIndex);
-                        listViewData.Add(listItem);
+                        listViewData.Add(MapSubFundToInvestment(subFund, extraSubFundData, OnFundPressed, investmentIndex));
                         investmentIndex++;
                     }
                 }
                 _listData.SetData(listViewData);
-                dataWasUpdated = listViewData.Any(x => x is Investment investment && investment.ShowOwnedColumns == true);
-                _ownershipStatusAfterDataUpdate.OnNext(dataWasUpdated);
+                hasOwnedInvestments = listViewData.Any(x => x is Investment investment && investment.ShowOwnedColumns == true);
+                _ownershipStatusAfterDataUpdate.OnNext(hasOwnedInvestments);
             }
         }
         #endregion
@@ -253,13 +252,11 @@ namespace Shared.Source.App.AssetAllocation
 
         private static IModelMakeupListItem MapSubFundToInvestment(ModelSubFundPercentage apiData, Fund extraSubFundData, Action<Fund> onFundPressed, int investmentIndex)
         {
-            Action action = () => onFundPressed(extraSubFundData);
-
             return new Investment(
                 apiData.Name,
                 apiData.AssetTopCategory,
                 apiData.SubAssetCategory,
-                action,
+                () => onFundPressed(extraSubFundData),
                 investmentIndex,
                 apiData.ModelGoalMixPercentage,
                 extraSubFundData.Percentage,
