@@ -133,7 +133,7 @@ namespace Shared.Source.App.ActivityHistory
                 .Catch((Exception err) => Observable.Return(true))
                 .StartWith(false);
 
-            var combinedObservable = activityHistoryErrorObservable.CombineLatest(activityHistoryZeroStateObservable,
+            return activityHistoryErrorObservable.CombineLatest(activityHistoryZeroStateObservable,
                 (activityHistoryError, zeroState) =>
                 {
                     if (activityHistoryError && zeroState)
@@ -150,8 +150,6 @@ namespace Shared.Source.App.ActivityHistory
                     }
                     return ErrorState.NoError;
                 });
-
-            return combinedObservable;
         }
 
         public enum ErrorState

@@ -116,8 +116,7 @@ namespace Shared.Source.App.ActivityHistory
                     if (previousAmountString == null)
                         return null;
 
-                    var subtitle = String.Format(LocalizedStrings.Activity_History_Previous_Savings_Rate_Text, previousAmountString);
-                    return subtitle;
+                    return String.Format(LocalizedStrings.Activity_History_Previous_Savings_Rate_Text, previousAmountString);
             }
 
             return "";

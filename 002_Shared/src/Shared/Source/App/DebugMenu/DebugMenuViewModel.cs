@@ -94,8 +94,8 @@ namespace Shared.Source.App.DebugMenu
         {
             ListEntries = _flags.Select(flag =>
             {
-                var needle = DevelopmentFeatureFlags.IsEnabled(flag) ? "On" : "Off";
-                return flag.Name() + ": " + needle;
+                var stateText = DevelopmentFeatureFlags.IsEnabled(flag) ? "On" : "Off";
+                return flag.Name() + ": " + stateText;
             }).ToList();
 
             var list = Enum.GetValues(typeof(ExtraOptions)).Cast<ExtraOptions>().ToList()

@@ -327,13 +327,11 @@ namespace Shared.Source.App.Profile
         private void SetUserProperties(Plan data)
         {
             // UserId = IId
-            var userIdName = UserProperty.Name.UserId;
             var userIdValue = data.IId.ToString();
-            _analyticsController.SetUserProperty(userIdName, userIdValue);
+            _analyticsController.SetUserProperty(UserProperty.Name.UserId, userIdValue);
 
-            var brandName = UserProperty.Name.BrandName;
             string brandValue = data.GetBrandName();
-            _analyticsController.SetUserProperty(brandName, brandValue);
+            _analyticsController.SetUserProperty(UserProperty.Name.BrandName, brandValue);
         }
 
         public void HandleBuildNumberTapped()

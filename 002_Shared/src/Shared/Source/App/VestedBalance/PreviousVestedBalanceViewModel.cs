@@ -306,7 +306,7 @@ namespace Shared.Source.App.VestedBalance
                 .Catch((Exception err) => Observable.Return(true))
                 .StartWith(false);
 
-            var combined = Observable.CombineLatest(investmentsError, investmentsZero, vestedBalanceError, vestedBalanceZero,
+            return Observable.CombineLatest(investmentsError, investmentsZero, vestedBalanceError, vestedBalanceZero,
                  (investmentError, investmentZero, balanceError, balanceZero) =>
              {
                  if ((investmentError || investmentZero) && (balanceError || balanceZero))
@@ -321,14 +321,12 @@ namespace Shared.Source.App.VestedBalance
                  return ErrorState.NoError;
 
              });
-
-            return combined;
         }
 
 
         List<InvestmentsListItemViewData> MapInvestmentsData(List<IFund> investments)
         {
-            var investmentItems = investments
+            return investments
                 .Where(it => it != null)
                 .Select((IFund fund) =>
             {
@@ -338,7 +336,6 @@ namespace Shared.Source.App.VestedBalance
                     () => InvestmentListItemPressed(fund.Id)
                 );
             }).ToList();
-            return investmentItems;
         }
 
         static List<BalanceListItemViewData> MapVestedBalanceData(VestedBalanceModel vestedBalanceModel)

@@ -262,14 +262,11 @@ namespace Shared.Source.App.VestedBalance
                 .Catch((Exception err) => Observable.Return(true))
                 .StartWith(false);
 
-            var combinedObservable = Observable.CombineLatest(balanceErrorObservable, balanceZeroObservable, (balanceError, balanceZero) =>
+            return Observable.CombineLatest(balanceErrorObservable, balanceZeroObservable, (balanceError, balanceZero) =>
             {
-                var errorState = balanceError ? ErrorState.FullScreenError :
+                return balanceError ? ErrorState.FullScreenError :
                     balanceZero ? ErrorState.FullScreenZeroStateError : ErrorState.NoError;
-                return errorState;
             });
-
-            return combinedObservable;
         }
 
         private static List<BalanceListItemViewData> MapVestedBalanceToBalanceBySource(
@@ -365,13 +362,11 @@ namespace Shared.Source.App.VestedBalance
                 accessibility: totalLoanBalanceTitleWithAmount
             );
 
-            var list = new List<BalanceListItemViewData>
+            return new List<BalanceListItemViewData>
             {
                 loansSummaryCell,
                 totalLoansSummaryCell
             };
-
-            return list;
         }
 
         private void FireScreenViewAnalyticsEvent(ErrorState err, AnalyticsEvent analyticsEvent)
@@ -379,7 +374,7 @@ namespace Shared.Source.App.VestedBalance
             var status = err == ErrorState.NoError
                 ? EventParameter.Value.Success
                 : EventParameter.Value.Error;
-            EventParameter.Value? errSource = err == ErrorState.FullScreenError ? EventParameter.Value.ErrorBalanceBreakdown : (EventParameter.Value?)null;
+            EventParameter.Value? errSource = err == ErrorState.FullScreenError ? EventParameter.Value.ErrorBalanceBreakdown : null;
             var rowCount = _balanceBySourceList.ItemCount();
 
             var analyticParams = new List<EventParameter>() {

@@ -182,7 +182,7 @@ namespace Shared.Source.App.Dashboard.Cards
                 PrimaryButtonAction = HandleSalaryErrorOkPressed
             });
         }
-        private void OnSaveSalarySuccess(Unit a)
+        private void OnSaveSalarySuccess(Unit unit)
         {
             _veldaniaRepository.InvalidateRetirementOutlookCardData();
             GetRepositoryData();

@@ -15,7 +15,7 @@ namespace Shared.Source.App.Dashboard.Cards
     using Util.Extensions;
     using static global::Shared.Source.App.Dashboard.DashboardViewModel;
     using SavingsRatePlan = GraphQL.AppModels.SavingsRateModel.Plan;
-    using DeferralType = GraphQL.AppModels.SavingsRateModel.DeferralTaxType;
+    using DeferralTaxType = GraphQL.AppModels.SavingsRateModel.DeferralTaxType;
     using SavingsRateEntry = App.SavingsRate.FormattedSavingsRateCardEntry;
 
     public class SavingsRateItemViewModel : IDashboardItemViewModel
@@ -62,20 +62,20 @@ namespace Shared.Source.App.Dashboard.Cards
         private readonly IVeldaniaRepository _veldaniaRepository;
         private readonly IAnalyticsController _analyticsController;
         private readonly ILogger _logger;
-        private readonly Action<DeferralType> _didPressAction;
+        private readonly Action<DeferralTaxType> _didPressAction;
 
         public SavingsRateItemViewModel(IVeldaniaRepository veldaniaRepository, IAnalyticsController analyticsController,
-        ILogger logger, Action<DeferralType> didPressAction, bool isProminent, Action<CardLoadStatus> onLoadComplete)
+        ILogger logger, Action<DeferralTaxType> didPressAction, bool isProminent, Action<CardLoadStatus> onLoadComplete)
         {
             _veldaniaRepository = veldaniaRepository;
             _analyticsController = analyticsController;
             _logger = logger;
             _didPressAction = didPressAction;
 
-            var up = _veldaniaRepository.GetDashboardDataObservable().Select(it => it.Features.Contains((DashboardModel.FeatureType.UpdateSavingsRate)));
+            var canUpdateSavingsRate = _veldaniaRepository.GetDashboardDataObservable().Select(it => it.Features.Contains((DashboardModel.FeatureType.UpdateSavingsRate)));
 
             DataUpdated = _savingsRateApiData
-                .CombineLatest(up)
+                .CombineLatest(canUpdateSavingsRate)
                 .Select(it => MapSavingsRateData(it.Item1, it.Item2))
                 .SetDefault(_defaultData)
                 .OnErrorResumeNext(Observable.Return(_errorData))
@@ -102,7 +102,7 @@ namespace Shared.Source.App.Dashboard.Cards
         {
         }
 
-        public void HandlePressAction(DeferralType type)
+        public void HandlePressAction(DeferralTaxType type)
         {
             if (CardShouldHandlePressEvents)
                 _didPressAction?.Invoke(type);

@@ -24,8 +24,7 @@ namespace Shared.Source.App.Dashboard.Cards
         {
             _logger = logger;
             Style = isProminent ? DashboardItemBackgroundStyle.ProminentCard : DashboardItemBackgroundStyle.RegularCard;
-            var d = new DashboardItemData {State = DashboardItemState.Loading};
-            _dataUpdatedSubject.OnNext(d);
+            _dataUpdatedSubject.OnNext(new DashboardItemData {State = DashboardItemState.Loading});
         }
 
         public void SetUp(ISetupData setupData = null)

@@ -16,12 +16,10 @@ namespace Shared.Source.App.Investments.Old
 
 		public InvestmentsDetailSubFundViewModel(ModelSubFund modelSubFund)
 		{
-			string _percent = modelSubFund.Percent.ToPercentValueString();
-
 			ItemData = new SubFundItemData
 			{
 				Name = modelSubFund.Name,
-				Percent = _percent
+				Percent = modelSubFund.Percent.ToPercentValueString()
 			};
 		}
 	}

@@ -207,9 +207,7 @@ namespace Shared.Source.App.Investments.Old
 				}
 				statusParameter = new EventParameter(InvestmentDescriptionStatus, status);
 			}
-			var parameters = new EventParameter[] { typeParameter, statusParameter };
-
-			_analyticsController.FireEvent(AnalyticsEvent.ScreenYourInvestmentsDetail, parameters);
+			_analyticsController.FireEvent(AnalyticsEvent.ScreenYourInvestmentsDetail, typeParameter, statusParameter);
 		}
 
 		public IInvestmentsDetailItemViewModel ItemAtIndex(int index)

@@ -109,8 +109,8 @@ namespace Shared.Source.App.Dashboard.Cards.ActivityHistory
         private void UpdatePressEventsFlag(ActivityHistoryItemData data)
         {
             _cardShouldHandlePressEvents = false;
-            if (!(data is ActivityHistoryItemData cardData)) return;
-            _cardShouldHandlePressEvents = (cardData.State == DashboardItemState.Ready || cardData.State == DashboardItemState.Empty) && cardData.ShouldIndicateInteractivity;
+            if (data == null) return;
+            _cardShouldHandlePressEvents = (data.State == DashboardItemState.Ready || data.State == DashboardItemState.Empty) && data.ShouldIndicateInteractivity;
         }
 
         private void GetRepositoryData(Action<CardLoadStatus> onLoadComplete)
@@ -156,14 +156,12 @@ namespace Shared.Source.App.Dashboard.Cards.ActivityHistory
 
             var interactive = forceInteractive || activityHistoryEntryList.Count > MaxNumberOfItemsToDisplay;
 
-            var data = new ActivityHistoryItemData
+            return new ActivityHistoryItemData
             {
                 State = DashboardItemState.Ready,
                 FormattedActivityEntries = activityHistoryCardEntries,
                 ShouldIndicateInteractivity = interactive
             };
-
-            return data;
         }
 
         protected abstract ActivityHistoryItemData MapActivityHistoryEntryList(List<IActivityHistoryEntry> activityHistoryEntryList);
